@@ -1,0 +1,15 @@
+namespace Solrezo.Base
+{
+    /// <summary>
+    /// Keys for PlayerPrefs. Code that reads a key must use the same string as code that writes it.
+    /// </summary>
+    public class PlayerPreferDefined
+    {
+        public const string SKILL_AREA = "SKILL_AREA";
+        public const string HIGH_FRAME_RATE = "HIGH_FRAME_RATE";
+        /// <summary>
+        /// This key has the same string value as HIGH_FRAME_RATE.
+        /// </summary>
+        public const string REVICE_LOCAL_NOTIFICATION = "HIGH_FRAME_RATE";
+    }
+}

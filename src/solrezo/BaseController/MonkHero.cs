@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace solrezo.BaseController
+{
+    /// <summary>
+    /// Support hero with no behaviour beyond SupportHeroInGameController.
+    /// </summary>
+    public class MonkHero : SupportHeroInGameController
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace solrezo.enemy
+{
+    public partial class Enemy
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using PathologicalGames;
+using UnityEngine.U2D;
+using Solrezo.Character;
+using Random = UnityEngine.Random;
+using solrezo.util;
+
+namespace solrezo.enemy
+{
+    /// <summary>
+    /// Uses the base Enemy behaviour unchanged.
+    /// </summary>
+    public class EnemyGnoll : Enemy
+    {
+       
+    }
+}

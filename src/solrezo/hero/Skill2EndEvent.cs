@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace solrezo.hero
+{
+    /// <summary>
+    /// Marks the skill 2 end event; behaviour comes from the base class.
+    /// </summary>
+    public class Skill2EndEvent : HeroEventDetail
+    {
+        
+    }
+}
