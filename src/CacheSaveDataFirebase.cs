@@ -9,7 +9,7 @@ using Firebase.Database;
 using UnityEngine;
 using Color = UnityEngine.Color;
 
-public class CacheSaveDataFirebase : MonoBehaviour
+public class CacheSaveDataFirebase : SingletonClass<CacheSaveDataFirebase>
 {
     public const string SAVED_CACHE_DATA = "GameData/cachefb2.dat";
     protected SaveGameSettings saveSettings;

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Stage map: scrolls to the player's current stage and shows tutorial hands for the early stages.
 /// </summary>
-public class MapController : MonoBehaviour
+public class MapController : SingletonClass<MapController>
 {
     private ListLevelSave _listLevelSave = new ListLevelSave();
     [SerializeField] protected ScrollRect scrollRect;

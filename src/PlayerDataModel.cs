@@ -5,6 +5,7 @@ using UnityEngine;
 using solrezo;
 using solrezo.DataManager;
 using Solrezo.DK.UI;
+using solrezo.model;
 
 /// <summary>
 /// One SQLite row of player state: currencies, progress and flags, plus the currency and

@@ -1,4 +1,3 @@
-using Info;
 using solrezo;
 using UnityEngine;
 using UnityEngine.UI;

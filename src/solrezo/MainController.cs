@@ -380,7 +380,7 @@ namespace solrezo
             popupQuitGame.GetComponent<PopupController>().ShowPopup();
         }
 
-        public void ShowPopupAddMoney(long coins, long gem, long stamina, long raidticket)
+        public void ShowPopupAddMoney(long coins, long gem = 0, long stamina = 0, long raidticket = 0)
         {
             popupAddMoney.SetActive(true);
             popupAddMoney.GetComponent<PopupAddMoneyUI>().SetAddMoney(coins, gem, stamina, raidticket);

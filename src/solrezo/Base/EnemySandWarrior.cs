@@ -84,7 +84,7 @@ namespace Solrezo.Base
         /// </summary>
         private IEnumerator Revive()
         {
-            Debug.Log("Revive " + gameObject.name + " after " + die.Animation.duration);
+            UnityEngine.Debug.Log("Revive " + gameObject.name + " after " + die.Animation.duration);
             yield return new WaitForSeconds(2f);
             enemyStatus = EnemyStatus.Revive;
             SetAnimation(idle.name, 0.5f, true);

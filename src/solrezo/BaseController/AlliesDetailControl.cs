@@ -15,7 +15,7 @@ namespace solrezo.BaseController
     /// Lists the player's allied heroes and routes equip and unequip requests to the hero panel,
     /// the item tabs and the saved ally records.
     /// </summary>
-    public class AlliesDetailControl : MonoBehaviour
+    public class AlliesDetailControl : SingletonClass<AlliesDetailControl>
     {
         [SerializeField]
         private Transform _listAllies;

@@ -14,7 +14,7 @@ namespace solrezo.BaseController
     /// Castle screen: shows the current level's stats, the next upgrade's cost and gains, and the
     /// skill unlocks. It also performs upgrades.
     /// </summary>
-    public class CastleController : MonoBehaviour
+    public class CastleController : SingletonClass<CastleController>
     {
         [SerializeField]
         private Image imgCastle;

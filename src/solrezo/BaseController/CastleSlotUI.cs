@@ -12,7 +12,7 @@ namespace solrezo.BaseController
 	/// Screen for the castle lineup: one main hero slot and four support slots, with a running team
 	/// CP total shown in txtTotalCP.
 	/// </summary>
-	public class CastleSlotUI : MonoBehaviour
+	public class CastleSlotUI : SingletonClass<CastleSlotUI>
 	{
 		[SerializeField] private HeroInCastleUI mainHero;
 		[SerializeField] private HeroInCastleUI leftHero1;

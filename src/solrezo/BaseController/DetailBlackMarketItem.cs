@@ -116,7 +116,7 @@ namespace solrezo.BaseController
                     // Weapons, armor, artifacts and materials all share the item panel. A missing
                     // id would throw on item.gameItemType.
                     ItemModel item = GameDataManager.GetInstance().GetItemWithId(_item.itemID);
-                    GameItemType itemType = item.gameItemType;
+                    GameItemsType itemType = item.gameItemType;
 
                     itemDetailObj.SetActive(true);
                     heroDetailObj.SetActive(false);
@@ -128,7 +128,7 @@ namespace solrezo.BaseController
                     break;
                 case BonusItems.BonusItemType.MainHero:
                     CharacterModel hero = GameDataManager.GetInstance().GetMainHeroWithId(_item.itemID);
-                    GameItemType heroType = hero.gameItemType;
+                    GameItemsType heroType = hero.gameItemType;
 
                     itemDetailObj.SetActive(false);
                     heroDetailObj.SetActive(true);
@@ -140,7 +140,7 @@ namespace solrezo.BaseController
                     break;
                 case BonusItems.BonusItemType.AllyHero:
                     CharacterModel alliesHero = GameDataManager.GetInstance().GetAlliesHeroWithID(_item.itemID);
-                    GameItemType alliesHeroType = alliesHero.gameItemType;
+                    GameItemsType alliesHeroType = alliesHero.gameItemType;
 
                     itemDetailObj.SetActive(false);
                     heroDetailObj.SetActive(false);
@@ -163,7 +163,7 @@ namespace solrezo.BaseController
                     break;
                 case BonusItems.BonusItemType.Recipe:
                     CraftModel _recipe = CraftManager.GetInstance().GetCraftModelByID(_item.itemID);
-                    GameItemType recipeType = _recipe.gameItemType;
+                    GameItemsType recipeType = _recipe.gameItemType;
 
                     itemDetailObj.SetActive(false);
                     heroDetailObj.SetActive(false);

@@ -12,7 +12,7 @@ namespace solrezo.BaseController
     /// Detail panel for one recipe: shows the result item, its materials and the coin price, and
     /// runs the craft.
     /// </summary>
-    public class DetailCraftUI : MonoBehaviour
+    public class DetailCraftUI : SingletonClass<DetailCraftUI>
     {
         [SerializeField] private Image imgItem;
         [SerializeField] private Image imgItemDetailCraft;

@@ -25,7 +25,7 @@ namespace solrezo.BaseController
                 case BonusItems.BonusItemType.ItemArtifact:
                 case BonusItems.BonusItemType.Material:
                     ItemModel item = GameDataManager.GetInstance().GetItemWithId(_item.itemID);
-                    GameItemType itemType = item.gameItemType;
+                    GameItemsType itemType = item.gameItemType;
 
                     itemDetailObj.SetActive(true);
                     heroDetailObj.SetActive(false);
@@ -51,7 +51,7 @@ namespace solrezo.BaseController
                     break;
                 case BonusItems.BonusItemType.MainHero:
                     CharacterModel hero = GameDataManager.GetInstance().GetMainHeroWithId(_item.itemID);
-                    GameItemType heroType = hero.gameItemType;
+                    GameItemsType heroType = hero.gameItemType;
 
                     itemDetailObj.SetActive(false);
                     heroDetailObj.SetActive(true);
@@ -63,7 +63,7 @@ namespace solrezo.BaseController
                     break;
                 case BonusItems.BonusItemType.AllyHero:
                     CharacterModel alliesHero = GameDataManager.GetInstance().GetAlliesHeroWithID(_item.itemID);
-                    GameItemType alliesHeroType = alliesHero.gameItemType;
+                    GameItemsType alliesHeroType = alliesHero.gameItemType;
 
                     itemDetailObj.SetActive(false);
                     heroDetailObj.SetActive(false);
@@ -86,7 +86,7 @@ namespace solrezo.BaseController
                     break;
                 case BonusItems.BonusItemType.Recipe:
                     CraftModel _recipe = CraftManager.GetInstance().GetCraftModelByID(_item.itemID);
-                    GameItemType recipeType = _recipe.gameItemType;
+                    GameItemsType recipeType = _recipe.gameItemType;
 
                     itemDetailObj.SetActive(false);
                     heroDetailObj.SetActive(false);
@@ -107,7 +107,7 @@ namespace solrezo.BaseController
 
         public void ShowItemDetail(ItemModel curItems)
         {
-            GameItemType itemType = curItems.gameItemType;
+            GameItemsType itemType = curItems.gameItemType;
 
             itemDetailObj.SetActive(true);
             heroDetailObj.SetActive(false);
@@ -120,7 +120,7 @@ namespace solrezo.BaseController
 
         public void ShowCraftDetail(CraftModel curRecipe)
         {
-            GameItemType recipeType = curRecipe.gameItemType;
+            GameItemsType recipeType = curRecipe.gameItemType;
 
             itemDetailObj.SetActive(false);
             heroDetailObj.SetActive(false);

@@ -4,7 +4,6 @@ using UnityEngine;
 using solrezo.Items;
 using solrezo.DataManager;
 using Solrezo.DK.UI;
-using Solrezo.DK.Managers;
 
 namespace solrezo.BaseController
 {

@@ -2,8 +2,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using MarchingBytes;
-using Solrezo.DK.UI.Castle;
-using Google.Impl;
 using DG.Tweening;
 using TMPro;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Solrezo.DK.UI;
-using Solrezo.DK.UI.Castle.SkillSupport;
-using Solrezo.DK.UI.Castle;
 using solrezo.DataManager;
 using solrezo.model;
 

@@ -7,14 +7,9 @@ using solrezo.Character;
 using solrezo.DataManager;
 using solrezo.model;
 using solrezo.ui;
-using solrezo.ui.control;
-using solrezo.timelag;
 using Solrezo.UI;
 using solrezo.UI;
 using UnityEngine.EventSystems;
-using solrezo.Util;
-using Solrezo.UI.ItemUpgrade;
-using solrezo.Sounds;
 using System.Linq;
 using Solrezo.DK.UI;
 using UnityEngine.UI;
@@ -274,6 +269,7 @@ namespace solrezo.BaseController
             Input.GetKeyDown(KeyCode.Escape);
         }
         
+        public static HomeController Instance { get { return instance; } }
         public static HomeController GetInstance() {
             return instance;
         }
@@ -322,7 +318,7 @@ namespace solrezo.BaseController
             _canvasBackground.UpdateBackground((GameTabbar.Tabbar)index);
         }
 
-        public void ShowTab(GameTabbar.Tabbar tab, bool updateTabbar) {
+        public void ShowTab(GameTabbar.Tabbar tab, bool updateTabbar = true) {
 
             switch (tab) {
                 case GameTabbar.Tabbar.Shop:

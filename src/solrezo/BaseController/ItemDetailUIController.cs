@@ -94,7 +94,7 @@ namespace solrezo.BaseController
         /// Fills the whole detail panel for one item. _itemCompare is only passed on to
         /// gameItemDetail; the labels here always show curItem at its own level.
         /// </summary>
-        public void SetItemDetail(solrezo.Items.ItemModel _items, solrezo.Items.ItemModel _itemCompare)
+        public void SetItemDetail(solrezo.Items.ItemModel _items, solrezo.Items.ItemModel _itemCompare = null)
         {
             curItem = _items;
             // Everything up to the rarity label runs only when imgItems is assigned, so a prefab

@@ -53,7 +53,7 @@ namespace solrezo.BaseController
             // HomeController exists.
             if (HomeController.Instance != null)
             {
-                if (HomeController.Instance.curHomeTab == HomeTab.Tab_Hero)
+                if (HomeController.Instance.curHomeTab == HomeController.HomeTab.Heroes)
                 {
                     if (ListHeroesController.Instance != null)
                     {

@@ -9,7 +9,7 @@ namespace solrezo.BaseController
 /// <summary>
 /// Builds the list of allied heroes the player owns and keeps one selected in the detail panel.
 /// </summary>
-public class ListAlliesUI : MonoBehaviour
+public class ListAlliesUI : SingletonClass<ListAlliesUI>
 {
     [SerializeField]
     private Transform listAllies;

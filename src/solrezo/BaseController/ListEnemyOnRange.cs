@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using solrezo.enemy;
-using solrezo.interfaces;
 using UnityEngine;
 
 namespace solrezo.BaseController

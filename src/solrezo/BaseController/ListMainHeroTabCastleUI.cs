@@ -11,7 +11,7 @@ namespace solrezo.BaseController
     /// Castle tab that lists main heroes as cells and keeps exactly one cell selected, with its
     /// hero shown in heroUI.
     /// </summary>
-    public class ListMainHeroTabCastleUI : MonoBehaviour
+    public class ListMainHeroTabCastleUI : SingletonClass<ListMainHeroTabCastleUI>
     {
         [SerializeField] private List<GameObject> listMainHeroCell = new List<GameObject>();
         [SerializeField] private Transform listHero;

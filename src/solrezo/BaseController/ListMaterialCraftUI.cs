@@ -13,7 +13,7 @@ namespace solrezo.BaseController
     /// materials, and plays the craft animation. Recipes with more than six materials, or none,
     /// leave all slots unchanged.
     /// </summary>
-    public class ListMaterialCraftUI : MonoBehaviour
+    public class ListMaterialCraftUI : SingletonClass<ListMaterialCraftUI>
     {
         /// <summary>
         /// The pos* objects are layout anchors whose positions are copied onto material slots;

@@ -7,7 +7,7 @@ namespace solrezo.BaseController
     /// <summary>
     /// Currency bar showing money, gems and stamina; each label is optional in the scene.
     /// </summary>
-    public class PlayerController : MonoBehaviour
+    public class PlayerController : SingletonClass<PlayerController>
     {
         [SerializeField]
         private Text lblMoney;

@@ -1,5 +1,4 @@
 using solrezo.Items;
-using solrezo.Utils;
 using UnityEngine;
 namespace solrezo.BaseController
 {
@@ -7,7 +6,7 @@ namespace solrezo.BaseController
 	/// Switches between three item-detail layouts; each show method sets all three panels so no
 	/// stale panel from an earlier layout stays visible.
 	/// </summary>
-	public class PopupItemsController : MonoBehaviour
+	public class PopupItemsController : SingletonClass<PopupItemsController>
 	{
 		[SerializeField]
 		private GameObject itemDetail;

@@ -155,7 +155,7 @@ namespace solrezo.BaseController
 			_lootBoxFree = lootBoxFree;
 			if (lblFreeInfo != null)
 			{
-				if (lootBoxFree.lootBoxType == ButtonManagerType.CoinLootbox)
+				if (lootBoxFree.lootBoxType == LootBoxFreeUI.LootBoxFreeType.Coins)
 				{
 					lblFreeInfo.text = "Have 5 free coins lootbox everyday";
 				}
@@ -400,7 +400,7 @@ namespace solrezo.BaseController
 			{
 				PlayerDataModel playerdata = GameDataManager.GetInstance().playerData._playerdata;
 				GamePopupController.GetInstance().ClosePopup();
-				if (_lootBoxFree.lootBoxType == ButtonManagerType.CoinLootbox)
+				if (_lootBoxFree.lootBoxType == LootBoxFreeUI.LootBoxFreeType.Coins)
 				{
 					playerdata.coinLootBox--;
 					// The open time is stored as a local-time string and later read to decide when

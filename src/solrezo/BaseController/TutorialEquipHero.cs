@@ -2,7 +2,7 @@ using solrezo.Character;
 using solrezo.DataManager;
 using solrezo.model;
 using Solrezo.DK;
-using Solrezo.DK.UI.GameTabbar;
+using static Solrezo.DK.UI.GameTabbar;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using solrezo.DataManager;
 using solrezo.gun;
-using solrezo.Playercontroll;
 using UnityEngine;
 using UnityEngine.UI;
 

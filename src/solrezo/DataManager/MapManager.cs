@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.Extension;
 using FullSerializer;
 using Spine.Unity.Examples;
 using UnityEngine;

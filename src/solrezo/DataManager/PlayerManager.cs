@@ -600,7 +600,7 @@ namespace solrezo.DataManager
 
         public int GetCurrentDevelopmentQuest(DevEvolveQuestTarget target, int rank)
         {
-            if (target == DevEvolveQuestTarget.MainHero)
+            if (target == DevEvolveQuestTarget.Heroes)
             {
                 // This counts heroes at or above the given rank, so a hero at rank 5 counts toward
                 // rank 3.

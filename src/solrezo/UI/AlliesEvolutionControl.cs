@@ -7,9 +7,6 @@ using TMPro;
 using solrezo.BaseController;
 using solrezo.Character;
 using solrezo.DataManager;
-using solrezo.ds;
-using solrezo.game;
-using solrezo.tools;
 using UnityEngine.UI;
  
 

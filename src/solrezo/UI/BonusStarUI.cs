@@ -1,8 +1,6 @@
-using Assets.Scripts.ObjectPool;
 using solrezo.BaseController;
 using solrezo.Character;
 using solrezo.DataManager;
-using solrezo.manager;
 using solrezo.Items;
 using solrezo.model;
 using solrezo.ui;
@@ -11,7 +9,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
-using solrezo.DataManager.Instance;
 using Solrezo.DK.UI;
 
 namespace solrezo.UI
@@ -64,7 +61,7 @@ namespace solrezo.UI
         {
             PlayerDataModel _mPlayerData = GameDataManager.GetInstance().playerData._playerdata;
             // Also hidden until the tutorial step reaches 9.
-            if (_mPlayerData.starBonus >= numbStar.Length || _mPlayerData.Tutorial < 9)
+            if (_mPlayerData.starBonus >= this.numbStar.Length || _mPlayerData.Tutorial < 9)
             {
                 this.gameObject.SetActive(false);
                 return;

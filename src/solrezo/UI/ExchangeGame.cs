@@ -1,5 +1,6 @@
 using solrezo.BaseController;
 using solrezo.DataManager;
+using Solrezo.DK.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

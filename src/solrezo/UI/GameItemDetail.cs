@@ -2,7 +2,6 @@ using solrezo.BaseController;
 using solrezo.Character;
 using solrezo.DataManager;
 using solrezo.Items;
-using solrezo.mGUI;
 using UnityEngine;
 using System.Collections.Generic;
 using System;

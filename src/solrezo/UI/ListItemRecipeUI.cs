@@ -10,7 +10,7 @@ namespace solrezo.UI
 /// Lists craft recipes whose numbCraft is above zero, reusing row objects and cloning the first row
 /// when more are needed.
 /// </summary>
-public class ListItemRecipeUI : MonoBehaviour
+public class ListItemRecipeUI : SingletonClass<ListItemRecipeUI>
 {
     [SerializeField]
     private GameObject listItemUI;

@@ -6,6 +6,7 @@ using PathologicalGames;
 using solrezo.Items;
 using solrezo.model;
 using Solrezo.DK.UI;
+using solrezo.BaseController;
 
 namespace solrezo.UI
 {
@@ -114,7 +115,7 @@ public class SpecialOfferItemUI : MonoBehaviour
                         gameItemType = GameDataManager.GetInstance().GetItemWithId(_bonusItem.itemID).gameItemType;
                         break;
                     case BonusItems.BonusItemType.MainHero:
-                        MainHeroModel mainHeroModel = GameDataManager.GetInstance().GetMainHeroWithId(_bonusItem.itemID);
+                        CharacterModel mainHeroModel = GameDataManager.GetInstance().GetMainHeroWithId(_bonusItem.itemID);
                         gameItemType = mainHeroModel.gameItemType;
                         imgItem.sprite = GamePrefabsManager.GetInstance().GetBonusItemSprite(_item.items);
                         break;

@@ -1,5 +1,4 @@
 using System.Collections;
-using solrezo.SoundController;
 using UnityEngine;
 
 namespace solrezo.bullet

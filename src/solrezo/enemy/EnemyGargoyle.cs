@@ -39,7 +39,7 @@ namespace solrezo.enemy
             int i;
             for (i = 0; i < _listBuff.Count; i++)
             {
-                if (_listBuff[i].Buff == Solrezo.Base.EBuffData.Armor)
+                if (_listBuff[i].Buff == Solrezo.Base.BuffType.Armor)
                     if (_listBuff[i].ValueType == Solrezo.Base.BuffValueType.PlusNumber)
                         armor += _listBuff[i].BuffValue;
                     else if (_listBuff[i].ValueType == Solrezo.Base.BuffValueType.Percent)
@@ -176,7 +176,7 @@ namespace solrezo.enemy
             int i;
             for (i = 0; i < _listBuff.Count; i++)
             {
-                if (_listBuff[i].Buff == Solrezo.Base.EBuffData.Armor)
+                if (_listBuff[i].Buff == Solrezo.Base.BuffType.Armor)
                     if (_listBuff[i].ValueType == Solrezo.Base.BuffValueType.PlusNumber)
                         armor += _listBuff[i].BuffValue;
                     else if (_listBuff[i].ValueType == Solrezo.Base.BuffValueType.Percent)

@@ -3,7 +3,7 @@ using PathologicalGames;
 using UnityEngine.U2D;
 using Solrezo.Character;
 using Random = UnityEngine.Random;
-using solrezo.util;
+using solrezo.Character;
 
 namespace solrezo.enemy
 {

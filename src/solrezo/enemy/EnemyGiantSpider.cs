@@ -1,10 +1,7 @@
 using UnityEngine;
 using Solrezo.Character;
-using solrezo.util;
 using DG.Tweening;
-using solrezo.effect;
 using solrezo.bullet;
-using solrezo.Effect;
 using PathologicalGames;
 using Solrezo.Base;
 using System;

@@ -4,11 +4,8 @@ using Solrezo.Base;
 using Spine.Unity;
 using solrezo.bullet;
 using Solrezo.Character;
-using solrezo.effect;
 using PathologicalGames;
-using solrezo.util;
 using solrezo.model;
-using solrezo.backgrounds;
 
 namespace solrezo.enemy
 {

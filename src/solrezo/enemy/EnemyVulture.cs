@@ -3,7 +3,6 @@ using PathologicalGames;
 using UnityEngine.U2D;
 using Solrezo.Character;
 using Random = UnityEngine.Random;
-using solrezo.util;
 
 namespace solrezo.enemy
 {

@@ -4,8 +4,6 @@ using solrezo.Character;
 using solrezo.BaseController;
 using PathologicalGames;
 using Solrezo.Character;
-using Solrezo.DK.Toolbox;
-using Solrezo.DK.AbilitySystem.Logic;
 namespace solrezo.hero
 {
 public class MainHeroArcher : MainHeroIngameController

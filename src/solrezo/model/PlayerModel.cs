@@ -5,7 +5,6 @@ using solrezo.Character;
 using solrezo.Items;
 using solrezo.DataManager;
 using System.Linq;
-using Solrezo.DialogService;
 
 namespace solrezo.model
 {

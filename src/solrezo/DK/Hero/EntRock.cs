@@ -1,7 +1,6 @@
 using solrezo;
 using solrezo.Character;
 using solrezo.enemy;
-using solrezo.EnemyFSM;
 using solrezo.DataManager;
 using PathologicalGames;
 using DG.Tweening;

@@ -3,7 +3,6 @@ using solrezo;
 using solrezo.bullet;
 using solrezo.enemy;
 using solrezo.Character;
-using solrezo.EnemyFSM;
 using solrezo.DataManager;
 using PathologicalGames;
 

@@ -2,7 +2,6 @@ using Solrezo.Base;
 using Solrezo.Character;
 
 using solrezo;
-using solrezo.EnemyFSM;
 using solrezo.enemy;
 using solrezo.DataManager;
 

@@ -178,7 +178,7 @@ namespace Solrezo.DK.Hero
             if (newAttachment == null)
             {
                 // Logs every name used in the lookup, to trace which template gave no clone.
-                Debug.LogFormat(gameObject, "gameobject: {0}, asset: {1}, slot: {2}, attachment: {3}", gameObject.name, _skeletonDataAsset.name, slotIndex, templateAttachmentName);
+                UnityEngine.Debug.LogFormat(gameObject, "gameobject: {0}, asset: {1}, slot: {2}, attachment: {3}", gameObject.name, _skeletonDataAsset.name, slotIndex, templateAttachmentName);
             }
 
             CachedAttachments.Add(asset, newAttachment);

@@ -342,7 +342,7 @@ namespace Solrezo.DK.UI
                     current = PlayerManager.GetInstance()
                         .GetCurrentShopQuest(_quest.SequenceType, target6, target7);
                     var action = target7 == QuestModel.ShopQuestAction.Buy ? "Buy" : "Sell";
-                    if (target6 == QuestModel.ShopQuestTarget.AnyThing)
+                    if (target6 == QuestModel.ShopQuestTarget.Something)
                     {
                         _canClaim = current >= quest.RequestValue1;
                         progression =

@@ -40,7 +40,7 @@ namespace Solrezo.DK.UI.BuffDebuff
 
             // Add throws if the same skill is added again while its icon is still listed.
             _dicBuffDebuff.Add(skill, buff);
-            if(skill.Kind == solrezo.Character.SkillType.SELF_BUFF)
+            if(skill.skillTypes == solrezo.Character.SkillType.SELF_BUFF)
             {
                 // Only self buffs expire on their own here; other icons stay spawned.
                 StartCoroutine(RemoveBulfActive(skill, go));

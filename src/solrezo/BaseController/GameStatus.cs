@@ -1,0 +1,17 @@
+namespace solrezo.BaseController
+{
+    public enum GameStatus
+    {
+        Idle,
+        Play,
+        Pause,
+        GameOver,
+        Win
+    }
+
+    public enum MainHeroStatus
+    {
+        Normal,
+        TiedUp
+    }
+}

@@ -1,0 +1,8 @@
+namespace Solrezo.DK.Hero
+{
+    public enum EquipType
+    {
+        Bow,
+        Sword
+    }
+}

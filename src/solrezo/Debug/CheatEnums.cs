@@ -1,0 +1,13 @@
+namespace Solrezo.Debug
+{
+    public enum ButtonAction
+    {
+        Click
+    }
+
+    public enum CheatPanelType
+    {
+        Ingame,
+        UI
+    }
+}

@@ -1,0 +1,7 @@
+namespace solrezo.bullet
+{
+    public enum HeroDamageType
+    {
+        Normal
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): initialisation only, nothing is sent.
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+    public delegate void HideUnityDelegate(bool isUnityShown);
+
+    public sealed class FB
+    {
+        public static bool IsInitialized { get; private set; }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        {
+            IsInitialized = true;
+            if (onInitComplete != null)
+            {
+                onInitComplete();
+            }
+        }
+
+        public static void ActivateApp() { }
+    }
+}

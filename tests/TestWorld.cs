@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityStandIn;
+
+// The engine stand-in and the game's singletons are static: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Starts a test on a clean engine, a fresh save folder and no live game singletons.
+    /// </summary>
+    public static class TestWorld
+    {
+        public static string SaveDir { get; private set; }
+
+        public static void Start()
+        {
+            Engine.Reset();
+            ResetSingletons();
+            SaveDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Engine.SetPaths(Path.Combine(AppContext.BaseDirectory, "data"), SaveDir);
+        }
+
+        /// <summary>Drops the cached instances (a static field of the class's own type, and SingletonClass).</summary>
+        public static void ResetSingletons()
+        {
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var type in typeof(solrezo.MPHelper).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters)
+                    continue;
+                foreach (var field in type.GetFields(statics | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly && field.FieldType == type)
+                        field.SetValue(null, null);
+                }
+                var baseType = type.BaseType;
+                if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(SingletonClass<>))
+                {
+                    foreach (var field in baseType.GetFields(statics))
+                        field.SetValue(null, null);
+                }
+            }
+        }
+    }
+}
