@@ -50,5 +50,6 @@ INSERT INTO "GameStageDBModel" VALUES (4, 1, 2, 0, 0, 0, 0, 0);
 INSERT INTO "LootBoxDBModel" VALUES (1, 0, 0, 0, 0);
 INSERT INTO "LootBoxDBModel" VALUES (2, 0, 0, 0, 0);
 INSERT INTO "LootBoxDBModel" VALUES (3, 0, 0, 0, 0);
+INSERT INTO "LootBoxDBModel" VALUES (4, 0, 0, 0, 0);
 -- The special offer row; an empty timeCreate makes SpecialOfferController draw a first set.
 INSERT INTO "SpecialOfferDBModel" VALUES (1, '', '');
