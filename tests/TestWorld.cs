@@ -18,12 +18,14 @@ namespace Game.Tests
         public static void Start()
         {
             Engine.Reset();
+            AdsStandIn.TestAds.Reset();
+            StoreStandIn.TestStore.Reset();
             ResetSingletons();
             SaveDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Engine.SetPaths(Path.Combine(AppContext.BaseDirectory, "data"), SaveDir);
         }
 
-        /// <summary>Drops the cached instances (a static field of the class's own type, and SingletonClass).</summary>
+        /// <summary>Drops the cached instances (a static field of the class's own type, SingletonClass, the store).</summary>
         public static void ResetSingletons()
         {
             const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -43,6 +45,7 @@ namespace Game.Tests
                         field.SetValue(null, null);
                 }
             }
+            solrezo.BaseController.IAPMoneyController.m_StoreController = null;
         }
     }
 }

@@ -223,10 +223,34 @@ namespace UnityStandIn
                 if (go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0, messages);
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            if (!Cloner.IsEngine(type)) InitSerialized(c, 0);
             c.__go = go;
             go.__components.Add(c);
             if (messages && go.__live) Activate(c);
             return c;
+        }
+
+        // Unity's serializer never leaves a serialized string, array, List<T> or [Serializable] class field null.
+        private static void InitSerialized(object o, int depth)
+        {
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && !typeof(System.Collections.IDictionary).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        object v = Activator.CreateInstance(ft, true);
+                        InitSerialized(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                }
+            }
         }
 
         private static Transform ReplaceTransform(GameObject go, Type type)
@@ -695,7 +719,7 @@ namespace UnityStandIn
             return go;
         }
 
-        private static bool IsEngine(Type t) { return t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace == "TMPro"); }
+        internal static bool IsEngine(Type t) { return t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace == "TMPro"); }
 
         private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
