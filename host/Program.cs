@@ -83,8 +83,7 @@ namespace Host
             cover.AddComponent<CoverSceneController>();
             GameObject main = Engine.NewPrefab("MainController");
             main.AddComponent<Canvas>();
-            // Unity leaves no serialized array null: the shop's slots are an empty list here.
-            main.AddComponent<IAPMoneyController>().listITemIap = new ItemIAPController[0];
+            main.AddComponent<IAPMoneyController>();
             main.AddComponent<MainController>().coverScenePopupPRefabs = cover;
             GameObject prefabs = Engine.NewPrefab("PrefabsInGame");
             prefabs.AddComponent<GamePrefabsManager>();

@@ -32,7 +32,7 @@ namespace Game.Tests
             cover.AddComponent<CoverSceneController>();
             GameObject main = Engine.NewPrefab("MainController");
             main.AddComponent<Canvas>();
-            main.AddComponent<IAPMoneyController>().listITemIap = new ItemIAPController[0];
+            main.AddComponent<IAPMoneyController>();
             main.AddComponent<MainController>().coverScenePopupPRefabs = cover;
             GameObject prefabs = Engine.NewPrefab("PrefabsInGame");
             prefabs.AddComponent<GamePrefabsManager>();

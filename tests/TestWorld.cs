@@ -46,6 +46,8 @@ namespace Game.Tests
                 }
             }
             solrezo.BaseController.IAPMoneyController.m_StoreController = null;
+            // PackBonusManager makes its instance in its static initializer, not on first use.
+            typeof(solrezo.PackBonusManager).GetField("_instance", statics).SetValue(null, Activator.CreateInstance(typeof(solrezo.PackBonusManager), true));
         }
     }
 }

@@ -107,6 +107,7 @@ namespace solrezo.ui
             this.checkBoxClaim.SetActive(true);
             this.btnClaim.interactable = false;
             playerData.IncreaseDiamond(100, Solrezo.DK.UI.CurrencyDestination.Others);
+            PlayerManager.GetInstance().SavePlayerData();
             MainController.GetInstance().ShowPopupAddMoney(0, 100, 0, 0);
             HomeController.GetInstance().ShowNotifiVipUser(false);
             this.gameObject.GetComponent<PopupController>().ClosePopup();
