@@ -307,10 +307,13 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        private readonly string __className;
+        public AndroidJavaObject(string className, params object[] args) { __className = className; }
         public T Call<T>(string methodName, params object[] args) { return default(T); }
-        public void Call(string methodName, params object[] args) { }
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        /// <summary>Finishing the player's activity ends the app; other Java calls do nothing here.</summary>
+        public void Call(string methodName, params object[] args) { if (__className == "currentActivity" && methodName == "finish") Application.Quit(); }
+        /// <summary>UnityPlayer.currentActivity is the player's activity; other static fields are null.</summary>
+        public T GetStatic<T>(string fieldName) { return fieldName == "currentActivity" && typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T); }
         public void Dispose() { }
     }
 

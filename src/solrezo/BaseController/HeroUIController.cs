@@ -165,6 +165,7 @@ namespace solrezo.BaseController
             _itemEquipArmor.EquipItem2(null);
             _itemEquipArtifact.EquipItem2(null);
             curHero = _hero;
+            UpdateButtonUseState();
  
             if (btnEquip != null)
             {

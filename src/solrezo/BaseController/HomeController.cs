@@ -520,6 +520,10 @@ namespace solrezo.BaseController
             player.gift7day = 0;
             player.removeAds = 0;
             PlayerManager.GetInstance().SavePlayerData();
+            // The cached game data is dropped too (loot boxes and black market reset with it), so the
+            // Splash loads a new player; it comes before the player tables are cleared, which also
+            // removes the starting hero it queues.
+            GameDataManager.GetInstance().ResetData();
             PlayerManager.GetInstance().ResetData();
             GameStageManager.GetInstance().ResetData();
 

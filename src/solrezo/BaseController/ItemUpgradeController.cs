@@ -28,9 +28,9 @@ namespace solrezo.BaseController
             // Each price is the per-level rate times the current level, so lvUpGold 100 at level 3
             // costs 300 coins. A currency with a zero rate is hidden.
             goldUpgrade.SetActive(curItem.lvUpGold > 0);
-            goldUpgrade.GetComponentInChildren<Text>().text = MPHelper.FormatGameMoney(curItem.lvUpGold * curItem.level);
+            goldUpgrade.GetComponentInChildren<Text>(true).text = MPHelper.FormatGameMoney(curItem.lvUpGold * curItem.level);
             gemUpgrade.SetActive(curItem.lvUpGem > 0);
-            gemUpgrade.GetComponentInChildren<Text>().text = MPHelper.FormatGameMoney(curItem.lvUpGem * curItem.level);
+            gemUpgrade.GetComponentInChildren<Text>(true).text = MPHelper.FormatGameMoney(curItem.lvUpGem * curItem.level);
             if (btnUpgrade != null)
             {
                 if (curItem.level >= curItem.maxLevelUpgrade)

@@ -49,8 +49,7 @@ namespace solrezo.BaseController
             base.Start();
             CharacterModel mainhero = GameDataManager.GetInstance().GetMainHero();
             GameDataManager.GetInstance().playerData._mainHeroData.SetHeroModel(mainhero);
-            // curZoneDBModel is read only here, so after SetZoneID switches zones the treasure
-            // state still comes from the starting zone.
+            // The shown zone's chest record; SetZoneID switches it with the zone.
             curZoneDBModel = GameStageManager.GetInstance().listZoneID[stageID];
             _listLevelSave = GameDataManager.GetInstance()._listLevelSave;
             LoadListLevel();
@@ -61,6 +60,7 @@ namespace solrezo.BaseController
             // Choosing the zone already shown does nothing, which avoids rebuilding the list.
             if (stageID == zoneid) return;
             stageID = zoneid;
+            curZoneDBModel = GameStageManager.GetInstance().listZoneID[stageID];
             LoadListLevel();
         }
         /// <summary>

@@ -73,9 +73,9 @@ namespace solrezo.BaseController
 			// Prices grow linearly with the current level: goldUpgrade 100 at level 3 costs 300. A
 			// currency with a base price of 0 stays hidden.
 			goldUpgrade.SetActive(curSkill.goldUpgrade > 0);
-			goldUpgrade.GetComponentInChildren<Text>().text = MPHelper.FormatGameMoney(curSkill.goldUpgrade * curSkill.level);
+			goldUpgrade.GetComponentInChildren<Text>(true).text = MPHelper.FormatGameMoney(curSkill.goldUpgrade * curSkill.level);
 			gemUpgrade.SetActive(curSkill.gemUpgrade > 0);
-			gemUpgrade.GetComponentInChildren<Text>().text = MPHelper.FormatGameMoney(curSkill.gemUpgrade * curSkill.level);
+			gemUpgrade.GetComponentInChildren<Text>(true).text = MPHelper.FormatGameMoney(curSkill.gemUpgrade * curSkill.level);
 		}
 
 		public void UpgradeSkill()
@@ -104,12 +104,12 @@ namespace solrezo.BaseController
 			curSkill.level++;
 			PlayerManager.GetInstance().SavePlayerData();
 			SetSkillDetail(curHero);
-			Dictionary<int, AllyHeroesDBModel> listAlliesHeroes = PlayerManager.GetInstance().listAlliesHeroes;
+			Dictionary<int, AllyHeroesDBModel> listAlliesHeroes = GameDataManager.GetInstance().playerData.listAllyHeroesDB;
 			// The ally record stores the skill level as a string and is updated only when this
 			// hero already has an entry.
-			if (listAlliesHeroes.ContainsKey(curHero.charID))
+			if (listAlliesHeroes.ContainsKey(curHero.index))
 			{
-				AllyHeroesDBModel allyHeroesDBModel = listAlliesHeroes[curHero.charID];
+				AllyHeroesDBModel allyHeroesDBModel = listAlliesHeroes[curHero.index];
 				allyHeroesDBModel.skillLevel = curSkill.level.ToString();
 				PlayerManager.GetInstance().SaveAllyHeroes(allyHeroesDBModel);
 			}

@@ -241,9 +241,9 @@ namespace solrezo.BaseController
                 // Cost grows linearly with the current level: with goldUpgrade 100 at level 3 the
                 // next upgrade shows and charges 300 coins.
                 goldUpgrade.SetActive(curSkill.goldUpgrade > 0);
-                goldUpgrade.GetComponentInChildren<Text>().text = MPHelper.FormatGameMoney(curSkill.goldUpgrade* curSkill.level);
+                goldUpgrade.GetComponentInChildren<Text>(true).text = MPHelper.FormatGameMoney(curSkill.goldUpgrade* curSkill.level);
                 gemUpgrade.SetActive(curSkill.gemUpgrade > 0);
-                gemUpgrade.GetComponentInChildren<Text>().text = MPHelper.FormatGameMoney(curSkill.gemUpgrade* curSkill.level);
+                gemUpgrade.GetComponentInChildren<Text>(true).text = MPHelper.FormatGameMoney(curSkill.gemUpgrade* curSkill.level);
             }
         }
         /// <summary>

@@ -719,6 +719,8 @@ GameDataManager.GetInstance().playerData.listSupportCharacter;
         }
         void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
         {
+            if (!gameObject.activeInHierarchy)
+                return;
              
 			// The bonus is applied after a short delay rather than directly inside the ad
 			// callback.

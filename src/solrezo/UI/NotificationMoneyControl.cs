@@ -28,9 +28,11 @@ namespace solrezo.ui
         [SerializeField] private Button btnX2;
         private GoogleMobileAds.Api.RewardBasedVideoAd rewardBasedVideo;
         private bool isClaim;
-        // Use this for initialization
-        void Start()
+        // The popup is kept under MainController and reopened for later pushes, so each opening
+        // reads the amounts stored now and can be claimed once.
+        void OnEnable()
         {
+            isClaim = false;
             // Amounts come from PlayerPrefs; a zero amount hides its row.
             curGemsBonus = PlayerPrefs.GetInt("GemsBonusFromPushMsg",0);
             curCoinsBonus = PlayerPrefs.GetInt("CoinBonusFromPushMsg",0);
@@ -48,6 +50,10 @@ namespace solrezo.ui
             }else{
                 btnX2.interactable = false;
             }
+        }
+
+        void Start()
+        {
             IronSourceEvents.onRewardedVideoAdOpenedEvent += RewardedVideoAdOpenedEvent;
             IronSourceEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
             IronSourceEvents.onRewardedVideoAvailabilityChangedEvent += RewardedVideoAvailabilityChangedEvent;

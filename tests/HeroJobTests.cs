@@ -1,0 +1,668 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using solrezo;
+using solrezo.BaseController;
+using solrezo.Character;
+using solrezo.DataManager;
+using solrezo.Items;
+using solrezo.model;
+using solrezo.ui;
+using SQLite4Unity3d;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The hero, ally and item jobs (J11, J12, J14, J15, J17, J20, J21), each through the handler a
+    /// button calls, on the screen objects a scene would hand the controllers.
+    /// </summary>
+    public class HeroJobTests
+    {
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        // ---- the home scene ----
+
+        /// <summary>The data loaded as the splash leaves it, main hero 1 owned, MainController with its alerts.</summary>
+        private static GameObject StartHome()
+        {
+            TestWorld.Start();
+            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
+            new GameObject("GamePrefabs").AddComponent<GamePrefabsManager>().leveUpPrefab = Engine.NewPrefab("LevelUpFx");
+            var main = new GameObject("MainController");
+            main.SetActive(false);
+            main.AddComponent<Canvas>();
+            var controller = main.AddComponent<MainController>();
+            foreach (string popup in new[] { "popupAlert", "popupNoMoney", "popupNoGem" })
+            {
+                var go = Child(popup, main);
+                go.SetActive(false);
+                go.AddComponent<PopupController>();
+                Fill(go.AddComponent<AlertController>());
+                typeof(MainController).GetField(popup).SetValue(controller, go);
+            }
+            main.SetActive(true);
+            GameDataManager.GetInstance();
+            PlayerManager.GetInstance().GetPlayerData();
+            CastleManager.GetInstance().GetCastleData();
+            GameItemManager.GetInstance().UnlockMainHero(1);
+            Engine.Frame();
+            // The screens are built under an inactive root and shown at once, as a scene loads.
+            var root = new GameObject("SceneObj");
+            root.SetActive(false);
+            return root;
+        }
+
+        private static void Show(GameObject root)
+        {
+            root.SetActive(true);
+            Engine.Frame();
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        private static PlayerDataModel Player
+        {
+            get { return GameDataManager.GetInstance().playerData._playerdata; }
+        }
+
+        /// <summary>The saved database, read afresh after the queued writes have run.</summary>
+        private static SQLiteConnection SavedDb()
+        {
+            Engine.Frames(2);
+            return new DataService("gamedata2.sqlite")._connection;
+        }
+
+        /// <summary>The text MainController shows in the named alert, or null while it is closed.</summary>
+        private static string Alert(string popup)
+        {
+            var go = (GameObject)typeof(MainController).GetField(popup).GetValue(MainController.GetInstance());
+            return go.activeSelf ? go.transform.Find("lblContent").GetComponent<TextMeshProUGUI>().text : null;
+        }
+
+        private static GameObject Child(string name, GameObject parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform);
+            return go;
+        }
+
+        /// <summary>A game component on a new child, its plain UI fields filled (see Fill).</summary>
+        private static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            var go = Child(name, parent);
+            go.AddComponent<Button>();
+            return Fill(go.AddComponent<T>());
+        }
+
+        private static void Set(object owner, string field, object value)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(owner, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(owner.GetType().Name, field);
+        }
+
+        private static T Get<T>(object owner, string field)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                if (f != null)
+                    return (T)f.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, field);
+        }
+
+        /// <summary>
+        /// Gives a screen's empty Inspector fields of plain UI kinds what the scene gives them: labels,
+        /// images, buttons and panels (a panel or button carries an image, a button and both kinds of
+        /// label). Links to the game's own components are left to the test.
+        /// </summary>
+        private static T Fill<T>(T owner) where T : Component
+        {
+            for (Type t = owner.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+                {
+                    object value = f.GetValue(owner);
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        continue;
+                    if (value is Sprite[] icons && icons.Length == 0)
+                    {
+                        // Icon sets (coin / gem, rarity frames) as blank art.
+                        f.SetValue(owner, Enumerable.Range(0, 4).Select(i => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+                        continue;
+                    }
+                    if (value is UnityEngine.Object o ? o != null : value != null)
+                        continue;
+                    Type type = f.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : f.FieldType;
+                    if (type == typeof(GameObject) || typeof(Graphic).IsAssignableFrom(type) || typeof(Selectable).IsAssignableFrom(type) || type == typeof(Transform))
+                    {
+                        var go = Child(f.Name, owner.gameObject);
+                        go.AddComponent<Image>();
+                        go.AddComponent<Button>();
+                        Child("Label", go).AddComponent<TextMeshProUGUI>();
+                        Child("Text", go).AddComponent<Text>();
+                        f.SetValue(owner, type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)(go.GetComponent(type) ?? go.AddComponent(type)));
+                    }
+                    else if (type == typeof(Solrezo.DK.Setting.SpriteDataByString))
+                    {
+                        // Class badges by hero class.
+                        var sprites = (Solrezo.DK.Setting.SpriteDataByString)Activator.CreateInstance(type, true);
+                        foreach (string key in Enum.GetNames(typeof(CharacterType)))
+                            sprites.Sprites.Add(new Solrezo.DK.Setting.SpriteSettingByString { Key = key, Image = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero) });
+                        f.SetValue(owner, sprites);
+                    }
+                }
+            }
+            return owner;
+        }
+
+        /// <summary>The Heroes tab's hero view: its three item slots and the "Use" button label.</summary>
+        private static HeroUIController HeroView(GameObject parent, string name)
+        {
+            var view = Add<HeroUIController>(parent, name);
+            foreach (string slot in new[] { "_itemEquipWeapon", "_itemEquipArmor", "_itemEquipArtifact" })
+                Set(view, slot, Add<ItemEquipController>(view.gameObject, slot));
+            var use = Child("BtnUse", view.gameObject);
+            use.AddComponent<Button>();
+            Set(view, "btnUsed", Child("Label", use).AddComponent<Text>());
+            return view;
+        }
+
+        private static BonusItems Bonus(BonusItems.BonusItemType type, int id)
+        {
+            return new BonusItems { bonusItemTypes = type, itemID = id, numbItems = 1 };
+        }
+
+        /// <summary>Gives the player a new ally of the given character and returns it.</summary>
+        private static CharacterModel NewAlly(int charID)
+        {
+            GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.AllyHero, charID), false);
+            return GameDataManager.GetInstance().playerData.listSupportCharacter.listCharacters.Last();
+        }
+
+        // ---- J11: the castle lineup ----
+
+        [Fact]
+        public void Lineup_PlacesAndTakesOffAnAlly_AndSetsTheMainHero()
+        {
+            var root = StartHome();
+            GameItemManager.GetInstance().UnlockMainHero(2);
+            var ally = NewAlly(5);
+            var slots = Add<CastleSlotUI>(root, "CastleSlotUI");
+            string[] names = { "mainHero", "leftHero1", "rightHero1", "leftHero2", "rightHero2" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                var slot = Add<HeroInCastleUI>(slots.gameObject, names[i]);
+                Set(slot, "slotID", i);
+                Set(slots, names[i], slot);
+            }
+            Set(slots, "heroSelectObjs", names.Select(n => Child("Tab" + n, slots.gameObject)).ToArray());
+            var heroList = Add<ListMainHeroTabCastleUI>(slots.gameObject, "lisHeroUI");
+            var cell = Engine.NewPrefab("MainHeroCell");
+            cell.AddComponent<Button>();
+            Fill(cell.AddComponent<HeroCellTabCastleUI>());
+            Set(heroList, "mainHeroCellPrefabs", cell);
+            Set(heroList, "heroUI", HeroView(heroList.gameObject, "HeroView"));
+            Set(slots, "lisHeroUI", heroList);
+            var allyView = Add<HeroSupportDetailUI>(root, "AllyDetail");
+            Show(root);
+            // What the castle screen's Start does.
+            slots.LoadHeroSlotOnCastle();
+            Assert.Empty(Engine.Exceptions);
+
+            // Tab 1 (left slot 1), the ally picked in the list, then its Equip button.
+            slots.SelectHeroInLineUp(1);
+            allyView.SetHeroData(ally);
+            slots.EquipAlliesHero(allyView);
+
+            Assert.True(ally.equip);
+            Assert.Same(ally, CastleManager.GetInstance().GetListSupportHero()[1]);
+            Assert.Equal(ally.index, SavedDb().Table<CastleDBModel>().First().leftHero1);
+
+            // The same button on an ally already placed takes it off.
+            slots.EquipAlliesHero(allyView);
+            Assert.False(ally.equip);
+            Assert.False(CastleManager.GetInstance().GetListSupportHero().ContainsKey(1));
+            Assert.Equal(0, SavedDb().Table<CastleDBModel>().First().leftHero1);
+
+            // Tab 0: the main hero shown in the hero view goes into the main slot.
+            slots.SelectHeroInLineUp(0);
+            var heroView = Get<HeroUIController>(heroList, "heroUI");
+            heroView.SetHeroData(GameDataManager.GetInstance().GetMainHeroWithId(2));
+            slots.EquipMainHero(heroView);
+            Assert.Equal(2, Player.mainHero);
+            Assert.Equal(2, SavedDb().Table<PlayerDataModel>().First().mainHero);
+            Assert.Equal(2, GameDataManager.GetInstance().GetMainHero().charID);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- J12: choose the main hero ----
+
+        [Fact]
+        public void UseHero_MakesTheShownHeroTheMainHeroAndSavesIt()
+        {
+            var root = StartHome();
+            GameItemManager.GetInstance().UnlockMainHero(2);
+            var tab = Add<ListHeroesController>(root, "ListHeroes");
+            var view = HeroView(tab.gameObject, "HeroView");
+            tab._heroUISelect = view;
+            tab.listHero.Add(view);
+            tab.heroSmallIcons = Enumerable.Range(0, 3).Select(i =>
+            {
+                var icon = Child("Icon" + i, tab.gameObject);
+                icon.AddComponent<Toggle>();
+                Fill(icon.AddComponent<SmallHeroUI>());
+                return icon;
+            }).ToArray();
+            Show(root);
+            var useButton = Get<Text>(view, "btnUsed");
+
+            // The tab opens on the main hero: its button reads "Using" and is off.
+            Assert.Equal(1, view.GetCurentHero().charID);
+            Assert.Equal("Using", useButton.text);
+            Assert.False(useButton.transform.parent.GetComponent<Button>().interactable);
+
+            tab.OnSelectHero(2);
+            Assert.Equal("Use", useButton.text);
+            view.UsedHeroAction();
+
+            Assert.Equal(2, Player.mainHero);
+            Assert.Equal("Using", useButton.text);
+            Assert.Equal(2, SavedDb().Table<PlayerDataModel>().First().mainHero);
+            Assert.Equal(2, GameDataManager.GetInstance().GetMainHero().charID);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- J14: evolve a main hero ----
+
+        /// <summary>The hero view on the main hero at its evolution's top level, and the popup controller.</summary>
+        private static HeroUIController EvolutionScreen(GameObject root, out CharacterModel hero)
+        {
+            var popups = Add<GamePopupController>(root, "GamePopupController");
+            var prefab = Engine.NewPrefab("PopupEvolutionHero");
+            prefab.AddComponent<PopupController>();
+            var evolution = Fill(prefab.AddComponent<EvolutionHeroUI>());
+            Set(evolution, "curEvolutionHero", HeroView(prefab, "Cur"));
+            Set(evolution, "nextEvolutionHero", HeroView(prefab, "Next"));
+            Set(popups, "popupEvolutionHeroPrefabs", prefab);
+            var view = HeroView(root, "HeroView");
+            Show(root);
+            hero = GameDataManager.GetInstance().GetMainHero();
+            hero.level = hero.evolutionList[0].maxLevel;
+            view.SetHeroData(hero);
+            Assert.True(Get<GameObject>(view, "btnEvolution").activeSelf);
+            return view;
+        }
+
+        [Fact]
+        public void EvolveHero_TakesPriceRaisesEvolutionAndResetsLevel()
+        {
+            var root = StartHome();
+            var view = EvolutionScreen(root, out CharacterModel hero);
+            Player.money = 5000;
+            Player.diamond = 100;
+            var price = hero.evolutionList[1];
+
+            view.EvolutionHero();
+            var popup = root.GetComponentInChildren<EvolutionHeroUI>();
+            popup.EvolutionHero();
+
+            Assert.Equal((2, 1), (hero.evolutionLevel, hero.level));
+            Assert.Equal(5000 - price.goldEvolution, Player.money);
+            Assert.Equal(100 - price.gemEvolution, Player.diamond);
+            Assert.False(popup.gameObject.activeSelf);
+            var db = SavedDb();
+            var row = db.Table<MainHeroesDBModel>().First(h => h.charID == hero.charID);
+            Assert.Equal((2, 1), (row.evolutionLevel, row.level));
+            Assert.Equal(100 - price.gemEvolution, db.Table<PlayerDataModel>().First().diamond);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void EvolveHero_RefusesWithoutGems()
+        {
+            var root = StartHome();
+            var view = EvolutionScreen(root, out CharacterModel hero);
+            Player.money = 5000;
+            Player.diamond = hero.evolutionList[1].gemEvolution - 1;
+
+            view.EvolutionHero();
+            root.GetComponentInChildren<EvolutionHeroUI>().EvolutionHero();
+
+            Assert.Equal("Not enough gem to upgrade", Alert("popupNoGem"));
+            Assert.Equal((1, 5000), (hero.evolutionLevel, Player.money));
+            Assert.Equal(1, SavedDb().Table<MainHeroesDBModel>().First(h => h.charID == hero.charID).evolutionLevel);
+        }
+
+        // ---- J15: upgrade a hero skill ----
+
+        /// <summary>The hero view with its three skill buttons and the skill detail popup they open.</summary>
+        private static List<SkillUIController> SkillScreen(GameObject root, out SkillDetailUI detail)
+        {
+            Add<GamePopupController>(root, "GamePopupController");
+            var popup = Child("PopupSkillDetail", root);
+            popup.SetActive(false);
+            popup.AddComponent<PopupController>();
+            detail = Fill(popup.AddComponent<SkillDetailUI>());
+            Set(detail, "arroPos", Enumerable.Range(1, 3).Select(i => Child("ArrowPos" + i, popup).transform).ToArray());
+            var view = HeroView(root, "HeroView");
+            var list = Add<ListSkillUIController>(view.gameObject, "listSkillUI");
+            var skills = new List<SkillUIController>();
+            for (int i = 1; i <= 3; i++)
+            {
+                var skill = Add<SkillUIController>(list.gameObject, "Skill" + i);
+                Set(skill, "popupSkillDetail", popup);
+                Set(skill, "skillID", i);
+                skills.Add(skill);
+            }
+            Set(list, "listSkill", skills);
+            Set(view, "listSkillUI", list);
+            Show(root);
+            view.SetHeroData(GameDataManager.GetInstance().GetMainHero());
+            return skills;
+        }
+
+        [Fact]
+        public void UpgradeSkill_TakesPriceAndRaisesTheSkillInDatabase()
+        {
+            var root = StartHome();
+            var skills = SkillScreen(root, out SkillDetailUI detail);
+            var skill = GameDataManager.GetInstance().GetMainHero().skillList[0];
+            Player.money = 1000;
+
+            skills[0].SelectSkill();
+            detail.UpgradeSkill();
+
+            Assert.Equal(2, skill.level);
+            Assert.Equal(1000 - skill.goldUpgrade, Player.money);
+            Assert.Equal("lv 2", Get<Text>(skills[0], "lblLevel").text);
+            var db = SavedDb();
+            Assert.Equal(2, db.Table<MainHeroesDBModel>().First(h => h.charID == 1).skill1Level);
+            Assert.Equal(1000 - skill.goldUpgrade, db.Table<PlayerDataModel>().First().money);
+
+            // The level comes back on the next start.
+            DataTests.ReloadGame();
+            Assert.Equal(2, GameDataManager.GetInstance().GetMainHero().skillList[0].level);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void UpgradeSkill_RefusesWithoutCoins()
+        {
+            var root = StartHome();
+            var skills = SkillScreen(root, out SkillDetailUI detail);
+            Player.money = 100;
+
+            skills[0].SelectSkill();
+            detail.UpgradeSkill();
+
+            Assert.Equal("Not enough coin to upgrade", Alert("popupNoMoney"));
+            Assert.Equal(1, GameDataManager.GetInstance().GetMainHero().skillList[0].level);
+            Assert.Equal(100, Player.money);
+            Assert.Equal(1, SavedDb().Table<MainHeroesDBModel>().First(h => h.charID == 1).skill1Level);
+        }
+
+        // ---- J17: upgrade an item ----
+
+        /// <summary>The item popup (PopupItemsController) with its detail panel and upgrade panel, showing the item.</summary>
+        private static ItemDetailUIController ItemScreen(GameObject root, ItemModel item)
+        {
+            var popup = Add<PopupItemsController>(root, "PopupItems");
+            var detail = Add<ItemDetailUIController>(popup.gameObject, "itemDetail");
+            Set(popup, "itemDetail", detail.gameObject);
+            var upgrade = Child("ItemUpgrade", popup.gameObject);
+            upgrade.SetActive(false);
+            upgrade.AddComponent<PopupController>();
+            Set(popup, "itemUpgradeController", Fill(upgrade.AddComponent<ItemUpgradeController>()));
+            Show(root);
+            popup.showItemDetail(item);
+            return detail;
+        }
+
+        private static ItemModel NewWeapon()
+        {
+            GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.ItemWeapon, 1), false);
+            return GameDataManager.GetInstance().playerData.listItemWeapontModel.listItemModel.Last();
+        }
+
+        [Fact]
+        public void UpgradeItem_TakesPriceAndRaisesLevelInDatabase()
+        {
+            var root = StartHome();
+            var item = NewWeapon();
+            var detail = ItemScreen(root, item);
+            Player.money = 1000;
+
+            detail.UpgradeAction();
+            root.GetComponentInChildren<ItemUpgradeController>().UpgradeAction();
+
+            Assert.Equal(2, item.level);
+            Assert.Equal(1000 - item.lvUpGold, Player.money);
+            var db = SavedDb();
+            Assert.Equal(2, db.Table<ItemsDBModel>().First(i => i.counterID == item.counterID).level);
+            Assert.Equal(1000 - item.lvUpGold, db.Table<PlayerDataModel>().First().money);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void UpgradeItem_RefusesWithoutCoinsAndAtMaxLevel()
+        {
+            var root = StartHome();
+            var item = NewWeapon();
+            var detail = ItemScreen(root, item);
+            Player.money = 50;
+            detail.UpgradeAction();
+            var upgrade = root.GetComponentInChildren<ItemUpgradeController>();
+
+            upgrade.UpgradeAction();
+            Assert.Equal("Not enough coin to upgrade", Alert("popupNoMoney"));
+            Assert.Equal((1, 50), (item.level, Player.money));
+
+            item.level = item.maxLevelUpgrade;
+            Player.money = 100000;
+            upgrade.UpgradeAction();
+            Assert.Equal("Max Level Upgrade", Alert("popupAlert"));
+            Assert.Equal((item.maxLevelUpgrade, 100000), (item.level, Player.money));
+            Assert.Equal(1, SavedDb().Table<ItemsDBModel>().First(i => i.counterID == item.counterID).level);
+        }
+
+        // ---- J20: level up an ally, upgrade its skill ----
+
+        [Fact]
+        public void UpgradeAlly_TakesPriceAndRaisesLevelInDatabase()
+        {
+            var root = StartHome();
+            var ally = NewAlly(5);
+            var view = Add<HeroSupportDetailUI>(root, "AllyDetail");
+            Show(root);
+            view.SetHeroData(ally);
+            Player.money = 1000;
+            int price = ally.evolutionList[0].goldLvUp * ally.level;
+
+            view.UpgradeHero();
+
+            Assert.Equal(2, ally.level);
+            Assert.Equal(1000 - price, Player.money);
+            var db = SavedDb();
+            Assert.Equal(2, db.Table<AllyHeroesDBModel>().First(a => a.indexHero == ally.index).level);
+            Assert.Equal(1000 - price, db.Table<PlayerDataModel>().First().money);
+
+            // Not enough coins for the next level.
+            Player.money = 10;
+            view.UpgradeHero();
+            Assert.Equal("Not enough coin to upgrade", Alert("popupNoMoney"));
+            Assert.Equal((2, 10), (ally.level, Player.money));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void UpgradeAllySkill_TakesPriceAndSavesTheLevelOnThatAlly()
+        {
+            var root = StartHome();
+            NewAlly(1);
+            var ally = NewAlly(5); // index 2, charID 5
+            var view = Add<HeroSupportDetailUI>(root, "AllyDetail");
+            var skillView = Add<SkillAlliesUI>(view.gameObject, "allieSkillUI");
+            Set(view, "allieSkillUI", skillView);
+            Show(root);
+            view.SetHeroData(ally);
+            var skill = ally.skillList[0];
+            Player.money = 1000;
+
+            skillView.UpgradeSkill();
+
+            Assert.Equal(2, skill.level);
+            Assert.Equal(1000 - skill.goldUpgrade, Player.money);
+            var db = SavedDb();
+            Assert.Equal("2", db.Table<AllyHeroesDBModel>().First(a => a.indexHero == ally.index).skillLevel);
+            Assert.Equal(1000 - skill.goldUpgrade, db.Table<PlayerDataModel>().First().money);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- J21: evolve an ally by sacrificing others ----
+
+        /// <summary>The ally evolution screen, its lists built; returns the target and material cells' owner.</summary>
+        private static AlliesEvolutionControl AllyEvolutionScreen(GameObject root)
+        {
+            var cell = Engine.NewPrefab("AllyCell");
+            cell.AddComponent<Button>();
+            Fill(cell.AddComponent<HeroCellTabCastleUI>());
+            var screen = Add<AlliesEvolutionControl>(root, "AlliesEvolution");
+            Set(screen, "alliesCell", cell);
+            foreach (string slot in new[] { "heroUpgradate", "heroMat1", "heroMat2", "heroUpgradateSuccess" })
+                Set(screen, slot, Add<HeroCellTabCastleUI>(screen.gameObject, slot));
+            Get<GameObject>(screen, "alertPercent").AddComponent<PopupController>();
+            Show(root);
+            Engine.RunSeconds(1); // the list fills one cell at a time
+            return screen;
+        }
+
+        private static void Click(GameObject cell)
+        {
+            cell.GetComponent<Button>().onClick.Invoke();
+        }
+
+        private static GameObject CellOf(AlliesEvolutionControl screen, string list, CharacterModel ally)
+        {
+            return Get<Transform>(screen, list).gameObject.GetComponentsInChildren<HeroCellTabCastleUI>(false)
+                .First(c => c.GetCurrentHero() == ally).gameObject;
+        }
+
+        [Fact]
+        public void EvolveAlly_TwoEqualMaterialsMakeItSure_TakesPriceAndRemovesThem()
+        {
+            var root = StartHome();
+            var target = NewAlly(3);
+            var mat1 = NewAlly(3);
+            var mat2 = NewAlly(3);
+            var screen = AllyEvolutionScreen(root);
+            Player.money = 1000;
+            Player.diamond = 100;
+            var price = target.evolutionList[1];
+
+            Click(CellOf(screen, "_listAllies", target));
+            Click(CellOf(screen, "_listAlliesMat", mat1));
+            Click(CellOf(screen, "_listAlliesMat", mat2));
+            Assert.Equal("100%", Get<TMP_Text>(screen, "lblSuccessRate").text);
+            screen.EvolutionHeroAction();
+
+            Assert.Equal(2, target.evolutionLevel);
+            Assert.Equal((1000 - price.goldEvolution, 100 - price.gemEvolution), (Player.money, Player.diamond));
+            Assert.Equal("Evolution Success!!!!", Alert("popupAlert"));
+            var allies = GameDataManager.GetInstance().playerData;
+            Assert.Equal(new[] { target }, allies.listSupportCharacter.listCharacters);
+            var db = SavedDb();
+            var rows = db.Table<AllyHeroesDBModel>().ToList();
+            Assert.Equal(new[] { target.index }, rows.Select(r => r.indexHero));
+            Assert.Equal(2, rows[0].evolutionLevel);
+            Assert.Equal(100 - price.gemEvolution, db.Table<PlayerDataModel>().First().diamond);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void EvolveAlly_BelowFullRate_AsksFirst_AndAFailedRollLosesTheMaterial()
+        {
+            var root = StartHome();
+            var target = NewAlly(3);
+            var mat = NewAlly(3);
+            var screen = AllyEvolutionScreen(root);
+            Player.money = 1000;
+            Player.diamond = 100;
+            var price = target.evolutionList[1];
+
+            Click(CellOf(screen, "_listAllies", target));
+            Click(CellOf(screen, "_listAlliesMat", mat));
+            screen.EvolutionHeroAction();
+
+            // 50 %: the warning asks first and nothing is charged yet.
+            Assert.True(Get<GameObject>(screen, "alertPercent").activeSelf);
+            Assert.Equal((1000, 100), (Player.money, Player.diamond));
+
+            // Its Yes button, with a roll above one half: the material is lost, the evolution stays at 1.
+            int seed = 0;
+            for (UnityEngine.Random.InitState(seed); UnityEngine.Random.value <= 0.5f; UnityEngine.Random.InitState(++seed)) { }
+            UnityEngine.Random.InitState(seed);
+            screen.EvolitionHero();
+
+            Assert.Equal("Evolution fail!!!!", Alert("popupAlert"));
+            Assert.Equal(1, target.evolutionLevel);
+            Assert.Equal((1000 - price.goldEvolution, 100 - price.gemEvolution), (Player.money, Player.diamond));
+            var rows = SavedDb().Table<AllyHeroesDBModel>().ToList();
+            Assert.Equal(new[] { target.index }, rows.Select(r => r.indexHero));
+            Assert.Equal(1, rows[0].evolutionLevel);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void EvolveAlly_VideoAddsTenPercentOnlyWhenWatchedHere_AndMaxEvolutionIsRefused()
+        {
+            var root = StartHome();
+            var target = NewAlly(3);
+            var mat = NewAlly(3);
+            var done = NewAlly(4);
+            done.evolutionLevel = done.evolutionList.Count;
+            var screen = AllyEvolutionScreen(root);
+            var rate = Get<TMP_Text>(screen, "lblSuccessRate");
+
+            // A fully evolved ally cannot be picked.
+            Click(CellOf(screen, "_listAllies", done));
+            Assert.Equal("Hero reach max eveolution", Alert("popupAlert"));
+            Assert.Equal("--|--", rate.text);
+
+            Click(CellOf(screen, "_listAllies", target));
+            Click(CellOf(screen, "_listAlliesMat", mat));
+            Assert.Equal("50%", rate.text);
+
+            // A video watched for another screen while this one is closed adds nothing.
+            root.SetActive(false);
+            AdsStandIn.TestAds.MakeRewardedReady();
+            IronSource.Agent.showRewardedVideo();
+            Engine.RunSeconds(2);
+            root.SetActive(true);
+            Engine.Frame();
+            screen.ResetHeroMat1();
+            Click(CellOf(screen, "_listAlliesMat", mat));
+            Assert.Equal("50%", rate.text);
+
+            // Watched from this screen's button: +10 %.
+            AdsStandIn.TestAds.MakeRewardedReady();
+            screen.ShowVideoAds();
+            Engine.RunSeconds(2);
+            Assert.Equal("60%", rate.text);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
