@@ -1,11 +1,7 @@
 using System;
 using System.IO;
-using System.Reflection;
 using solrezo;
-using solrezo.BaseController;
 using solrezo.DataManager;
-using Solrezo.DK.Hero;
-using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,7 +31,7 @@ namespace Host
             Engine.SetPaths(Path.Combine(AppContext.BaseDirectory, "data"), saveDir);
             Console.WriteLine("Save folder: " + saveDir + (existed ? " (existing save)" : " (empty: a new save)"));
 
-            Button start = BuildSplashScene();
+            Button start = SplashScene.Build(out loading);
             Console.WriteLine("Scene Splash: SplashController, start button, loading text, hero weapon; prefabs MainController, GamePrefabsManager, GameTextAssets");
 
             // The splash has loaded when it enables Start (its Start disables it) or sends the player on.
@@ -65,56 +61,6 @@ namespace Host
                 Console.WriteLine("Exception: " + e);
             }
             return Engine.Exceptions.Count == 0 ? 0 : 1;
-        }
-
-        /// <summary>The Splash scene's roots, wired as its scene wires them; returns the start button.</summary>
-        private static Button BuildSplashScene()
-        {
-            GameObject canvas = new GameObject("Canvas");
-            canvas.AddComponent<Canvas>();
-            Button start = Child(canvas, "BtnStart").AddComponent<Button>();
-            GameObject text = Child(canvas, "TxtLoading");
-            loading = text.AddComponent<TextMeshProUGUI>();
-            text.AddComponent<CanvasGroup>();
-
-            GameObject cover = Engine.NewPrefab("CoverScene");
-            cover.AddComponent<Canvas>();
-            cover.AddComponent<Animator>();
-            cover.AddComponent<CoverSceneController>();
-            GameObject main = Engine.NewPrefab("MainController");
-            main.AddComponent<Canvas>();
-            main.AddComponent<IAPMoneyController>();
-            main.AddComponent<MainController>().coverScenePopupPRefabs = cover;
-            GameObject prefabs = Engine.NewPrefab("PrefabsInGame");
-            prefabs.AddComponent<GamePrefabsManager>();
-            GameObject texts = Engine.NewPrefab("GameTextAssets");
-            texts.AddComponent<GameTextAssets>();
-
-            GameObject hero = new GameObject("Hero");
-            hero.AddComponent<SkeletonAnimation>();
-            HeroWeaponManager weapons = hero.AddComponent<HeroWeaponManager>();
-
-            SplashController splash = new GameObject("SplashController").AddComponent<SplashController>();
-            Set(splash, "_btnStart", start);
-            Set(splash, "_txtLoading", loading);
-            Set(splash, "mainController", main);
-            Set(splash, "gamePrefabs", prefabs);
-            Set(splash, "gameTextAssets", texts);
-            Set(splash, "heroWeaponManager", weapons);
-            start.onClick.AddListener(splash.OnButtonStartClick);
-            return start;
-        }
-
-        private static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
-        private static void Set(Object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         /// <summary>Runs frames until the condition holds, printing the loading text, the objects the splash makes (in

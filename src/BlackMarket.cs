@@ -405,6 +405,7 @@ public class BlackMarket : MonoBehaviour
 				listItemBlackMarketUI[j].gameObject.SetActive(value: false);
 			}
 		}
+		BlackMarketManager.GetInstance().SaveBlackMarketDBModel(_blackmarketDBModel);
 	}
 
 	/// <summary>

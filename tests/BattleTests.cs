@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using PathologicalGames;
 using Solrezo.Base;
 using Solrezo.DK.Analytics;
@@ -24,6 +23,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static Game.Tests.Scene;
 
 namespace Game.Tests
 {
@@ -36,7 +36,7 @@ namespace Game.Tests
         {
             TestWorld.Start();
             var battle = new Battle(enemyBlood: 1000, heroShoots: false);
-            long moneyBefore = battle.Player.money;
+            long moneyBefore = Player.money;
             Run(() => battle.Castle.GetCurCastleBlood() > 0, 60);
             float full = battle.Castle.GetCurCastleBlood();
             // Each of the goblin's blows (before the castle's armor) is a third of the castle's health.
@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.NotNull(battle.Popups.GetComponentInChildren<PopupLoseController>());
             Assert.Null(battle.Popups.GetComponentInChildren<PopupWinController>());
             // The lose reward (the level's 0-star coins, which are none, and the coins picked up) is added.
-            Assert.Equal(moneyBefore + EnemyWaveManager.Instance.curMoney, battle.Player.money);
+            Assert.Equal(moneyBefore + EnemyWaveManager.Instance.curMoney, Player.money);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -68,8 +68,8 @@ namespace Game.Tests
         {
             TestWorld.Start();
             var battle = new Battle(enemyBlood: 30, heroShoots: true);
-            long moneyBefore = battle.Player.money;
-            long gemsBefore = battle.Player.diamond;
+            long moneyBefore = Player.money;
+            long gemsBefore = Player.diamond;
 
             // The hero prefab's attack event calls SpinAttackEndEvent (Inspector wiring, which the
             // stand-in's Instantiate does not copy): wired on the hero the castle placed.
@@ -90,14 +90,55 @@ namespace Game.Tests
             Assert.True(battle.Castle.GetCurCastleBlood() > 0);
             PopupWinController win = battle.Popups.GetComponentInChildren<PopupWinController>();
             Assert.NotNull(win);
-            Run(() => battle.Player.money > moneyBefore, 30 * 5);
+            Run(() => Player.money > moneyBefore, 30 * 5);
 
             int coinsPicked = EnemyWaveManager.Instance.curMoney;
-            Assert.Equal(moneyBefore + Battle.WinCoins + coinsPicked, battle.Player.money);
-            Assert.Equal(gemsBefore + Battle.WinGems, battle.Player.diamond);
+            Assert.Equal(moneyBefore + Battle.WinCoins + coinsPicked, Player.money);
+            Assert.Equal(gemsBefore + Battle.WinGems, Player.diamond);
             var stage = GameStageManager.GetInstance().GetGameStage(1, 1);
             Assert.Equal(1, stage.numbStar);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TutorialBattle_TourAndSkillHintLeadToAWinThatGivesTheFirstHero()
+        {
+            TestWorld.Start();
+            var battle = new Battle(enemyBlood: 30, heroShoots: true, tutorial: true);
+            int gems = Player.diamond;
+            Engine.Frame();
+
+            // The tour: a tap before its last line starts nothing; two Next taps, then the tap that does.
+            battle.Step1.FinishAction();
+            Assert.False(battle.GamePlay.gameObject.activeSelf);
+            battle.Step1.NextAction();
+            battle.Step1.NextAction();
+            battle.Step1.FinishAction();
+            Assert.True(battle.Waves.gameObject.activeSelf);
+            MainHeroIngameController hero = null;
+            Run(() => (hero = battle.Castle.GetComponentInChildren<MainHeroIngameController>()) != null, 60);
+            hero.GetComponent<AttackEndEvent>().eventAction.AddListener(hero.SpinAttackEndEvent);
+            // The tutorial's castle: hero 3, castle level 10, four allies.
+            Assert.Equal((3, 10), (Player.mainHero, CastleManager.GetInstance().curCastleModel.level));
+            Assert.Equal(4, battle.Castle.gameObject.GetComponentsInChildren<SupportHeroInGameController>(false).Length);
+
+            // 3 s in, the skill hint holds the battle until the player uses the skill.
+            Run(() => battle.Step2.gameObject.activeInHierarchy, 30 * 5);
+            Assert.Equal(GameStatus.Idle, battle.GamePlay.gameStatus);
+            battle.Step2.UsedSkill();
+            Assert.Equal(GameStatus.Play, battle.GamePlay.gameStatus);
+
+            // Both waves die: the win gives the first hero (now the main hero), 100 gems and tutorial step 1.
+            Run(() => battle.GamePlay.gameStatus == GameStatus.Win, 30 * 30);
+            Run(() => Player.Tutorial == 1, 30 * 5);
+            Assert.Equal(gems + 100, Player.diamond);
+            Assert.Equal(1, PlayerPrefs.GetInt("ReadyTutorial", 0));
+            var db = SavedDb();
+            var saved = db.Table<PlayerDataModel>().First();
+            Assert.Equal((1, 1, gems + 100), (saved.Tutorial, saved.mainHero, saved.diamond));
+            Assert.Equal(new[] { 1 }, db.Table<MainHeroesDBModel>().ToList().Select(h => h.charID));
+            Assert.Empty(Engine.Exceptions);
+            Assert.Empty(Engine.Errors);
         }
 
         // ---- rules the battle rests on ----
@@ -165,20 +206,23 @@ namespace Game.Tests
             public CastleIngameController Castle;
             public EnemyWaveManager Waves;
             public GamePopupInGameController Popups;
-            public PlayerDataModel Player { get { return GameDataManager.GetInstance().playerData._playerdata; } }
+            public TutorialInGameStep1 Step1;
+            public TutorialInGameStep2 Step2;
 
-            public Battle(float enemyBlood, bool heroShoots)
+            /// <summary>GamePlayScene, or with tutorial the first-run TutorialScene: the battle waits for the tour.</summary>
+            public Battle(float enemyBlood, bool heroShoots, bool tutorial = false)
             {
                 new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
                 new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
                 new GameObject("GameStats").AddComponent<GameStats>();
 
-                // The level the player picked (its wave file is not shipped: the game holds it in
-                // MapManager's cache, as after a load).
+                // The level the player picked, or the tutorial's (their wave files are not shipped:
+                // the game holds the level in MapManager's cache, as after a load).
                 var data = GameDataManager.GetInstance();
-                var save = new LevelSaveModel { id = 1, zoneID = 1, levelJsonPath = "Level_1_1.json" };
-                data.curLevelSelect = save;
-                MapManager.GetInstance().dictAllLevel[save.levelJsonPath] = Level();
+                var save = new LevelSaveModel { id = 1, zoneID = tutorial ? 0 : 1, levelJsonPath = tutorial ? "Level_1_0.json" : "Level_1_1.json" };
+                if (!tutorial)
+                    data.curLevelSelect = save;
+                MapManager.GetInstance().dictAllLevel[save.levelJsonPath] = Level(tutorial);
                 EnemyModel goblin = data.GetEnemyWithID(1);
                 goblin.trueBlood = enemyBlood;
                 goblin.trueDamage = 4f;
@@ -188,57 +232,64 @@ namespace Game.Tests
                 Set(prefabs, "enemyPrefabs", new[] { EnemyPrefab() });
                 var inGame = new GameObject("PrefabsInGame").AddComponent<PrefabsInGame>();
                 Set(inGame, "mainHeroPrefabs", new[] { HeroPrefab(), HeroPrefab(), HeroPrefab() });
+                Set(inGame, "supportHeroPrefabs", Enumerable.Range(0, 9).Select(i => AllyPrefab()).ToArray());
                 Set(inGame, "prefabCrit", Engine.NewPrefab("Crit"));
                 Set(inGame, "prefabEnemyDie", Vfx("EnemyDie"));
                 Set(inGame, "prefabEnemyHitBlood", Vfx("HitBlood"));
 
                 var pools = new GameObject("Pools").transform;
-                SpawnPool enemyPool = Child<SpawnPool>("EnemyPool", pools);
-                SpawnPool coinPool = Child<SpawnPool>("CoinPool", pools);
-                SpawnPool bulletPool = Child<SpawnPool>("Bullet", pools);
-                Child<SpawnPool>("VFXPool", pools);
-                Child<SpawnPool>("IngameItems", pools);
+                SpawnPool enemyPool = Child<SpawnPool>(pools, "EnemyPool");
+                SpawnPool coinPool = Child<SpawnPool>(pools, "CoinPool");
+                SpawnPool bulletPool = Child<SpawnPool>(pools, "Bullet");
+                Child<SpawnPool>(pools, "VFXPool");
+                Child<SpawnPool>(pools, "IngameItems");
 
                 // Game controller and UI.
                 var canvas = new GameObject("Canvas").transform;
                 var colors = new GameColorSetting();
-                GamePlay = new GameObject("GamePlayController").AddComponent<GamePlayController>();
-                GamePlay.fpsText = Child<Text>("Fps", canvas);
+                // In the tutorial the game controller and the waves wait, inactive, for the tour's end.
+                var gameController = new GameObject("GamePlayController");
+                gameController.SetActive(!tutorial);
+                GamePlay = gameController.AddComponent<GamePlayController>();
+                GamePlay.isTutorial = tutorial;
+                GamePlay.fpsText = Child<Text>(canvas, "Fps");
                 GamePlay._colorSettings = colors;
-                Set(GamePlay, "_autoAttack", Child<Toggle>("AutoAttack", canvas));
-                Set(GamePlay, "_autoSkill", Child<Toggle>("AutoSkill", canvas));
+                Set(GamePlay, "_autoAttack", Child<Toggle>(canvas, "AutoAttack"));
+                Set(GamePlay, "_autoSkill", Child<Toggle>(canvas, "AutoSkill"));
                 Set(GamePlay, "_textDamagePrefab", TextDamagePrefab());
                 new GameObject("InGameAreaClick").AddComponent<InGameAreaClick>();
 
                 // Waves: spawn points in rows of 21 at the top of the screen.
-                Waves = new GameObject("EnemyWaveManager").AddComponent<EnemyWaveManager>();
+                var wavesGo = new GameObject("EnemyWaveManager");
+                wavesGo.SetActive(!tutorial);
+                Waves = wavesGo.AddComponent<EnemyWaveManager>();
                 for (int i = 0; i < 21; i++)
                 {
-                    new GameObject("Spawn" + i).transform.SetParent(Waves.transform);
+                    Child(Waves.transform, "Spawn" + i);
                     Waves.transform.GetChild(i).position = new Vector3(-5f + i * 0.5f, 4.5f, 0f);
                 }
-                Set(Waves, "lblWaveNumb", Child<Text>("Wave", canvas));
-                Set(Waves, "lblLevelName", Child<Text>("LevelName", canvas));
-                var panel = Child<PanelWaveStep>("PanelWaveStep", canvas);
-                Set(panel, "_imgStageFrame", Child<Image>("StageFrame", panel.transform));
-                Set(panel, "_txtStage", Child<TextMeshProUGUI>("Stage", panel.transform));
-                Set(panel, "_txtStageContent", Child<TextMeshProUGUI>("StageContent", panel.transform));
-                Set(panel, "_imgWaveFrame", Child<Image>("WaveFrame", panel.transform));
-                Set(panel, "_txtWave", Child<TextMeshProUGUI>("WaveText", panel.transform));
+                Set(Waves, "lblWaveNumb", Child<Text>(canvas, "Wave"));
+                Set(Waves, "lblLevelName", Child<Text>(canvas, "LevelName"));
+                var panel = Child<PanelWaveStep>(canvas, "PanelWaveStep");
+                Set(panel, "_imgStageFrame", Child<Image>(panel.transform, "StageFrame"));
+                Set(panel, "_txtStage", Child<TextMeshProUGUI>(panel.transform, "Stage"));
+                Set(panel, "_txtStageContent", Child<TextMeshProUGUI>(panel.transform, "StageContent"));
+                Set(panel, "_imgWaveFrame", Child<Image>(panel.transform, "WaveFrame"));
+                Set(panel, "_txtWave", Child<TextMeshProUGUI>(panel.transform, "WaveText"));
                 Set(Waves, "_panelWaveStep", panel);
-                var bar = Child<WaveProgressBar>("WaveProgressBar", canvas);
-                var pointer = Child<WaveProgressPointer>("Pointer", bar.transform);
+                var bar = Child<WaveProgressBar>(canvas, "WaveProgressBar");
+                var pointer = Child<WaveProgressPointer>(bar.transform, "Pointer");
                 Set(pointer, "_trans", pointer.gameObject.AddComponent<RectTransform>());
-                Set(pointer, "_imgIcons", new[] { Child<Image>("Normal", pointer.transform), Child<Image>("MiniBoss", pointer.transform), Child<Image>("BigBoss", pointer.transform) });
-                var fill = Child<ProgressBarFill>("Fill", bar.transform);
+                Set(pointer, "_imgIcons", new[] { Child<Image>(pointer.transform, "Normal"), Child<Image>(pointer.transform, "MiniBoss"), Child<Image>(pointer.transform, "BigBoss") });
+                var fill = Child<ProgressBarFill>(bar.transform, "Fill");
                 Set(fill, "_pointer", pointer);
-                Set(bar, "_bgTrans", Child<RectTransform>("Bg", bar.transform));
+                Set(bar, "_bgTrans", Child<RectTransform>(bar.transform, "Bg"));
                 Set(bar, "_progressFill", fill);
                 Set(bar, "_pointerTrans", pointer.GetComponent<RectTransform>());
-                Set(bar, "_mileStoneTrans", new[] { Child<RectTransform>("Milestone", bar.transform) });
+                Set(bar, "_mileStoneTrans", new[] { Child<RectTransform>(bar.transform, "Milestone") });
                 Set(Waves, "_waveProgressBar", bar);
-                var coinGroup = Child<CoinGroup>("CoinGroup", Child<RectTransform>("CoinPanel", canvas).transform);
-                Set(coinGroup, "_textContent", Child<Text>("Coins", coinGroup.transform));
+                var coinGroup = Child<CoinGroup>(Child<RectTransform>(canvas, "CoinPanel").transform, "CoinGroup");
+                Set(coinGroup, "_textContent", Child<Text>(coinGroup.transform, "Coins"));
                 Set(Waves, "_coinGroup", coinGroup);
                 Set(Waves, "_coinPrefab", Engine.NewPrefab("Coin").AddComponent<EnemyCoin>().gameObject);
                 Set(Waves, "_coinSpawnPool", coinPool);
@@ -250,29 +301,33 @@ namespace Game.Tests
                 castleGo.transform.position = new Vector3(0f, -4.5f, 0f);
                 castleGo.AddComponent<BoxCollider2D>().size = new Vector2(16f, 1f);
                 Castle = castleGo.AddComponent<CastleIngameController>();
-                Set(Castle, "_imgCastleTakeDmg", Child<Image>("CastleHit", canvas));
-                Set(Castle, "imgHeath", Child<Image>("Health", canvas));
-                Set(Castle, "lblBlood", Child<Text>("Blood", canvas));
+                Castle.enabled = !tutorial;
+                Set(Castle, "isTutorial", tutorial);
+                Set(Castle, "_imgCastleTakeDmg", Child<Image>(canvas, "CastleHit"));
+                Set(Castle, "imgHeath", Child<Image>(canvas, "Health"));
+                Set(Castle, "lblBlood", Child<Text>(canvas, "Blood"));
                 foreach (string slot in new[] { "leftHero1", "leftHero2", "rightHero1", "rightHero2" })
                 {
-                    Set(Castle, slot, Child<AlliesHeroIngame>(slot, castleGo.transform));
+                    Set(Castle, slot, Child<AlliesHeroIngame>(castleGo.transform, slot));
                 }
-                var skills = Child<SkillIngameController>("Skills", canvas);
-                var mainHero = Child<MainHeroIngame>("MainHero", castleGo.transform);
+                var skills = Child<SkillIngameController>(canvas, "Skills");
+                SkillHeroInGameUI skill1 = null;
+                var mainHero = Child<MainHeroIngame>(castleGo.transform, "MainHero");
                 Set(mainHero, "_skillIngamecontroller", skills);
                 Set(mainHero, "_autoSkill", false);
                 for (int i = 1; i <= 3; i++)
                 {
-                    var ui = Child<SkillHeroInGameUI>("Skill" + i, canvas);
+                    var ui = Child<SkillHeroInGameUI>(canvas, "Skill" + i);
                     ui.skillID = i;
-                    Set(ui, "imgSkill", Child<Image>("Icon", ui.transform));
-                    Set(ui, "lblLevel", Child<Text>("Level", ui.transform));
-                    Set(ui, "imgBgFill", Child<Image>("Fill", ui.transform));
-                    Set(ui, "_imgActiveBorder", Child<Image>("Active", ui.transform));
-                    Set(ui, "_imgPassiveBorder", Child<Image>("Passive", ui.transform));
+                    Set(ui, "imgSkill", Child<Image>(ui.transform, "Icon"));
+                    Set(ui, "lblLevel", Child<Text>(ui.transform, "Level"));
+                    Set(ui, "imgBgFill", Child<Image>(ui.transform, "Fill"));
+                    Set(ui, "_imgActiveBorder", Child<Image>(ui.transform, "Active"));
+                    Set(ui, "_imgPassiveBorder", Child<Image>(ui.transform, "Passive"));
                     Set(ui, "_autoCaseEffect", new GameObject("Auto"));
                     Set(ui, "_skillInGameController", skills);
                     Set(mainHero, "_skill" + i + "UI", ui);
+                    skill1 = skill1 ?? ui;
                 }
                 Set(mainHero, "_spawnPoolBullet", bulletPool);
                 Set(Castle, "mainHero", mainHero);
@@ -283,7 +338,7 @@ namespace Game.Tests
                 rangeBox.isTrigger = true;
                 rangeBox.size = new Vector2(18f, 10f);
                 GamePlay.EnemyOnRange = range;
-                var auto = Child<MainHeroAuto>("MainHeroAuto", castleGo.transform);
+                var auto = Child<MainHeroAuto>(castleGo.transform, "MainHeroAuto");
                 Set(auto, "gun", mainHero.gameObject);
                 Set(auto, "gamePlayController", GamePlay);
                 Set(auto, "enemyOnRange", range);
@@ -291,10 +346,61 @@ namespace Game.Tests
                 auto.enabled = heroShoots;
 
                 // End-of-battle popups.
-                Popups = Child<GamePopupInGameController>("Popups", canvas);
-                Set(Popups, "blackFilter", Child<Image>("BlackFilter", canvas).gameObject);
-                Set(Popups, "popupWinPrefabs", WinPopupPrefab());
+                Popups = Child<GamePopupInGameController>(canvas, "Popups");
+                Set(Popups, "blackFilter", Child<Image>(canvas, "BlackFilter").gameObject);
+                // The tutorial scene holds its win popup itself, closed; the battle scene a prefab.
+                GameObject winPopup = WinPopupPrefab();
+                if (tutorial)
+                {
+                    winPopup = UnityEngine.Object.Instantiate(winPopup, Popups.transform);
+                    winPopup.SetActive(false);
+                }
+                Set(Popups, "popupWinPrefabs", winPopup);
                 Set(Popups, "popupLosePrefabs", LosePopupPrefab());
+                if (tutorial)
+                    Tour(canvas, range, auto, skill1);
+            }
+
+            /// <summary>
+            /// The tutorial's screens: the tour (TutorialInGameStep1) that starts the battle, and
+            /// TutorialController with its steps, the first the skill hint (TutorialInGameStep2)
+            /// that holds the hero's and the allies' auto-fire.
+            /// </summary>
+            private void Tour(Transform canvas, ListEnemyOnRange range, MainHeroAuto auto, SkillHeroInGameUI skill1)
+            {
+                var tourPopup = Child<PopupController>(canvas, "PopupTour");
+                Step1 = Child<TutorialInGameStep1>(tourPopup.transform, "TutorialInGameStep1");
+                Set(Step1, "gameController", GamePlay.gameObject);
+                Set(Step1, "_castle", Castle);
+                Set(Step1, "_popup", tourPopup);
+                Set(Step1, "enemyWaveManager", Waves.gameObject);
+                Wire(Step1);
+
+                var guns = new[] { "leftHero1", "rightHero1", "leftHero2", "rightHero2" }.Select(slot =>
+                {
+                    var gun = Child<AutoGunShot>(Castle.transform, slot + "Auto");
+                    Set(gun, "_ally", Get<AlliesHeroIngame>(Castle, slot));
+                    Set(gun, "_enemyOnRange", range);
+                    return gun;
+                }).ToArray();
+                var popup = Child(canvas, "PopupTutorial");
+                popup.SetActive(false);
+                var steps = new[] { Child(popup, "TutorialInGameStep2"), Child(popup, "Step2") };
+                foreach (var step in steps)
+                    step.SetActive(false);
+                var tutorial = GamePlay.gameObject.AddComponent<TutorialController>();
+                Set(tutorial, "_autoAttack", Get<Toggle>(GamePlay, "_autoAttack"));
+                Set(tutorial, "_autoSkill", Get<Toggle>(GamePlay, "_autoSkill"));
+                Set(tutorial, "_gamePlayController", GamePlay);
+                Set(tutorial, "stepsObj", steps);
+                Set(tutorial, "popupTutorial", popup);
+                Step2 = steps[0].AddComponent<TutorialInGameStep2>();
+                Set(Step2, "alliesAuto", guns);
+                Set(Step2, "mainHeroAuto", auto);
+                Set(Step2, "_popup", popup.AddComponent<PopupController>());
+                Set(Step2, "tutorialController", tutorial);
+                Set(Step2, "skill1", skill1);
+                Wire(Step2);
             }
 
             public IEnumerable<Enemy> LiveEnemies()
@@ -302,7 +408,7 @@ namespace Game.Tests
                 return EnemyWaveManager.Instance == null ? new Enemy[0] : EnemyWaveManager.Instance.GetListEnemy().Where(e => e != null && e.GetCollider().enabled);
             }
 
-            private static LevelModel Level()
+            private static LevelModel Level(bool tutorial)
             {
                 var level = new LevelModel
                 {
@@ -313,6 +419,13 @@ namespace Game.Tests
                 var wave = new WaveModel { waveID = 1, delayTime = 0.5f };
                 wave.listEnemy.Add(new EnemyWaveModel { enemyID = 1, posX = 10, posY = 0 });
                 level.listWaveLevel.Add(wave);
+                if (tutorial)
+                {
+                    // A second wave, 4 s on: it waits while the skill hint holds the battle.
+                    var second = new WaveModel { waveID = 2, delayTime = 4f };
+                    second.listEnemy.Add(new EnemyWaveModel { enemyID = 1, posX = 12, posY = 0 });
+                    level.listWaveLevel.Add(second);
+                }
                 return level;
             }
 
@@ -320,10 +433,8 @@ namespace Game.Tests
             {
                 GameObject go = Engine.NewPrefab("Goblin");
                 go.tag = "Enemy";
-                GameObject health = new GameObject("Health");
-                health.transform.SetParent(go.transform);
-                GameObject stun = new GameObject("Stun");
-                stun.transform.SetParent(go.transform);
+                GameObject health = Child(go.transform, "Health");
+                GameObject stun = Child(go.transform, "Stun");
                 go.AddComponent<MeshRenderer>();
                 go.AddComponent<BoxCollider2D>().isTrigger = true;
                 go.AddComponent<MoveObject>();
@@ -338,18 +449,9 @@ namespace Game.Tests
             private static GameObject HeroPrefab()
             {
                 GameObject go = Engine.NewPrefab("Hero");
-                var start = new GameObject("BulletStart").transform;
-                start.SetParent(go.transform);
+                var start = Child(go.transform, "BulletStart").transform;
                 var skeleton = go.AddComponent<SkeletonAnimation>();
-                var data = new SkeletonDataAsset();
-                skeleton.skeletonDataAsset = data;
-                // The attack clip keys the "shoot" event that releases the bullet.
-                var shoot = new Spine.EventData("shoot");
-                Spine.SkeletonData sd = data.GetSkeletonData(false);
-                sd.events.Add(shoot);
-                var attackClip = new Spine.Animation("attack", 0.3f);
-                attackClip.events.Add(new Spine.Event(0.1f, shoot));
-                sd.animations.Add(attackClip);
+                var data = AttackSkeleton(skeleton);
                 var hero = go.AddComponent<MainHeroIngameController>();
                 hero.bulletPrefab = BulletPrefab();
                 hero.bulletStartPos = start;
@@ -361,6 +463,36 @@ namespace Game.Tests
                 var onShoot = go.AddComponent<AttackEndEvent>();
                 onShoot.eventName = "shoot";
                 onShoot.eventAction = new UnityEngine.Events.UnityEvent();
+                return go;
+            }
+
+            /// <summary>Skeleton art whose attack clip keys the "shoot" event that releases the bullet.</summary>
+            private static SkeletonDataAsset AttackSkeleton(SkeletonAnimation skeleton)
+            {
+                var data = new SkeletonDataAsset();
+                skeleton.skeletonDataAsset = data;
+                var shoot = new Spine.EventData("shoot");
+                Spine.SkeletonData sd = data.GetSkeletonData(false);
+                sd.events.Add(shoot);
+                var attackClip = new Spine.Animation("attack", 0.3f);
+                attackClip.events.Add(new Spine.Event(0.1f, shoot));
+                sd.animations.Add(attackClip);
+                return data;
+            }
+
+            /// <summary>An ally the castle places (the tutorial's allies): it shoots arrows on its attack clip.</summary>
+            private static GameObject AllyPrefab()
+            {
+                GameObject go = Engine.NewPrefab("Ally");
+                var ally = go.AddComponent<SupportHeroInGameController>();
+                var skeleton = go.AddComponent<SkeletonAnimation>();
+                var data = AttackSkeleton(skeleton);
+                Set(ally, "skeletonAnimation", skeleton);
+                Set(ally, "bulletPrefab", BulletPrefab());
+                Set(ally, "bulletStartPos", Child(go.transform, "BulletStart").transform);
+                Set(ally, "stunObj", Child(go.transform, "Stun"));
+                ally.attack = Clip(data, "attack");
+                ally.idle = Clip(data, "idle");
                 return go;
             }
 
@@ -393,19 +525,9 @@ namespace Game.Tests
             private static GameObject TextDamagePrefab()
             {
                 GameObject go = Engine.NewPrefab("TextDamage");
-                var text = new GameObject("Number").AddComponent<TextMeshProUGUI>();
-                text.transform.SetParent(go.transform);
+                var text = Child<TextMeshProUGUI>(go.transform, "Number");
                 Set(go.AddComponent<TextDamage>(), "_txtNumber", text);
                 return go;
-            }
-
-            private static ItemEndGameRewardUI Reward(string name, Transform parent)
-            {
-                var item = new GameObject(name).AddComponent<ItemEndGameRewardUI>();
-                item.transform.SetParent(parent);
-                item.lblNumb = new GameObject("Numb").AddComponent<Text>();
-                item.lblNumb.transform.SetParent(item.transform);
-                return item;
             }
 
             private static GameObject WinPopupPrefab()
@@ -415,18 +537,13 @@ namespace Game.Tests
                 var particles = new GameObject[3];
                 for (int i = 0; i < 3; i++)
                 {
-                    stars[i] = new GameObject("Star" + i);
-                    stars[i].transform.SetParent(go.transform);
-                    particles[i] = new GameObject("StarParticle" + i);
-                    particles[i].transform.SetParent(go.transform);
+                    stars[i] = Child(go.transform, "Star" + i);
+                    particles[i] = Child(go.transform, "StarParticle" + i);
                 }
-                var reward = new GameObject("Reward");
-                reward.transform.SetParent(go.transform);
-                var buttons = new GameObject("Buttons");
-                buttons.transform.SetParent(go.transform);
-                var x2 = new GameObject("X2Coins");
-                x2.transform.SetParent(go.transform);
-                ItemEndGameRewardUI coins = Reward("Coins", reward.transform), gems = Reward("Gems", reward.transform);
+                var reward = Child(go.transform, "Reward");
+                var buttons = Child(go.transform, "Buttons");
+                var x2 = Child(go.transform, "X2Coins");
+                ItemEndGameRewardUI coins = EndGameReward(reward.transform, "Coins"), gems = EndGameReward(reward.transform, "Gems");
                 foreach (GameObject star in stars) star.AddComponent<Animator>();
                 x2.AddComponent<Button>();
                 go.AddComponent<PopupController>();
@@ -446,9 +563,8 @@ namespace Game.Tests
             private static GameObject LosePopupPrefab()
             {
                 GameObject go = Engine.NewPrefab("PopupLose");
-                var x2 = new GameObject("X2Coins");
-                x2.transform.SetParent(go.transform);
-                ItemEndGameRewardUI coins = Reward("Coins", go.transform), gems = Reward("Gems", go.transform);
+                var x2 = Child(go.transform, "X2Coins");
+                ItemEndGameRewardUI coins = EndGameReward(go.transform, "Coins"), gems = EndGameReward(go.transform, "Gems");
                 x2.AddComponent<Button>();
                 go.AddComponent<PopupController>();
                 var lose = go.AddComponent<PopupLoseController>();
@@ -465,28 +581,6 @@ namespace Game.Tests
         private static void Run(Func<bool> condition, int maxFrames)
         {
             Assert.True(Engine.RunUntil(condition, maxFrames), "not reached; errors:\n" + string.Join("\n", Engine.Errors));
-        }
-
-        private static T Child<T>(string name, Transform parent) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        /// <summary>Sets a serialized field, as the scene or prefab would hold it.</summary>
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

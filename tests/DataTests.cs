@@ -1,7 +1,5 @@
 using solrezo.DataManager;
-using solrezo.Items;
 using solrezo.model;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -9,24 +7,10 @@ namespace Game.Tests
     /// <summary>The static game data and the managers that read it.</summary>
     public class DataTests
     {
-        public static GameDataManager LoadGame()
-        {
-            TestWorld.Start();
-            return ReloadGame();
-        }
-
-        /// <summary>Loads the game again on the same save folder, as a restart would.</summary>
-        public static GameDataManager ReloadGame()
-        {
-            TestWorld.ResetSingletons();
-            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
-            return GameDataManager.GetInstance();
-        }
-
         [Fact]
         public void StartLoadsTheDataFilesAndSeedsANewPlayerFromTheConfig()
         {
-            var game = LoadGame();
+            var game = TestWorld.LoadGame();
 
             Assert.NotEmpty(game.GetListMainCharacter().listCharacters);
             Assert.NotEmpty(game.GetlistSupportCharacter().listCharacters);
@@ -58,7 +42,7 @@ namespace Game.Tests
         [Fact]
         public void ClaimedMaterialStacksAndClaimedEquipmentAddsACopy()
         {
-            var game = LoadGame();
+            var game = TestWorld.LoadGame();
             var material = game.GetlisItemMaterialModel().listItemModel[0];
             var weapon = game.GetlisItemWeaponModel().listItemModel[0];
 
@@ -75,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void CraftRecipesAreFoundByTheirIdRange()
         {
-            LoadGame();
+            TestWorld.LoadGame();
             var crafts = CraftManager.GetInstance();
 
             foreach (var recipe in crafts.GetListCraftArmor())

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using solrezo;
 using solrezo.BaseController;
 using solrezo.Character;
@@ -9,12 +7,12 @@ using solrezo.DataManager;
 using solrezo.Items;
 using solrezo.model;
 using solrezo.ui;
-using SQLite4Unity3d;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static Game.Tests.Scene;
 
 namespace Game.Tests
 {
@@ -24,149 +22,16 @@ namespace Game.Tests
     /// </summary>
     public class HeroJobTests
     {
-        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
         // ---- the home scene ----
 
-        /// <summary>The data loaded as the splash leaves it, main hero 1 owned, MainController with its alerts.</summary>
+        /// <summary>The game as the splash leaves it (see Scene.Home) and the scene's root, inactive: the screens
+        /// are built under it and shown at once, as a scene loads.</summary>
         private static GameObject StartHome()
         {
-            TestWorld.Start();
-            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
-            new GameObject("GamePrefabs").AddComponent<GamePrefabsManager>().leveUpPrefab = Engine.NewPrefab("LevelUpFx");
-            var main = new GameObject("MainController");
-            main.SetActive(false);
-            main.AddComponent<Canvas>();
-            var controller = main.AddComponent<MainController>();
-            foreach (string popup in new[] { "popupAlert", "popupNoMoney", "popupNoGem" })
-            {
-                var go = Child(popup, main);
-                go.SetActive(false);
-                go.AddComponent<PopupController>();
-                Fill(go.AddComponent<AlertController>());
-                typeof(MainController).GetField(popup).SetValue(controller, go);
-            }
-            main.SetActive(true);
-            GameDataManager.GetInstance();
-            PlayerManager.GetInstance().GetPlayerData();
-            CastleManager.GetInstance().GetCastleData();
-            GameItemManager.GetInstance().UnlockMainHero(1);
-            Engine.Frame();
-            // The screens are built under an inactive root and shown at once, as a scene loads.
+            Home();
             var root = new GameObject("SceneObj");
             root.SetActive(false);
             return root;
-        }
-
-        private static void Show(GameObject root)
-        {
-            root.SetActive(true);
-            Engine.Frame();
-            Assert.Empty(Engine.Exceptions);
-        }
-
-        private static PlayerDataModel Player
-        {
-            get { return GameDataManager.GetInstance().playerData._playerdata; }
-        }
-
-        /// <summary>The saved database, read afresh after the queued writes have run.</summary>
-        private static SQLiteConnection SavedDb()
-        {
-            Engine.Frames(2);
-            return new DataService("gamedata2.sqlite")._connection;
-        }
-
-        /// <summary>The text MainController shows in the named alert, or null while it is closed.</summary>
-        private static string Alert(string popup)
-        {
-            var go = (GameObject)typeof(MainController).GetField(popup).GetValue(MainController.GetInstance());
-            return go.activeSelf ? go.transform.Find("lblContent").GetComponent<TextMeshProUGUI>().text : null;
-        }
-
-        private static GameObject Child(string name, GameObject parent)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
-            return go;
-        }
-
-        /// <summary>A game component on a new child, its plain UI fields filled (see Fill).</summary>
-        private static T Add<T>(GameObject parent, string name) where T : Component
-        {
-            var go = Child(name, parent);
-            go.AddComponent<Button>();
-            return Fill(go.AddComponent<T>());
-        }
-
-        private static void Set(object owner, string field, object value)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(owner, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(owner.GetType().Name, field);
-        }
-
-        private static T Get<T>(object owner, string field)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-                if (f != null)
-                    return (T)f.GetValue(owner);
-            }
-            throw new MissingFieldException(owner.GetType().Name, field);
-        }
-
-        /// <summary>
-        /// Gives a screen's empty Inspector fields of plain UI kinds what the scene gives them: labels,
-        /// images, buttons and panels (a panel or button carries an image, a button and both kinds of
-        /// label). Links to the game's own components are left to the test.
-        /// </summary>
-        private static T Fill<T>(T owner) where T : Component
-        {
-            for (Type t = owner.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-                {
-                    object value = f.GetValue(owner);
-                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        continue;
-                    if (value is Sprite[] icons && icons.Length == 0)
-                    {
-                        // Icon sets (coin / gem, rarity frames) as blank art.
-                        f.SetValue(owner, Enumerable.Range(0, 4).Select(i => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
-                        continue;
-                    }
-                    if (value is UnityEngine.Object o ? o != null : value != null)
-                        continue;
-                    Type type = f.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : f.FieldType;
-                    if (type == typeof(GameObject) || typeof(Graphic).IsAssignableFrom(type) || typeof(Selectable).IsAssignableFrom(type) || type == typeof(Transform))
-                    {
-                        var go = Child(f.Name, owner.gameObject);
-                        go.AddComponent<Image>();
-                        go.AddComponent<Button>();
-                        Child("Label", go).AddComponent<TextMeshProUGUI>();
-                        Child("Text", go).AddComponent<Text>();
-                        f.SetValue(owner, type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)(go.GetComponent(type) ?? go.AddComponent(type)));
-                    }
-                    else if (type == typeof(Solrezo.DK.Setting.SpriteDataByString))
-                    {
-                        // Class badges by hero class.
-                        var sprites = (Solrezo.DK.Setting.SpriteDataByString)Activator.CreateInstance(type, true);
-                        foreach (string key in Enum.GetNames(typeof(CharacterType)))
-                            sprites.Sprites.Add(new Solrezo.DK.Setting.SpriteSettingByString { Key = key, Image = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero) });
-                        f.SetValue(owner, sprites);
-                    }
-                }
-            }
-            return owner;
         }
 
         /// <summary>The Heroes tab's hero view: its three item slots and the "Use" button label.</summary>
@@ -175,22 +40,17 @@ namespace Game.Tests
             var view = Add<HeroUIController>(parent, name);
             foreach (string slot in new[] { "_itemEquipWeapon", "_itemEquipArmor", "_itemEquipArtifact" })
                 Set(view, slot, Add<ItemEquipController>(view.gameObject, slot));
-            var use = Child("BtnUse", view.gameObject);
+            var use = Child(view.gameObject, "BtnUse");
             use.AddComponent<Button>();
-            Set(view, "btnUsed", Child("Label", use).AddComponent<Text>());
+            Set(view, "btnUsed", Child(use, "Label").AddComponent<Text>());
             return view;
-        }
-
-        private static BonusItems Bonus(BonusItems.BonusItemType type, int id)
-        {
-            return new BonusItems { bonusItemTypes = type, itemID = id, numbItems = 1 };
         }
 
         /// <summary>Gives the player a new ally of the given character and returns it.</summary>
         private static CharacterModel NewAlly(int charID)
         {
             GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.AllyHero, charID), false);
-            return GameDataManager.GetInstance().playerData.listSupportCharacter.listCharacters.Last();
+            return Bag.listSupportCharacter.listCharacters.Last();
         }
 
         // ---- J11: the castle lineup ----
@@ -209,11 +69,11 @@ namespace Game.Tests
                 Set(slot, "slotID", i);
                 Set(slots, names[i], slot);
             }
-            Set(slots, "heroSelectObjs", names.Select(n => Child("Tab" + n, slots.gameObject)).ToArray());
+            Set(slots, "heroSelectObjs", names.Select(n => Child(slots.gameObject, "Tab" + n)).ToArray());
             var heroList = Add<ListMainHeroTabCastleUI>(slots.gameObject, "lisHeroUI");
             var cell = Engine.NewPrefab("MainHeroCell");
             cell.AddComponent<Button>();
-            Fill(cell.AddComponent<HeroCellTabCastleUI>());
+            Wire(cell.AddComponent<HeroCellTabCastleUI>());
             Set(heroList, "mainHeroCellPrefabs", cell);
             Set(heroList, "heroUI", HeroView(heroList.gameObject, "HeroView"));
             Set(slots, "lisHeroUI", heroList);
@@ -262,9 +122,9 @@ namespace Game.Tests
             tab.listHero.Add(view);
             tab.heroSmallIcons = Enumerable.Range(0, 3).Select(i =>
             {
-                var icon = Child("Icon" + i, tab.gameObject);
+                var icon = Child(tab.gameObject, "Icon" + i);
                 icon.AddComponent<Toggle>();
-                Fill(icon.AddComponent<SmallHeroUI>());
+                Wire(icon.AddComponent<SmallHeroUI>());
                 return icon;
             }).ToArray();
             Show(root);
@@ -291,10 +151,10 @@ namespace Game.Tests
         /// <summary>The hero view on the main hero at its evolution's top level, and the popup controller.</summary>
         private static HeroUIController EvolutionScreen(GameObject root, out CharacterModel hero)
         {
-            var popups = Add<GamePopupController>(root, "GamePopupController");
+            var popups = Wire(Popups(root));
             var prefab = Engine.NewPrefab("PopupEvolutionHero");
             prefab.AddComponent<PopupController>();
-            var evolution = Fill(prefab.AddComponent<EvolutionHeroUI>());
+            var evolution = Wire(prefab.AddComponent<EvolutionHeroUI>());
             Set(evolution, "curEvolutionHero", HeroView(prefab, "Cur"));
             Set(evolution, "nextEvolutionHero", HeroView(prefab, "Next"));
             Set(popups, "popupEvolutionHeroPrefabs", prefab);
@@ -352,12 +212,12 @@ namespace Game.Tests
         /// <summary>The hero view with its three skill buttons and the skill detail popup they open.</summary>
         private static List<SkillUIController> SkillScreen(GameObject root, out SkillDetailUI detail)
         {
-            Add<GamePopupController>(root, "GamePopupController");
-            var popup = Child("PopupSkillDetail", root);
+            Wire(Popups(root));
+            var popup = Child(root, "PopupSkillDetail");
             popup.SetActive(false);
             popup.AddComponent<PopupController>();
-            detail = Fill(popup.AddComponent<SkillDetailUI>());
-            Set(detail, "arroPos", Enumerable.Range(1, 3).Select(i => Child("ArrowPos" + i, popup).transform).ToArray());
+            detail = Wire(popup.AddComponent<SkillDetailUI>());
+            Set(detail, "arroPos", Enumerable.Range(1, 3).Select(i => Child(popup, "ArrowPos" + i).transform).ToArray());
             var view = HeroView(root, "HeroView");
             var list = Add<ListSkillUIController>(view.gameObject, "listSkillUI");
             var skills = new List<SkillUIController>();
@@ -394,7 +254,7 @@ namespace Game.Tests
             Assert.Equal(1000 - skill.goldUpgrade, db.Table<PlayerDataModel>().First().money);
 
             // The level comes back on the next start.
-            DataTests.ReloadGame();
+            TestWorld.ReloadGame();
             Assert.Equal(2, GameDataManager.GetInstance().GetMainHero().skillList[0].level);
             Assert.Empty(Engine.Exceptions);
         }
@@ -423,10 +283,10 @@ namespace Game.Tests
             var popup = Add<PopupItemsController>(root, "PopupItems");
             var detail = Add<ItemDetailUIController>(popup.gameObject, "itemDetail");
             Set(popup, "itemDetail", detail.gameObject);
-            var upgrade = Child("ItemUpgrade", popup.gameObject);
+            var upgrade = Child(popup.gameObject, "ItemUpgrade");
             upgrade.SetActive(false);
             upgrade.AddComponent<PopupController>();
-            Set(popup, "itemUpgradeController", Fill(upgrade.AddComponent<ItemUpgradeController>()));
+            Set(popup, "itemUpgradeController", Wire(upgrade.AddComponent<ItemUpgradeController>()));
             Show(root);
             popup.showItemDetail(item);
             return detail;
@@ -435,7 +295,7 @@ namespace Game.Tests
         private static ItemModel NewWeapon()
         {
             GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.ItemWeapon, 1), false);
-            return GameDataManager.GetInstance().playerData.listItemWeapontModel.listItemModel.Last();
+            return Bag.listItemWeapontModel.listItemModel.Last();
         }
 
         [Fact]
@@ -539,7 +399,7 @@ namespace Game.Tests
         {
             var cell = Engine.NewPrefab("AllyCell");
             cell.AddComponent<Button>();
-            Fill(cell.AddComponent<HeroCellTabCastleUI>());
+            Wire(cell.AddComponent<HeroCellTabCastleUI>());
             var screen = Add<AlliesEvolutionControl>(root, "AlliesEvolution");
             Set(screen, "alliesCell", cell);
             foreach (string slot in new[] { "heroUpgradate", "heroMat1", "heroMat2", "heroUpgradateSuccess" })
@@ -582,7 +442,7 @@ namespace Game.Tests
             Assert.Equal(2, target.evolutionLevel);
             Assert.Equal((1000 - price.goldEvolution, 100 - price.gemEvolution), (Player.money, Player.diamond));
             Assert.Equal("Evolution Success!!!!", Alert("popupAlert"));
-            var allies = GameDataManager.GetInstance().playerData;
+            var allies = Bag;
             Assert.Equal(new[] { target }, allies.listSupportCharacter.listCharacters);
             var db = SavedDb();
             var rows = db.Table<AllyHeroesDBModel>().ToList();

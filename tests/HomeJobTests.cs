@@ -1,22 +1,19 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using solrezo;
 using solrezo.BaseController;
 using solrezo.Character;
 using solrezo.DataManager;
-using solrezo.Items;
 using solrezo.model;
 using solrezo.UI;
 using Solrezo.DK.UI;
-using SQLite4Unity3d;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static Game.Tests.Scene;
 
 namespace Game.Tests
 {
@@ -31,73 +28,30 @@ namespace Game.Tests
 
         private GameObject sceneRoot;
 
-        /// <summary>Loads the data as the splash does, with the persistent objects it leaves behind, and the
-        /// home scene's root with its popup layer.</summary>
+        /// <summary>The game as the splash leaves it (see Scene.Home) and the home scene's root with its popup layer.</summary>
         private void StartHome()
         {
-            TestWorld.Start();
-            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
-            new GameObject("GamePrefabs").AddComponent<GamePrefabsManager>();
+            Home();
             sceneRoot = new GameObject("SceneObj"); // the home scene's root
             sceneRoot.SetActive(false);
-            var main = new GameObject("MainController");
-            main.SetActive(false);
-            main.AddComponent<Canvas>();
-            main.AddComponent<MainController>();
-            Wire(main.GetComponent<MainController>(), 0);
-            foreach (string popup in new[] { "popupAlert", "popupNoMoney", "popupNoGem", "popupConfirm" })
-            {
-                var go = main.transform.Find(popup).gameObject;
-                go.SetActive(false);
-                Wire(go.AddComponent<PopupController>(), 0);
-                Wire(go.AddComponent<AlertController>(), 0);
-            }
-            Wire(main.transform.Find("popupConfirm").gameObject.AddComponent<PopupConfirmController>(), 0);
             // The home scene's popup layer, with its dimming filter.
-            var popups = Under(sceneRoot, "GamePopupController").AddComponent<GamePopupController>();
-            Wire(popups, 2);
-            popups.transform.Find("blackFilter").gameObject.AddComponent<Image>();
+            var popups = Wire(Popups(sceneRoot), 2);
             var lootBoxPopup = popups.transform.Find("popupLootBoxInfo").gameObject;
             lootBoxPopup.SetActive(false);
             lootBoxPopup.AddComponent<PopupController>();
             Wire(lootBoxPopup.AddComponent<PopupLootBoxInfo>(), 2);
-            main.SetActive(true);
             sceneRoot.SetActive(true);
-            GameDataManager.GetInstance();
-            PlayerManager.GetInstance().GetPlayerData();
-            CastleManager.GetInstance().GetCastleData();
-            // Past the first-run battle, which gives main hero 1.
-            GameItemManager.GetInstance().UnlockMainHero(1);
             Engine.Frame();
-        }
-
-        /// <summary>Sets an Inspector field to a prefab holding the given component, filled like a screen.</summary>
-        private static T Prefab<T>(Component owner, string field, int depth) where T : Component
-        {
-            var prefab = Engine.NewPrefab(field);
-            T part = prefab.AddComponent<T>();
-            prefab.AddComponent<Button>();
-            Wire(part, depth);
-            owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(owner, prefab);
-            return part;
         }
 
         /// <summary>A screen of the home scene, its fields filled as the scene would fill them.</summary>
         private T Screen<T>(int depth) where T : Component
         {
-            var go = Under(sceneRoot, typeof(T).Name);
+            var go = Child(sceneRoot, typeof(T).Name);
             go.SetActive(false);
             T screen = go.AddComponent<T>();
             Wire(screen, depth);
             return screen;
-        }
-
-        /// <summary>Shows a screen built inactive and runs a frame so that its Start has run.</summary>
-        private static void Show(Component screen)
-        {
-            screen.gameObject.SetActive(true);
-            Engine.Frame();
-            Assert.Empty(Engine.Exceptions);
         }
 
         /// <summary>The castle screen with the drag handle its Start uses.</summary>
@@ -108,181 +62,6 @@ namespace Game.Tests
             var heroList = castle.gameObject.GetComponentsInChildren<ListMainHeroTabCastleUI>(true)[0];
             Prefab<HeroCellTabCastleUI>(heroList, "mainHeroCellPrefabs", 1);
             return castle;
-        }
-
-        /// <summary>The alert text MainController showed last in the named popup, or null if it is closed.</summary>
-        private string Alert(string popup)
-        {
-            var go = MainController.GetInstance().transform.Find(popup).gameObject;
-            return go.activeSelf ? go.transform.Find("lblContent").GetComponent<TextMeshProUGUI>().text : null;
-        }
-
-        /// <summary>The saved database, read afresh after the queued writes have run.</summary>
-        private static SQLiteConnection SavedDb()
-        {
-            Engine.Frames(2);
-            return new DataService("gamedata2.sqlite")._connection;
-        }
-
-        private static PlayerDataModel Player
-        {
-            get { return GameDataManager.GetInstance().playerData._playerdata; }
-        }
-
-        private static GameObject Under(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
-            return go;
-        }
-
-        /// <summary>
-        /// Gives every empty Inspector field (public or [SerializeField]) what a scene gives it: a child
-        /// object with the field's component (panels and buttons with labels, buttons with an image),
-        /// five cells for a list of the game's cells, blank icon sets, asset objects, empty strings.
-        /// The game's own components are made and filled in turn down to the given depth (below it, or
-        /// where a view would hold its own kind again, they stay unset as optional links do);
-        /// tutorials start hidden; other components get only their assets.
-        /// </summary>
-        private static void Wire(Component owner, int depth)
-        {
-            const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo field in t.GetFields(fields))
-                {
-                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly)
-                        continue;
-                    Type type = field.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : field.FieldType;
-                    object value = field.GetValue(owner);
-                    if (type == typeof(string))
-                    {
-                        if (value == null) field.SetValue(owner, "");
-                    }
-                    else if (type == typeof(Sprite[]))
-                    {
-                        // Icon sets (coin / gem, rarity frames, ...) as blank art.
-                        if (value == null || ((Sprite[])value).Length == 0)
-                            field.SetValue(owner, Enumerable.Range(0, 10).Select(i => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
-                    }
-                    else if (type.IsArray && depth > 0 && (value == null || ((Array)value).Length == 0)
-                             && (type.GetElementType() == typeof(GameObject) || IsGameType(type.GetElementType())))
-                    {
-                        // Rows, stars and cells laid out in the scene: five of them.
-                        Type element = type.GetElementType();
-                        Array rows = Array.CreateInstance(element, 5);
-                        for (int i = 0; i < rows.Length; i++)
-                        {
-                            var row = Under(owner.gameObject, field.Name + i);
-                            if (element == typeof(GameObject))
-                            {
-                                rows.SetValue(row, i);
-                                continue;
-                            }
-                            var cell = row.AddComponent(element);
-                            Wire(cell, depth - 1);
-                            rows.SetValue(cell, i);
-                        }
-                        field.SetValue(owner, rows);
-                    }
-                    else if (type.IsArray)
-                    {
-                        if (value == null) field.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
-                    }
-                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && depth > 0
-                             && IsGameType(type.GetGenericArguments()[0]) && (value == null || ((IList)value).Count == 0))
-                    {
-                        // Cells laid out in the scene: five of them.
-                        var cells = (IList)Activator.CreateInstance(type);
-                        for (int i = 0; i < 5; i++)
-                        {
-                            var cell = Under(owner.gameObject, field.Name + i).AddComponent(type.GetGenericArguments()[0]);
-                            Wire(cell, depth - 1);
-                            cells.Add(cell);
-                        }
-                        field.SetValue(owner, cells);
-                    }
-                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                    {
-                        if (value == null) field.SetValue(owner, Activator.CreateInstance(type));
-                    }
-                    else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
-                    {
-                        // Assets (skeleton data, ...) are always set on a scene's components.
-                        if (value != null)
-                            continue;
-                        var asset = Activator.CreateInstance(type, true);
-                        if (asset is Solrezo.DK.Setting.SpriteDataByString sprites)
-                        {
-                            // Icons by hero class and by stat, the keys the code asks for.
-                            foreach (string key in Enum.GetNames(typeof(CharacterType)).Concat(new[] { "Damage", "Armor", "Blood", "Crit", "Rate" }))
-                                sprites.Sprites.Add(new Solrezo.DK.Setting.SpriteSettingByString { Key = key, Image = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero) });
-                        }
-                        field.SetValue(owner, asset);
-                    }
-                    else if (depth < 0)
-                    {
-                        continue;
-                    }
-                    else if ((type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
-                             && (value == null || (value is UnityEngine.Object o && o == null)))
-                    {
-                        // A view does not hold its own kind again inside itself: such a link is left open.
-                        if (IsGameType(type) && (depth == 0 || InParents(owner.transform, type)))
-                            continue;
-                        // The hero pictures' weapon needs skeleton art, which the tests have none of.
-                        if (type == typeof(Solrezo.DK.Hero.HeroWeaponManager))
-                            continue;
-                        var child = Under(owner.gameObject, field.Name);
-                        // Buttons and plain objects (price tags, panels) carry labels; the game's own cells are buttons.
-                        if (type == typeof(Button) || type == typeof(GameObject))
-                        {
-                            Under(child, "Label").AddComponent<TextMeshProUGUI>();
-                            Under(child, "Text").AddComponent<Text>();
-                        }
-                        if (type == typeof(GameObject))
-                        {
-                            if (field.Name.StartsWith("btn", StringComparison.OrdinalIgnoreCase))
-                                child.AddComponent<Button>();
-                            field.SetValue(owner, child);
-                            continue;
-                        }
-                        // A tutorial stays hidden until its step comes.
-                        if (type.Name.StartsWith("Tutorial"))
-                            child.SetActive(false);
-                        if (type == typeof(Button))
-                            child.AddComponent<Image>(); // a button draws through its image
-                        Component part = type == typeof(Transform) ? child.transform : child.AddComponent(type);
-                        field.SetValue(owner, part);
-                        if (IsGameType(type))
-                        {
-                            if (child.GetComponent<Button>() == null)
-                                child.AddComponent<Button>();
-                            Wire(part, depth - 1);
-                        }
-                        else
-                        {
-                            Wire(part, -1);
-                        }
-                    }
-                }
-            }
-        }
-
-        private static bool IsGameType(Type type)
-        {
-            string ns = type.Namespace ?? "";
-            return typeof(MonoBehaviour).IsAssignableFrom(type) && (ns.Length == 0 || ns.StartsWith("solrezo", StringComparison.OrdinalIgnoreCase));
-        }
-
-        private static bool InParents(Transform at, Type type)
-        {
-            for (; at != null; at = at.parent)
-            {
-                if (at.gameObject.GetComponent(type) != null)
-                    return true;
-            }
-            return false;
         }
 
         // ---- J10: upgrade the castle ----
@@ -420,11 +199,6 @@ namespace Game.Tests
             return detail;
         }
 
-        private static BonusItems Bonus(BonusItems.BonusItemType type, int id, int count)
-        {
-            return new BonusItems { bonusItemTypes = type, itemID = id, numbItems = count };
-        }
-
         [Fact]
         public void CraftItem_TakesMaterialsAndCoinsAndAddsTheItem()
         {
@@ -440,7 +214,7 @@ namespace Game.Tests
             detail.CraftItemAction();
 
             Assert.Equal(900, Player.money);
-            var bag = GameDataManager.GetInstance().playerData;
+            var bag = Bag;
             Assert.Empty(bag.GetItemCraftWithID(601));
             Assert.NotNull(bag.GetItemModelWithID(1));
             Assert.Equal(0, bag.GetCraftDBModel(1).craftNumb);
@@ -468,8 +242,8 @@ namespace Game.Tests
 
             Assert.Equal("Need 1 Wood to craft item", Alert("popupAlert"));
             Assert.Equal(1000, Player.money);
-            Assert.Equal(2, GameDataManager.GetInstance().playerData.GetItemCraftWithID(601)[0].numb);
-            Assert.Null(GameDataManager.GetInstance().playerData.GetItemModelWithID(1));
+            Assert.Equal(2, Bag.GetItemCraftWithID(601)[0].numb);
+            Assert.Null(Bag.GetItemModelWithID(1));
 
             // Iron Sword (recipe 2): no recipe copy owned.
             detail.SetRecipeData(CraftManager.GetInstance().GetCraftModelByID(2));
@@ -492,34 +266,43 @@ namespace Game.Tests
             materials.FillAllMaterial(); // 2 Wood missing, 5 gems each (common material)
 
             Assert.Equal("Not enough gem to buy", Alert("popupNoGem"));
-            Assert.Equal(1, GameDataManager.GetInstance().playerData.GetItemCraftWithID(601)[0].numb);
+            Assert.Equal(1, Bag.GetItemCraftWithID(601)[0].numb);
             Player.diamond = 100;
             materials.FillAllMaterial();
             Assert.Equal(90, Player.diamond);
-            Assert.Equal(3, GameDataManager.GetInstance().playerData.GetItemCraftWithID(601)[0].numb);
+            Assert.Equal(3, Bag.GetItemCraftWithID(601)[0].numb);
             // Bought once: a second press charges nothing.
             materials.FillAllMaterial();
             Assert.Equal(90, Player.diamond);
 
             detail.CraftItemAction();
             Assert.Equal(900, Player.money);
-            Assert.NotNull(GameDataManager.GetInstance().playerData.GetItemModelWithID(1));
+            Assert.NotNull(Bag.GetItemModelWithID(1));
             Assert.Equal(0, SavedDb().Table<ItemsDBModel>().First(i => i.id == 601).numb);
         }
 
         // ---- J18: sell an item ----
 
+        /// <summary>The item detail panel on an owned Short Bow, and the sell popup prefab MainController holds.</summary>
+        private ItemDetailUIController SellScreen(bool equipped, out ItemsDBModel owned)
+        {
+            StartHome();
+            GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.ItemWeapon, 1), false);
+            Prefab<PopupSellItem>(MainController.GetInstance(), "popupSellItemPrefabs", 0).gameObject.AddComponent<PopupController>();
+            var detail = Screen<ItemDetailUIController>(2);
+            Show(detail);
+            owned = Bag.GetItemModelWithID(1);
+            if (equipped)
+                owned.equip = owned._itemModel.equip = 1;
+            detail.SetItemDetail(owned._itemModel);
+            return detail;
+        }
+
         [Fact]
         public void SellItem_PaysThePriceAndTakesTheItem()
         {
-            StartHome();
-            GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.ItemWeapon, 1, 1), false);
+            var detail = SellScreen(false, out ItemsDBModel owned);
             var main = MainController.GetInstance();
-            Prefab<PopupSellItem>(main, "popupSellItemPrefabs", 0).gameObject.AddComponent<PopupController>();
-            var detail = Screen<ItemDetailUIController>(2);
-            Show(detail);
-            ItemsDBModel owned = GameDataManager.GetInstance().playerData.GetItemModelWithID(1);
-            detail.SetItemDetail(owned._itemModel);
             Player.money = 1000;
 
             detail.SellItemAction();
@@ -539,16 +322,8 @@ namespace Game.Tests
         [Fact]
         public void SellItem_RefusesAnEquippedItem()
         {
-            StartHome();
-            GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.ItemWeapon, 1, 1), false);
+            var detail = SellScreen(true, out ItemsDBModel owned);
             var main = MainController.GetInstance();
-            Prefab<PopupSellItem>(main, "popupSellItemPrefabs", 0).gameObject.AddComponent<PopupController>();
-            var detail = Screen<ItemDetailUIController>(2);
-            Show(detail);
-            ItemsDBModel owned = GameDataManager.GetInstance().playerData.GetItemModelWithID(1);
-            owned.equip = 1;
-            owned._itemModel.equip = 1;
-            detail.SetItemDetail(owned._itemModel);
 
             detail.SellItemAction();
 
@@ -557,17 +332,24 @@ namespace Game.Tests
         }
         // ---- J22: buy from the black market ----
 
+        /// <summary>The Shop tab's black market, opened on a new cycle: three offers and the first extra slot.</summary>
+        private BlackMarket Market()
+        {
+            StartHome();
+            var market = Screen<BlackMarket>(2);
+            Show(market);
+            return market;
+        }
+
         private static BlackMarketItemModel Offer(ItemBlackMarketUI cell)
         {
-            return (BlackMarketItemModel)typeof(ItemBlackMarketUI).GetField("curItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cell);
+            return Get<BlackMarketItemModel>(cell, "curItem");
         }
 
         [Fact]
         public void BlackMarketBuy_TakesThePriceAfterConfirmAndGivesTheReward()
         {
-            StartHome();
-            var market = Screen<BlackMarket>(2);
-            Show(market);
+            var market = Market();
             Player.money = 5000;
             Player.diamond = 500;
             // The first offer of the new cycle whose reward is an item or material.
@@ -585,7 +367,7 @@ namespace Game.Tests
                 Assert.Equal(5000 - (offer.coins - offer.coinSale), Player.money);
             else
                 Assert.Equal(500 - (offer.gem - offer.gemSale), Player.diamond);
-            var owned = GameDataManager.GetInstance().playerData.GetItemModelWithID(rewardId);
+            var owned = Bag.GetItemModelWithID(rewardId);
             Assert.Equal(offer.items.numbItems, owned.numb);
             Assert.False(MainController.GetInstance().popupConfirm.activeSelf);
             var db = SavedDb();
@@ -596,9 +378,7 @@ namespace Game.Tests
         [Fact]
         public void BlackMarketBuy_RefusesWithoutGems()
         {
-            StartHome();
-            var market = Screen<BlackMarket>(2);
-            Show(market);
+            var market = Market();
             Player.money = 0;
             Player.diamond = 0;
             var cell = market.gameObject.GetComponentsInChildren<ItemBlackMarketUI>(false).First(c => Offer(c) != null && !Offer(c).coinsOnly && Offer(c).gem > 0);
@@ -607,6 +387,58 @@ namespace Game.Tests
 
             Assert.Equal("Not enough gem to buy", Alert("popupNoGem"));
             Assert.False(MainController.GetInstance().popupConfirm.activeSelf);
+        }
+
+        [Fact]
+        public void BlackMarketRefresh_TakesTheDoublingGemPriceAndSavesTheNewList()
+        {
+            var market = Market();
+            Player.diamond = 35;
+            var cost = Get<Text>(market, "lblResetCost");
+            var saved = BlackMarketManager.GetInstance().blackmarketDBModel;
+            Assert.Equal("10", cost.text);
+
+            market.ResetBlackMarketAction(); // 10 gems, then 20
+            market.ResetBlackMarketAction();
+            Assert.Equal((5, "40"), (Player.diamond, cost.text));
+            market.ResetBlackMarketAction();
+
+            Assert.Equal("Not enough gem to upgrade", Alert("popupNoGem"));
+            Assert.Equal(5, Player.diamond);
+            Assert.Equal(3, saved.listItemID.Split('#').Length);
+            var db = SavedDb();
+            Assert.Equal(5, db.Table<PlayerDataModel>().First().diamond);
+            var row = db.Table<BlackMarketDBModel>().First();
+            Assert.Equal((2, saved.listItemID), (row.numbReset, row.listItemID));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void BlackMarketUnlockSlot_PaysAfterConfirmAndOpensTheSlot()
+        {
+            var market = Market();
+            var cells = Get<List<ItemBlackMarketUI>>(market, "listItemBlackMarketUI");
+            var slot = cells[3]; // after the three offers: the first extra slot, 1000 coins
+            Assert.True(Get<GameObject>(slot, "exPandObj").activeSelf);
+            Player.money = 999;
+            slot.UnlockSlot();
+            Assert.Equal("not enough coin to unlock", Alert("popupNoMoney"));
+            Player.money = 1500;
+
+            slot.UnlockSlot();
+            Assert.Equal(1500, Player.money); // nothing is taken before the confirmation
+            MainController.GetInstance().popupConfirm.GetComponent<PopupConfirmController>().YesAction();
+
+            Assert.Equal(500, Player.money);
+            Assert.True(Get<GameObject>(slot, "infoObj").activeSelf);
+            Assert.True(Get<GameObject>(cells[4], "exPandObj").activeSelf); // the second, for gems
+            var saved = BlackMarketManager.GetInstance().blackmarketDBModel;
+            Assert.Equal((1, 4), (saved.slotExpand, saved.listItemID.Split('#').Length));
+            var db = SavedDb();
+            Assert.Equal(500, db.Table<PlayerDataModel>().First().money);
+            var row = db.Table<BlackMarketDBModel>().First();
+            Assert.Equal((1, saved.listItemID), (row.slotExpand, row.listItemID));
+            Assert.Empty(Engine.Exceptions);
         }
         // ---- J23: open a loot box ----
 
@@ -627,8 +459,8 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
             var slot = popup.gameObject.GetComponentsInChildren<ItemBonusUI>(false)
                 .Single(u => u.transform.parent == popup.transform && u.name.StartsWith("listItemRevice"));
-            var reward = (TreasureItemModel)typeof(ItemBonusUI).GetField("_itemBonus", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(slot);
-            var bag = GameDataManager.GetInstance().playerData;
+            var reward = Get<TreasureItemModel>(slot, "_itemBonus");
+            var bag = Bag;
             switch (reward.items.bonusItemTypes)
             {
                 case BonusItems.BonusItemType.Coins:
@@ -669,7 +501,7 @@ namespace Game.Tests
             gift.gameObject.AddComponent<PopupController>();
             var calendar = gift.transform.Find("listItemUIObj").gameObject;
             for (int day = 1; day <= 30; day++)
-                Wire(Under(calendar, "Day" + day).AddComponent<DailyBonusItemUI>(), 0);
+                Wire(Child(calendar, "Day" + day).AddComponent<DailyBonusItemUI>(), 0);
             calendar.transform.Find("Label").SetAsLastSibling(); // the days come first
             calendar.transform.Find("Text").SetAsLastSibling();
             Wire(gift.transform.Find("bonusItemObj").gameObject.AddComponent<DailyBonusItemUI>(), 0);
@@ -713,8 +545,8 @@ namespace Game.Tests
             panel.gameObject.AddComponent<GraphicRaycaster>();
             foreach (string list in new[] { "_progressionQuestContent", "_dailyQuestContent" })
             {
-                var content = Under(Under(Under(panel.gameObject, list + "View"), "Viewport"), "Content");
-                typeof(QuestPanel).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, content.transform);
+                var content = Child(Child(Child(panel.gameObject, list + "View"), "Viewport"), "Content");
+                Set(panel, list, content.transform);
             }
             Prefab<QuestCell>(panel, "_questCellPrefab", 1);
             Prefab<RewardCell>(panel, "RewardCellPrefab", 0);
@@ -772,7 +604,7 @@ namespace Game.Tests
             var tab = HeroesTab();
             var detail = Screen<ItemDetailUIController>(2);
             Show(detail);
-            var bag = GameDataManager.GetInstance().playerData;
+            var bag = Bag;
             ItemsDBModel owned = bag.GetItemModelWithID(1);
             detail.SetItemDetail(owned._itemModel);
 

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using solrezo;
 using solrezo.BaseController;
 using solrezo.DataManager;
-using solrezo.Items;
 using solrezo.model;
 using solrezo.ui;
 using solrezo.UI;
@@ -14,6 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static Game.Tests.Scene;
 
 namespace Game.Tests
 {
@@ -39,18 +38,18 @@ namespace Game.Tests
 
             popups.ShowPopupRaidLevel(RaidLevel(), Save(1, 1));
             var raid = popups.GetComponentInChildren<RaidLevelController>();
-            Assert.True(((Button)Get(raid, "btnRaidX10")).interactable);
+            Assert.True(Get<Button>(raid, "btnRaidX10").interactable);
 
             raid.RaidLevel(10); // clamped to the 3 turns left today
 
             // Every run drops 100 coins, 2 gems, 1 recipe of the Short Bow and 2 Wood.
             Assert.Equal((money + 300, diamond + 6, 2, 85), (Player.money, Player.diamond, Player.raidTicket, Player.stamina));
             Assert.Equal(3, stage.dailyPlay);
-            var bag = GameDataManager.GetInstance().playerData;
+            var bag = Bag;
             Assert.Equal(3, bag.GetCraftDBModel(1).craftNumb);
             Assert.Equal(6, bag.GetItemModelWithID(601).numb);
             Engine.Frame();
-            var db = PlayerManager.GetInstance().ds._connection;
+            var db = Db;
             var saved = db.Table<PlayerDataModel>().First();
             Assert.Equal((money + 300, diamond + 6, 2, 85), (saved.money, saved.diamond, saved.raidTicket, saved.stamina));
             Assert.Equal(3, db.Table<GameStageDBModel>().First(s => s.zoneID == 1 && s.stageID == 1).dailyPlay);
@@ -88,8 +87,8 @@ namespace Game.Tests
             level.id = 2;
             popups.ShowPopupRaidLevel(level, Save(1, 2));
             Assert.Equal(2, second.numbStar);
-            Assert.False(((Button)Get(raid, "btnRaidX1")).interactable);
-            Assert.False(((Button)Get(raid, "btnRaidX10")).interactable);
+            Assert.False(Get<Button>(raid, "btnRaidX1").interactable);
+            Assert.False(Get<Button>(raid, "btnRaidX10").interactable);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -122,7 +121,7 @@ namespace Game.Tests
             var list = LevelList(1);
             int diamond = Player.diamond;
             Assert.Null(Bag.GetItemModelWithID(401));
-            Assert.True(((Button)Get(list, "btnTreasureSilver")).interactable);
+            Assert.True(Get<Button>(list, "btnTreasureSilver").interactable);
 
             list.ClaimTreasureBonusStar();
             Engine.RunSeconds(5);
@@ -130,18 +129,18 @@ namespace Game.Tests
             var zone = GameStageManager.GetInstance().listZoneID[1];
             Assert.Equal(1, zone.treasureClaim);
             var chest = MainController.GetInstance().popupItemDetail.GetComponentInChildren<PopupLootBoxInfo>();
-            Assert.Equal(2, ((TreaSureModel)Get(chest, "curLootBox")).id); // the Silver chest, free
+            Assert.Equal(2, Get<TreaSureModel>(chest, "curLootBox").id); // the Silver chest, free
             Assert.Equal(diamond, Player.diamond);
             // The roll (Random is seeded by the engine's reset) gives the chest's epic Ruby Ring.
-            var reward = (TreasureItemModel)Get(((ItemBonusUI[])Get(chest, "listItemRevice"))[0], "_itemBonus");
+            var reward = Get<TreasureItemModel>(Get<ItemBonusUI[]>(chest, "listItemRevice")[0], "_itemBonus");
             Assert.Equal((BonusItems.BonusItemType.ItemArtifact, 401), (reward.items.bonusItemTypes, reward.items.itemID));
             Assert.NotNull(Bag.GetItemModelWithID(401));
-            Assert.Equal(1, PlayerManager.GetInstance().ds._connection.Table<ItemsDBModel>().Count(i => i.id == 401));
-            Assert.Equal(1, PlayerManager.GetInstance().ds._connection.Table<ZoneDBModel>().First(z => z.zoneID == 1).treasureClaim);
+            Assert.Equal(1, Db.Table<ItemsDBModel>().Count(i => i.id == 401));
+            Assert.Equal(1, Db.Table<ZoneDBModel>().First(z => z.zoneID == 1).treasureClaim);
 
             // The gold chest needs 20 stars: the buttons are off and a second press gives nothing.
-            Assert.False(((Button)Get(list, "btnTreasureSilver")).interactable);
-            Assert.False(((Button)Get(list, "btnTreasureGold")).interactable);
+            Assert.False(Get<Button>(list, "btnTreasureSilver").interactable);
+            Assert.False(Get<Button>(list, "btnTreasureGold").interactable);
             list.ClaimTreasureBonusStar();
             Assert.Equal(1, zone.treasureClaim);
             Assert.Empty(Engine.Exceptions);
@@ -153,7 +152,7 @@ namespace Game.Tests
             Home();
             ClearedZoneOne();
             var list = LevelList(2);
-            var silver = (Button)Get(list, "btnTreasureSilver");
+            var silver = Get<Button>(list, "btnTreasureSilver");
             Assert.False(silver.interactable);
 
             list.SetZoneID(1);
@@ -163,7 +162,7 @@ namespace Game.Tests
 
             var zones = GameStageManager.GetInstance().listZoneID;
             Assert.Equal((1, 0), (zones[1].treasureClaim, zones[2].treasureClaim));
-            var saved = PlayerManager.GetInstance().ds._connection.Table<ZoneDBModel>().ToList();
+            var saved = Db.Table<ZoneDBModel>().ToList();
             Assert.Equal((1, 0), (saved.First(z => z.zoneID == 1).treasureClaim, saved.First(z => z.zoneID == 2).treasureClaim));
             Assert.Empty(Engine.Exceptions);
         }
@@ -189,16 +188,16 @@ namespace Game.Tests
         /// <summary>The Fight tab's level list, opened on the given zone, with its cells and chest buttons.</summary>
         private LevelController LevelList(int zone)
         {
-            var go = Under(scene, "LevelController");
+            var go = Child(scene, "LevelController");
             go.SetActive(false);
             var list = go.AddComponent<LevelController>();
             list.stageID = zone;
-            Fill(list, 0);
+            Wire(list, 0);
             var cell = Engine.NewPrefab("LevelCell");
             cell.AddComponent<RectTransform>();
-            Fill(cell.AddComponent<LevelCell>(), 1);
+            Wire(cell.AddComponent<LevelCell>(), 1);
             Set(list, "levelCell", cell);
-            Set(list, "contentPanel", Under(go, "Content").AddComponent<RectTransform>());
+            Set(list, "contentPanel", Child(go, "Content").AddComponent<RectTransform>());
             go.SetActive(true);
             Engine.Frame();
             Assert.Empty(Engine.Exceptions);
@@ -219,33 +218,33 @@ namespace Game.Tests
             var home = HomeScreen();
             home._bonusStar = StarPanel("HomeBonusStar", false);
             var panel = StarPanel("PopupStarBonus", true);
-            Assert.True(((Button)Get(panel, "btnClaim")).interactable);
+            Assert.True(Get<Button>(panel, "btnClaim").interactable);
 
             panel.ClaimBonus();
 
             Assert.Equal((money + 30000, diamond + 10, 2), (Player.money, Player.diamond, Player.starBonus));
             Engine.Frame();
-            var saved = PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First();
+            var saved = SavedPlayer();
             Assert.Equal((money + 30000, diamond + 10, 2), (saved.money, saved.diamond, saved.starBonus));
 
             // 12 stars are short of the next milestone (20): after the reload the claim is refused.
             Engine.RunSeconds(3);
-            Assert.False(((Button)Get(panel, "btnClaim")).interactable);
+            Assert.False(Get<Button>(panel, "btnClaim").interactable);
             panel.ClaimBonus();
             Assert.Equal((money + 30000, 2), (Player.money, Player.starBonus));
-            Assert.Equal("12/20", ((TMP_Text)Get(panel, "lblNumbStar")).text);
+            Assert.Equal("12/20", Get<TMP_Text>(panel, "lblNumbStar").text);
             Assert.Empty(Engine.Exceptions);
         }
 
         private BonusStarUI StarPanel(string name, bool withPrizes)
         {
-            var go = Under(scene, name);
+            var go = Child(scene, name);
             go.SetActive(false);
             var panel = go.AddComponent<BonusStarUI>();
             Set(panel, "sprLootBox", new Sprite[4]);
-            Set(panel, "lblNumbStar", Under(go, "lblNumbStar").AddComponent<TextMeshProUGUI>());
+            Set(panel, "lblNumbStar", Child(go, "lblNumbStar").AddComponent<TextMeshProUGUI>());
             if (withPrizes)
-                Fill(panel, 1);
+                Wire(panel, 1);
             go.SetActive(true);
             Engine.Frame();
             return panel;
@@ -262,20 +261,20 @@ namespace Game.Tests
             Player.gemLootBox = 0;
             Player.timeCoinLootBoxOpen = "";
             int tickets = Player.raidTicket, diamond = Player.diamond;
-            var chest = Under(popups.gameObject, "PopupLootBoxInfo");
+            var chest = Child(popups.gameObject, "PopupLootBoxInfo");
             chest.SetActive(false);
             chest.AddComponent<PopupController>();
             var info = LootBoxPopup(chest);
             Set(popups, "popupLootBoxInfo", chest);
-            var shopGo = Under(scene, "ShopLootBox");
+            var shopGo = Child(scene, "ShopLootBox");
             shopGo.SetActive(false);
             var shop = shopGo.AddComponent<ShopLootBoxController>();
-            Fill(shop, 1);
-            ((LootBoxFreeUI)Get(shop, "freeGemLootBox")).lootBoxType = LootBoxFreeUI.LootBoxFreeType.Gem;
+            Wire(shop, 1);
+            Get<LootBoxFreeUI>(shop, "freeGemLootBox").lootBoxType = LootBoxFreeUI.LootBoxFreeType.Gem;
             shopGo.SetActive(true);
             Engine.Frame();
-            var coinBox = (LootBoxFreeUI)Get(shop, "freeCoinLootBox");
-            var gemBox = (LootBoxFreeUI)Get(shop, "freeGemLootBox");
+            var coinBox = Get<LootBoxFreeUI>(shop, "freeCoinLootBox");
+            var gemBox = Get<LootBoxFreeUI>(shop, "freeGemLootBox");
             Assert.True(coinBox.gameObject.activeSelf);
             Assert.False(gemBox.gameObject.activeSelf); // none left today
             gemBox.OpenFreeLootBox();
@@ -286,7 +285,7 @@ namespace Game.Tests
             info.OpenFreeLootBox();
             Engine.RunSeconds(5);
             // One roll of the Wooden chest (Random is seeded by the engine's reset): two raid tickets.
-            var reward = (TreasureItemModel)Get(((ItemBonusUI[])Get(info, "listItemRevice"))[0], "_itemBonus");
+            var reward = Get<TreasureItemModel>(Get<ItemBonusUI[]>(info, "listItemRevice")[0], "_itemBonus");
             Assert.Equal((-1, 2), (reward.items.itemID, reward.numb));
             Assert.Equal(tickets + 2, Player.raidTicket);
             info.ClosePopupReward();
@@ -295,16 +294,16 @@ namespace Game.Tests
             Assert.Equal(diamond, Player.diamond);
             Assert.False(chest.activeSelf);
             Engine.Frame();
-            var saved = PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First();
+            var saved = SavedPlayer();
             Assert.Equal((4, tickets + 2), (saved.coinLootBox, saved.raidTicket));
             Assert.Equal(Player.timeCoinLootBoxOpen, saved.timeCoinLootBoxOpen);
 
             // The next free box waits 600 s: the button opens nothing meanwhile.
             coinBox.OpenFreeLootBox();
             Assert.False(chest.activeSelf);
-            Assert.Matches("^09:5[89]$", ((TextMeshProUGUI)Get(coinBox, "lblTime")).text);
+            Assert.Matches("^09:5[89]$", Get<TextMeshProUGUI>(coinBox, "lblTime").text);
             Engine.RunSeconds(600);
-            Assert.Equal("Free", ((TextMeshProUGUI)Get(coinBox, "lblTime")).text);
+            Assert.Equal("Free", Get<TextMeshProUGUI>(coinBox, "lblTime").text);
             coinBox.OpenFreeLootBox();
             Assert.True(chest.activeSelf);
             Assert.Empty(Engine.Exceptions);
@@ -314,8 +313,8 @@ namespace Game.Tests
         private static PopupLootBoxInfo LootBoxPopup(GameObject go)
         {
             var info = go.AddComponent<PopupLootBoxInfo>();
-            Fill(info, 1);
-            Set(info, "btnOpen", new[] { Under(go, "btnOpen1"), Under(go, "btnOpen10"), Under(go, "btnOpenFree") });
+            Wire(info, 1);
+            Set(info, "btnOpen", new[] { Child(go, "btnOpen1"), Child(go, "btnOpen10"), Child(go, "btnOpenFree") });
             Set(info, "listItemRevice", Cells<ItemBonusUI>(go, "Reward", 10));
             Set(info, "listItemBonus", Cells<ItemBonusUI>(go, "Slot", 6));
             return info;
@@ -333,7 +332,7 @@ namespace Game.Tests
             var prefab = Engine.NewPrefab("Popup7DayGift");
             prefab.AddComponent<PopupController>();
             var template = prefab.AddComponent<Popup7DayBonusUI>();
-            Fill(template, 0);
+            Wire(template, 0);
             Set(template, "listDailyBonus", Cells<DailyBonusItemUI>(prefab, "Day", 7));
             Set(template, "listITemBonusUI", Cells<ItemBonusPackUI>(prefab, "Item", 3));
             Set(MainController.GetInstance(), "popup7dayGiftPrefab", prefab);
@@ -341,14 +340,14 @@ namespace Game.Tests
             MainController.GetInstance().ShowPopup7DayGift();
             Engine.Frame();
             var popup = MainController.GetInstance().GetComponentInChildren<Popup7DayBonusUI>();
-            Assert.Equal("Claim", ((TMP_Text)Get(popup, "lblClaim")).text);
+            Assert.Equal("Claim", Get<TMP_Text>(popup, "lblClaim").text);
             popup.ClaimAction();
 
             Assert.Equal((money + 5000, 1), (Player.money, Player.gift7day));
             Assert.Equal(0, PlayerPrefs.GetInt("Gift7DayLogin"));
             Assert.False(popup.gameObject.activeSelf);
             Engine.Frame();
-            var saved = PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First();
+            var saved = SavedPlayer();
             Assert.Equal((money + 5000, 1), (saved.money, saved.gift7day));
 
             // Opened again the same day, the button only closes the popup.
@@ -367,7 +366,7 @@ namespace Game.Tests
         {
             Home();
             var home = HomeScreen();
-            home.notifiVipUser = Under(scene, "NotifiVip");
+            home.notifiVipUser = Child(scene, "NotifiVip");
             PlayerPrefs.SetInt("VipUserDailyGift", 1); // the day's reset
             int diamond = Player.diamond;
             var main = MainController.GetInstance();
@@ -376,13 +375,13 @@ namespace Game.Tests
             Set(main, "popupIAPSubscribePrefabs", offer);
             var prefab = Engine.NewPrefab("PopupDetailSubscribe");
             prefab.AddComponent<PopupController>();
-            Fill(prefab.AddComponent<DetailSubscribeControl>(), 0);
+            Wire(prefab.AddComponent<DetailSubscribeControl>(), 0);
             Set(main, "popupDetailSubscribePrefabs", prefab);
 
             // A player without the subscription is sent to the store's offer.
             home.ShowPopupVip();
-            Assert.NotNull(Get(main, "popupIAPSubscribe"));
-            Assert.Null(Get(main, "popupDetailSubscribe"));
+            Assert.NotNull(Get<GameObject>(main, "popupIAPSubscribe"));
+            Assert.Null(Get<GameObject>(main, "popupDetailSubscribe"));
             Assert.Equal(diamond, Player.diamond);
 
             // vipLevel as the save holds it after the subscription was bought.
@@ -396,14 +395,14 @@ namespace Game.Tests
             Assert.False(home.notifiVipUser.activeSelf);
             Assert.False(vip.gameObject.activeSelf);
             Engine.Frame();
-            Assert.Equal(diamond + 100, PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First().diamond);
+            Assert.Equal(diamond + 100, SavedPlayer().diamond);
 
             // The same day the popup shows the countdown and the claim gives nothing more.
             Player.lastTimePlay = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             home.ShowPopupVip();
             vip.ClaimGem();
             Assert.Equal(diamond + 100, Player.diamond);
-            Assert.False(((Button)Get(vip, "btnClaim")).interactable);
+            Assert.False(Get<Button>(vip, "btnClaim").interactable);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -416,13 +415,13 @@ namespace Game.Tests
             Player.Tutorial = 1;
             var prefab = Engine.NewPrefab("PopupTutorial");
             var hints = prefab.AddComponent<TutorialHomeUI>();
-            Set(hints, "listTutorialObj", Enumerable.Range(0, 6).Select(i => Under(prefab, "Step" + i)).ToArray());
+            Set(hints, "listTutorialObj", Enumerable.Range(0, 6).Select(i => Child(prefab, "Step" + i)).ToArray());
             Set(popups, "popupTutorialEquipHeroPrefabs", prefab);
-            var overlay = Under(scene, "TutorialPanel");
-            var go = Under(overlay, "TutorialEquipHero");
+            var overlay = Child(scene, "TutorialPanel");
+            var go = Child(overlay, "TutorialEquipHero");
             go.SetActive(false);
             var step = go.AddComponent<TutorialEquipHero>();
-            Fill(step, 0);
+            Wire(step, 0);
             go.SetActive(true);
             Engine.RunSeconds(1);
 
@@ -432,11 +431,11 @@ namespace Game.Tests
             Assert.Equal(2, Player.Tutorial);
             Assert.False(go.activeSelf);
             var shown = popups.GetComponentInChildren<TutorialHomeUI>();
-            var steps = (GameObject[])Get(shown, "listTutorialObj");
+            var steps = Get<GameObject[]>(shown, "listTutorialObj");
             Assert.Equal(new[] { false, false, false, true, false, false }, steps.Select(s => s.activeSelf).ToArray());
             Assert.Equal(1, PlayerPrefs.GetInt("ShowMapTutorial"));
             Engine.Frame();
-            Assert.Equal(2, PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First().Tutorial);
+            Assert.Equal(2, SavedPlayer().Tutorial);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -444,52 +443,24 @@ namespace Game.Tests
 
         private GameObject scene;
 
-        private static PlayerDataModel Player
-        {
-            get { return GameDataManager.GetInstance().playerData._playerdata; }
-        }
-
-        private static PlayerModel Bag
-        {
-            get { return GameDataManager.GetInstance().playerData; }
-        }
-
         /// <summary>
         /// The game loaded as the splash leaves it (data, save, persistent MainController with its
         /// popups) and the home scene's popup controller.
         /// </summary>
         private GamePopupController Home()
         {
-            DataTests.LoadGame();
-            PlayerManager.GetInstance().GetPlayerData();
-            GameItemManager.GetInstance().UnlockMainHero(1);
+            var main = Scene.Home();
             scene = new GameObject("SceneObj");
             scene.SetActive(false);
-            var mainGo = Under(scene, "MainController");
-            mainGo.AddComponent<Canvas>();
-            var main = mainGo.AddComponent<MainController>();
-            foreach (string name in new[] { "popupAlert", "popupNoMoney", "popupNoGem", "popupConfirm", "popupAddMoney", "popupItemDetail" })
-            {
-                var popup = Under(mainGo, name);
-                popup.SetActive(false);
-                popup.AddComponent<PopupController>();
-                typeof(MainController).GetField(name).SetValue(main, popup);
-            }
-            foreach (string name in new[] { "popupAlert", "popupNoMoney", "popupNoGem" })
-                Fill(main.popupAlert.transform.parent.Find(name).gameObject.AddComponent<AlertController>(), 0);
-            Fill(main.popupAddMoney.AddComponent<PopupAddMoneyUI>(), 0);
-            var detail = main.popupItemDetail.AddComponent<DetailGameItemController>();
-            Fill(detail, 0);
-            LootBoxPopup(((GameObject)Get(detail, "lootBoxDetail")));
+            main.popupAddMoney.AddComponent<PopupController>();
+            main.popupItemDetail.AddComponent<PopupController>();
+            var detail = Wire(main.popupItemDetail.AddComponent<DetailGameItemController>());
+            LootBoxPopup(Get<GameObject>(detail, "lootBoxDetail"));
 
-            var popupsGo = Under(scene, "GamePopupController");
-            var popups = popupsGo.AddComponent<GamePopupController>();
-            Set(popups, "blackFilter", Under(popupsGo, "BlackFilter"));
-            ((GameObject)Get(popups, "blackFilter")).AddComponent<Image>();
+            var popups = Popups(scene);
             var raid = Engine.NewPrefab("PopupRaidLevel");
             raid.AddComponent<PopupController>();
-            var raidLevel = raid.AddComponent<RaidLevelController>();
-            Fill(raidLevel, 1);
+            var raidLevel = Wire(raid.AddComponent<RaidLevelController>(), 1);
             Set(raidLevel, "_stars", Cells<Image>(raid, "Star", 3));
             Set(raidLevel, "raidPopupPrefabs", RaidResultPrefab());
             Set(popups, "popupRaidLevelPrefabs", raid);
@@ -504,9 +475,9 @@ namespace Game.Tests
         {
             var prefab = Engine.NewPrefab("PopupRaid");
             var result = prefab.AddComponent<PopupRaid>();
-            Fill(result, 1);
+            Wire(result, 1);
             var cell = Engine.NewPrefab("RaidRewardCell");
-            Fill(cell.AddComponent<RaidRewardCell>(), 0);
+            Wire(cell.AddComponent<RaidRewardCell>(), 0);
             Set(result, "_raidRewardPrefab", cell.GetComponent<RaidRewardCell>());
             return prefab;
         }
@@ -514,93 +485,9 @@ namespace Game.Tests
         /// <summary>The home screen's controller, reached by the popups (its own Start, the home set-up, is not part of these jobs).</summary>
         private HomeController HomeScreen()
         {
-            var home = Under(scene, "HomeController").AddComponent<HomeController>();
+            var home = Child(scene, "HomeController").AddComponent<HomeController>();
             home.enabled = false;
             return home;
-        }
-
-        /// <summary>The alert text MainController showed last in the named popup, or null if it is closed.</summary>
-        private static string Alert(string popup)
-        {
-            var go = MainController.GetInstance().transform.Find(popup).gameObject;
-            return go.activeSelf ? ((TextMeshProUGUI)Get(go.GetComponent<AlertController>(), "lblContent")).text : null;
-        }
-
-        private static GameObject Under(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform);
-            return go;
-        }
-
-        /// <summary>A row of n cells laid out under the parent, each filled.</summary>
-        private static T[] Cells<T>(GameObject parent, string name, int n) where T : Component
-        {
-            var cells = new T[n];
-            for (int i = 0; i < n; i++)
-            {
-                cells[i] = Under(parent, name + i).AddComponent<T>();
-                Fill(cells[i], 0);
-            }
-            return cells;
-        }
-
-        /// <summary>
-        /// Gives every empty Inspector reference of the component (public or [SerializeField]) a child
-        /// holding what the field names, as the scene does; the game's own components get theirs in turn
-        /// down to the given depth. Arrays, sprites and other assets stay as the serializer leaves them.
-        /// </summary>
-        private static void Fill(Component owner, int depth)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = owner.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                foreach (FieldInfo field in t.GetFields(flags))
-                {
-                    if (!(field.IsPublic || field.IsDefined(typeof(SerializeField))) || field.IsInitOnly)
-                        continue;
-                    Type type = field.FieldType == typeof(TMP_Text) ? typeof(TextMeshProUGUI) : field.FieldType;
-                    if (!(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) || type.IsAbstract)
-                        continue;
-                    if (field.GetValue(owner) is UnityEngine.Object o && o != null)
-                        continue;
-                    bool own = typeof(MonoBehaviour).IsAssignableFrom(type)
-                               && (type.Namespace == null || type.Namespace.StartsWith("solrezo", StringComparison.OrdinalIgnoreCase));
-                    if (own && depth == 0)
-                        continue;
-                    var child = Under(owner.gameObject, field.Name);
-                    if (type == typeof(GameObject))
-                    {
-                        field.SetValue(owner, child);
-                        continue;
-                    }
-                    var part = type == typeof(Transform) ? child.transform : child.AddComponent(type);
-                    field.SetValue(owner, part);
-                    if (own)
-                        Fill(part, depth - 1);
-                }
-            }
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            Field(target, field).SetValue(target, value);
-        }
-
-        private static object Get(object target, string field)
-        {
-            return Field(target, field).GetValue(target);
-        }
-
-        private static FieldInfo Field(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                    return info;
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DarkTonic.MasterAudio;
+using Host;
 using Newtonsoft.Json.Linq;
 using solrezo;
 using solrezo.BaseController;
 using solrezo.DataManager;
-using solrezo.Items;
 using solrezo.model;
 using solrezo.ui;
 using solrezo.UI;
@@ -17,6 +16,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static Game.Tests.Scene;
 
 namespace Game.Tests
 {
@@ -79,9 +79,9 @@ namespace Game.Tests
         [Fact]
         public void X2BattleCoins_PaysTheCoinsAgainAfterAReadyVideo_AndNothingWithoutOne()
         {
-            Begin();
+            TestWorld.LoadGame();
             Engine.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            NewMainController();
+            Main();
             // The battle that was just lost: its level and the coins picked up during it.
             var waves = new GameObject("EnemyWaveManager").AddComponent<EnemyWaveManager>();
             waves.enabled = false;
@@ -90,9 +90,9 @@ namespace Game.Tests
             var popup = new GameObject("PopupLose");
             popup.AddComponent<PopupController>();
             var lose = popup.AddComponent<PopupLoseController>();
-            var coins = Reward(popup.transform, "Coins");
+            var coins = EndGameReward(popup.transform, "Coins");
             Set(lose, "itemCoins", coins);
-            Set(lose, "itemGems", Reward(popup.transform, "Gems"));
+            Set(lose, "itemGems", EndGameReward(popup.transform, "Gems"));
             var x2 = Child(popup.transform, "X2Coins").AddComponent<Button>();
             Set(lose, "btnX2Coins", x2.gameObject);
             Engine.Frame();
@@ -169,8 +169,8 @@ namespace Game.Tests
         [Fact]
         public void BuySubscription_UnpaidOrWithAReceiptTheGateCannotCheck_GrantsNothing()
         {
-            Begin();
-            var main = NewMainController();
+            TestWorld.LoadGame();
+            var main = Main();
             var iap = main.gameObject.AddComponent<IAPMoneyController>();
             iap.listITemIap = new ItemIAPController[0];
             var prefab = Engine.NewPrefab("PopupSubscribe");
@@ -222,8 +222,8 @@ namespace Game.Tests
         [Fact]
         public void SpecialOffer_BuysWithGemsAndWithCoins_AndRefusesWithoutEnough()
         {
-            Begin();
-            var main = NewMainController();
+            TestWorld.LoadGame();
+            var main = Main();
             // The saved rotation: offer 2 (a sword for 30 gems, 10 % off) and offer 1 (10 iron ore for 500 coins, 20 % off).
             var rotation = SpecialOfferManager.GetInstance().specialOfferDBModel;
             rotation.timeCreate = DateTime.Now.ToString();
@@ -272,8 +272,8 @@ namespace Game.Tests
         [Fact]
         public void ExchangeGems_ForStaminaTicketsAndCoins_ChargesGems_AndRefusesWithoutEnough()
         {
-            Begin();
-            var main = NewMainController();
+            TestWorld.LoadGame();
+            var main = Main();
             var player = Player;
             player.zoneID = 2;
             player.diamond = 100;
@@ -385,12 +385,12 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("DailyGiftLogin", 0));
 
             // The Splash scene loads the data again and sends the new player to the tutorial.
-            var splash = NewSplash();
+            SplashScene.Build(out _);
             Assert.True(Engine.RunUntil(() => Engine.LoadedSceneName == "TutorialScene", 900), string.Join("\n", Engine.Errors));
             player = Player;
             var config = GameDataManager.GetInstance().gameConfig;
             Assert.Equal((config.initialCoins, config.initialDiamond, 0), (player.money, player.diamond, player.Tutorial));
-            Assert.Empty(GameDataManager.GetInstance().playerData.listMainCharacter.listCharacters);
+            Assert.Empty(Bag.listMainCharacter.listCharacters);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -399,7 +399,7 @@ namespace Game.Tests
         [Fact]
         public void TopUser_KeepsTheBestLevelStarsAndPower_ThatTheLeaderBoardReadsNextLaunch()
         {
-            Begin();
+            TestWorld.LoadGame();
             new GameObject("LeaderBoard").AddComponent<LeaderBoardControl>();
             Engine.Frame();
             var top = TopUserManager.GetInstance();
@@ -427,8 +427,8 @@ namespace Game.Tests
         [Fact]
         public void Interstitial_NotInTutorialNorWithRemoveAds_EveryThirdCall()
         {
-            Begin();
-            var main = NewMainController();
+            TestWorld.LoadGame();
+            var main = Main();
             Engine.Frame();
             var player = Player;
             int shown = 0;
@@ -454,68 +454,10 @@ namespace Game.Tests
 
         // ---- scene pieces the tests build ---------------------------------------------------------------
 
-        private static PlayerDataModel Player { get { return GameDataManager.GetInstance().playerData._playerdata; } }
-
-        private static PlayerDataModel SavedPlayer()
-        {
-            return PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First();
-        }
-
         private static int ItemCount(int itemID)
         {
             var row = PlayerManager.GetInstance().ds._connection.Table<ItemsDBModel>().ToList().FirstOrDefault(i => i.id == itemID);
             return row == null ? 0 : row.numb;
-        }
-
-        private static void Begin()
-        {
-            TestWorld.Start();
-            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
-            GameDataManager.GetInstance();
-        }
-
-        /// <summary>The persistent MainController from the Splash prefab, with the popups these jobs open.</summary>
-        private static MainController NewMainController()
-        {
-            var go = new GameObject("MainController");
-            go.AddComponent<Canvas>();
-            var main = go.AddComponent<MainController>();
-            var add = Child(go.transform, "PopupAddMoney");
-            var ui = add.AddComponent<PopupAddMoneyUI>();
-            foreach (var row in new[] { "coins", "gems", "stamina", "raidTicket" })
-                Set(ui, row, Child(add.transform, row));
-            foreach (var label in new[] { "lblCoins", "lblGems", "lblStamina", "lblRaidTicket" })
-                Set(ui, label, Child(add.transform, label).AddComponent<TextMeshProUGUI>());
-            add.SetActive(false);
-            main.popupAddMoney = add;
-            main.popupAlert = AlertPopup(go.transform, "PopupAlert");
-            main.popupNoGem = AlertPopup(go.transform, "PopupNoGem");
-            main.popupNoMoney = AlertPopup(go.transform, "PopupNoMoney");
-            main.popupQuitGame = AlertPopup(go.transform, "PopupQuitGame");
-            var confirm = Child(go.transform, "PopupConfirm");
-            confirm.AddComponent<PopupController>();
-            Set(confirm.AddComponent<PopupConfirmController>(), "lblContent", Child(confirm.transform, "lblContent").AddComponent<TextMeshProUGUI>());
-            confirm.SetActive(false);
-            main.popupConfirm = confirm;
-            var cover = Engine.NewPrefab("CoverScene");
-            cover.AddComponent<Canvas>();
-            cover.AddComponent<CoverSceneController>();
-            main.coverScenePopupPRefabs = cover;
-            return main;
-        }
-
-        private static GameObject AlertPopup(Transform parent, string name)
-        {
-            var go = Child(parent, name);
-            go.AddComponent<PopupController>();
-            Set(go.AddComponent<AlertController>(), "lblContent", Child(go.transform, "lblContent").AddComponent<TextMeshProUGUI>());
-            go.SetActive(false);
-            return go;
-        }
-
-        private static string AlertText(GameObject popup)
-        {
-            return popup.activeSelf ? popup.transform.Find("lblContent").GetComponent<TextMeshProUGUI>().text : null;
         }
 
         /// <summary>The player taps Yes on the open confirmation.</summary>
@@ -524,13 +466,6 @@ namespace Game.Tests
             Assert.True(main.popupConfirm.activeSelf);
             main.popupConfirm.GetComponent<PopupConfirmController>().YesAction();
             Assert.False(main.popupConfirm.activeSelf);
-        }
-
-        private static ItemEndGameRewardUI Reward(Transform parent, string name)
-        {
-            var item = Child(parent, name).AddComponent<ItemEndGameRewardUI>();
-            item.lblNumb = Child(item.transform, "Numb").AddComponent<Text>();
-            return item;
         }
 
         private static ExchangeItemUI ExchangeRow(Transform parent)
@@ -556,12 +491,12 @@ namespace Game.Tests
         /// <summary>Home with a push reward stored by the Firebase handler: the popup MainController shows for it.</summary>
         private static NotificationMoneyControl OpenPushReward()
         {
-            Begin();
+            TestWorld.LoadGame();
             Engine.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.SetInt("GemsBonusFromPushMsg", 20);
             PlayerPrefs.SetInt("CoinBonusFromPushMsg", 500);
             PlayerPrefs.SetInt("StaminasBonusFromPushMsg", 30);
-            var main = NewMainController();
+            var main = Main();
             var prefab = Engine.NewPrefab("PopupNotificationMoney");
             prefab.AddComponent<PopupController>();
             var note = prefab.AddComponent<NotificationMoneyControl>();
@@ -601,19 +536,15 @@ namespace Game.Tests
         /// </summary>
         private static Home OpenHome()
         {
-            Begin();
+            TestWorld.LoadGame();
             Player.Tutorial = 9;
             PlayerPrefs.SetInt("ReadyTutorial", 1);
-            var home = new Home { Main = NewMainController() };
+            var home = new Home { Main = Main() };
             new GameObject("CacheSaveDataFirebase").AddComponent<CacheSaveDataFirebase>();
             var touch = new GameObject("GameTouchScreen");
             Set(touch.AddComponent<GameTouchScreen>(), "_touchFXPool", Child(touch.transform, "TouchFX"));
 
-            var popups = new GameObject("GamePopupController");
-            var filter = Child(popups.transform, "BlackFilter");
-            filter.AddComponent<Image>();
-            home.Popups = popups.AddComponent<GamePopupController>();
-            Set(home.Popups, "blackFilter", filter);
+            home.Popups = Popups(null);
             Set(home.Popups, "popupSettingPrefabs", SettingPrefab());
 
             var canvas = new GameObject("HomeCanvas").transform;
@@ -633,23 +564,22 @@ namespace Game.Tests
             home.Fade.AddComponent<CanvasGroup>();
             home.Fade.SetActive(false);
 
-            var bar = Child(canvas, "Tabbar");
-            RectTransform(bar).sizeDelta = new Vector2(500, 100);
+            var bar = Child<RectTransform>(canvas, "Tabbar");
+            bar.sizeDelta = new Vector2(500, 100);
             var buttons = new RectTransform[5];
             var titles = new TMP_Text[5];
             var icons = new Image[5];
             var cursors = new TabbarCursor[5];
             for (int i = 0; i < 5; i++)
             {
-                var button = Child(bar.transform, "Tab" + i);
-                buttons[i] = RectTransform(button);
+                var button = buttons[i] = Child<RectTransform>(bar, "Tab" + i);
                 titles[i] = Child(button.transform, "Title").AddComponent<TextMeshProUGUI>();
                 icons[i] = Child(button.transform, "Icon").AddComponent<Image>();
                 var cursor = Child(button.transform, "Cursor");
                 cursor.AddComponent<Animator>();
                 cursors[i] = cursor.AddComponent<TabbarCursor>();
             }
-            home.Tabbar = bar.AddComponent<GameTabbar>();
+            home.Tabbar = bar.gameObject.AddComponent<GameTabbar>();
             Set(home.Tabbar, "_buttonTrans", buttons);
             Set(home.Tabbar, "_arrayTitle", titles);
             Set(home.Tabbar, "_arrayIcons", icons);
@@ -683,66 +613,6 @@ namespace Game.Tests
             foreach (var text in texts)
                 Set(setting, text.name, text.AddComponent<TextMeshProUGUI>());
             return prefab;
-        }
-
-        /// <summary>The Splash scene's SplashController with the objects it hands on (see StartTests).</summary>
-        private static SplashController NewSplash()
-        {
-            var start = new GameObject("BtnStart").AddComponent<Button>();
-            var text = new GameObject("TxtLoading");
-            text.AddComponent<TextMeshProUGUI>();
-            text.AddComponent<CanvasGroup>();
-            var main = Engine.NewPrefab("MainController");
-            main.AddComponent<Canvas>();
-            main.AddComponent<MainController>();
-            var prefabs = Engine.NewPrefab("PrefabsInGame");
-            prefabs.AddComponent<GamePrefabsManager>();
-            var texts = Engine.NewPrefab("GameTextAssets");
-            texts.AddComponent<GameTextAssets>();
-            var hero = new GameObject("Hero");
-            hero.AddComponent<Spine.Unity.SkeletonAnimation>();
-            var splash = new GameObject("SplashController").AddComponent<SplashController>();
-            Set(splash, "_btnStart", start);
-            Set(splash, "_txtLoading", text.GetComponent<TMP_Text>());
-            Set(splash, "mainController", main);
-            Set(splash, "gamePrefabs", prefabs);
-            Set(splash, "gameTextAssets", texts);
-            Set(splash, "heroWeaponManager", hero.AddComponent<Solrezo.DK.Hero.HeroWeaponManager>());
-            return splash;
-        }
-
-        private static RectTransform RectTransform(GameObject go)
-        {
-            return go.GetComponent<RectTransform>() ?? go.AddComponent<RectTransform>();
-        }
-
-        private static GameObject Child(Transform parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            return go;
-        }
-
-        /// <summary>Fills a serialized field as the scene file would.</summary>
-        private static void Set(object target, string field, object value)
-        {
-            Field(target, field).SetValue(target, value);
-        }
-
-        private static T Get<T>(object target, string field)
-        {
-            return (T)Field(target, field).GetValue(target);
-        }
-
-        private static FieldInfo Field(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                    return info;
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

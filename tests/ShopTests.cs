@@ -1,18 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using solrezo;
 using solrezo.BaseController;
-using solrezo.DataManager;
 using solrezo.ui;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static Game.Tests.Scene;
 
 namespace Game.Tests
 {
@@ -27,7 +25,7 @@ namespace Game.Tests
         public void BuyGemPack_StoreAnswersUnpaid_GivesNothing()
         {
             var shop = OpenShop();
-            var player = GameDataManager.GetInstance().playerData._playerdata;
+            var player = Player;
             int diamond = player.diamond, money = player.money;
             var failures = new List<string>();
             shop.Iap.OnIapFail += msg => failures.Add(msg);
@@ -47,7 +45,7 @@ namespace Game.Tests
         public void BuyGemPack_PaidButReceiptFailsValidation_GrantsNothing()
         {
             var shop = OpenShop();
-            var player = GameDataManager.GetInstance().playerData._playerdata;
+            var player = Player;
             int diamond = player.diamond;
             int successes = 0;
             shop.Iap.OnIapSuccess += t => successes++;
@@ -90,7 +88,7 @@ namespace Game.Tests
 
             // Zone 2, stage 1: 75 coins a minute, halved to 37; 100 minutes away, doubled by the video.
             Assert.Equal(money + 2 * 37 * 100, player.money);
-            Assert.Equal(money + 2 * 37 * 100, PlayerManager.GetInstance().ds._connection.Table<PlayerDataModel>().First().money);
+            Assert.Equal(money + 2 * 37 * 100, SavedPlayer().money);
             Assert.Equal(0, PlayerPrefs.GetInt("OflineMinutes", -1));
             Assert.False(claim.gameObject.activeSelf);
             Assert.Empty(Engine.Exceptions);
@@ -123,9 +121,9 @@ namespace Game.Tests
         [Fact]
         public void CloudBackup_CachesThePlayersData_AndReadsItBackNextSession()
         {
-            Begin();
+            TestWorld.LoadGame();
             Engine.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            var player = GameDataManager.GetInstance().playerData._playerdata;
+            var player = Player;
 
             var cache = new GameObject("CacheSaveDataFirebase").AddComponent<CacheSaveDataFirebase>();
             Engine.Frame();
@@ -159,18 +157,12 @@ namespace Game.Tests
             public MoneyController Money;
         }
 
-        private static void Begin()
-        {
-            TestWorld.Start();
-            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
-        }
-
         /// <summary>The Splash's MainController prefab (Canvas, IAPMoneyController, the add-money and shop popups),
         /// then MainController.ShowPopupMoney as the currency bar's add button does.</summary>
         private static Shop OpenShop()
         {
-            Begin();
-            var main = NewMainController();
+            TestWorld.LoadGame();
+            var main = Main();
             var iap = main.gameObject.AddComponent<IAPMoneyController>();
             iap.listITemIap = new[] { Slot(main.transform), Slot(main.transform) };
 
@@ -193,14 +185,14 @@ namespace Game.Tests
         /// prefab, then the panel's claim button (OfflineCoinManager.ClaimCoinOffline).</summary>
         private static OfflineCoinsClaim OpenOfflineClaim(out PlayerDataModel player)
         {
-            Begin();
+            TestWorld.LoadGame();
             Engine.InternetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
-            player = GameDataManager.GetInstance().playerData._playerdata;
+            player = Player;
             player.Tutorial = 9;
             player.zoneID = 2;
             player.stageID = 1;
             PlayerPrefs.SetInt("OflineMinutes", 100);
-            NewMainController();
+            Main();
 
             var claimPrefab = Engine.NewPrefab("PopupOfflineCoins");
             var labels = new[] { "lblCoins", "lblTimes", "lblCurCoins" };
@@ -215,12 +207,8 @@ namespace Game.Tests
             Set(claimTemplate, "btnX2", x2);
             claimPrefab.SetActive(false);
 
-            var popups = new GameObject("GamePopupController");
-            var blackFilter = Child(popups.transform, "BlackFilter");
-            blackFilter.AddComponent<Image>();
-            var popupController = popups.AddComponent<GamePopupController>();
-            Set(popupController, "blackFilter", blackFilter);
-            Set(popupController, "popupOfflineCoinInfoPrefabs", claimPrefab);
+            var popups = Popups(null);
+            Set(popups, "popupOfflineCoinInfoPrefabs", claimPrefab);
 
             var panel = new GameObject("OfflineCoins");
             var offline = panel.AddComponent<OfflineCoinManager>();
@@ -231,24 +219,8 @@ namespace Game.Tests
             Engine.Frame();
             var claim = popups.GetComponentInChildren<OfflineCoinsClaim>();
             Assert.NotNull(claim);
-            Assert.Equal("3,700", ((TMP_Text)Get(claim, "lblCoins")).text);
+            Assert.Equal("3,700", Get<TMP_Text>(claim, "lblCoins").text);
             return claim;
-        }
-
-        private static MainController NewMainController()
-        {
-            var go = new GameObject("MainController");
-            go.AddComponent<Canvas>();
-            var main = go.AddComponent<MainController>();
-            var add = Child(go.transform, "PopupAddMoney");
-            var ui = add.AddComponent<PopupAddMoneyUI>();
-            foreach (var row in new[] { "coins", "gems", "stamina", "raidTicket" })
-                Set(ui, row, Child(add.transform, row));
-            foreach (var label in new[] { "lblCoins", "lblGems", "lblStamina", "lblRaidTicket" })
-                Set(ui, label, Child(add.transform, label).AddComponent<TextMeshProUGUI>());
-            add.SetActive(false);
-            main.popupAddMoney = add;
-            return main;
         }
 
         private static ItemIAPController Slot(Transform parent)
@@ -257,28 +229,6 @@ namespace Game.Tests
             slot.lblAmount = Child(slot.transform, "Amount").AddComponent<Text>();
             slot.lblMoney = Child(slot.transform, "Money").AddComponent<Text>();
             return slot;
-        }
-
-        private static GameObject Child(Transform parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent);
-            return go;
-        }
-
-        /// <summary>Fills a serialized field as the scene file would.</summary>
-        private static void Set(object target, string field, object value)
-        {
-            Field(target, field).SetValue(target, value);
-        }
-
-        private static object Get(object target, string field) { return Field(target, field).GetValue(target); }
-
-        private static FieldInfo Field(object target, string field)
-        {
-            var info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            Assert.NotNull(info);
-            return info;
         }
     }
 }

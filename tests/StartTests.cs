@@ -2,12 +2,9 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using solrezo;
+using Host;
 using solrezo.BaseController;
 using solrezo.DataManager;
-using Solrezo.DK.Hero;
-using Spine.Unity;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
@@ -20,38 +17,6 @@ namespace Game.Tests
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
-        /// <summary>The Splash scene's roots and the prefabs it hands SplashController; returns the start button.</summary>
-        private static Button BuildSplashScene()
-        {
-            Button start = new GameObject("BtnStart").AddComponent<Button>();
-            GameObject text = new GameObject("TxtLoading");
-            text.AddComponent<TextMeshProUGUI>();
-            text.AddComponent<CanvasGroup>();
-            GameObject cover = Engine.NewPrefab("CoverScene");
-            cover.AddComponent<Canvas>();
-            cover.AddComponent<CoverSceneController>();
-            GameObject main = Engine.NewPrefab("MainController");
-            main.AddComponent<Canvas>();
-            main.AddComponent<IAPMoneyController>();
-            main.AddComponent<MainController>().coverScenePopupPRefabs = cover;
-            GameObject prefabs = Engine.NewPrefab("PrefabsInGame");
-            prefabs.AddComponent<GamePrefabsManager>();
-            GameObject texts = Engine.NewPrefab("GameTextAssets");
-            texts.AddComponent<GameTextAssets>();
-            GameObject hero = new GameObject("Hero");
-            hero.AddComponent<SkeletonAnimation>();
-
-            SplashController splash = new GameObject("SplashController").AddComponent<SplashController>();
-            object[] fields = { "_btnStart", start, "_txtLoading", text.GetComponent<TMP_Text>(), "mainController", main,
-                "gamePrefabs", prefabs, "gameTextAssets", texts, "heroWeaponManager", hero.AddComponent<HeroWeaponManager>() };
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                typeof(SplashController).GetField((string)fields[i], Private).SetValue(splash, fields[i + 1]);
-            }
-            start.onClick.AddListener(splash.OnButtonStartClick);
-            return start;
-        }
-
         private static bool SplashLoaded(Button start)
         {
             return Time.frameCount > 0 && (start.interactable || Engine.SceneHistory.Count > 0);
@@ -61,7 +26,7 @@ namespace Game.Tests
         public void NewPlayerGoesToTutorialAndReturningPlayerPressesStartToHome()
         {
             TestWorld.Start();
-            Button start = BuildSplashScene();
+            Button start = SplashScene.Build(out _);
             Assert.True(Engine.RunUntil(() => SplashLoaded(start), 600));
             Assert.False(start.interactable);
             Assert.True(Engine.RunUntil(() => Engine.LoadedSceneName == "TutorialScene", 300));
@@ -80,7 +45,7 @@ namespace Game.Tests
             Engine.Reset("Splash");
             TestWorld.ResetSingletons();
             Engine.SetPaths(Path.Combine(AppContext.BaseDirectory, "data"), TestWorld.SaveDir);
-            start = BuildSplashScene();
+            start = SplashScene.Build(out _);
             Assert.True(Engine.RunUntil(() => SplashLoaded(start), 600));
             Assert.True(start.interactable);
             Assert.Empty(Engine.SceneHistory);
@@ -94,7 +59,7 @@ namespace Game.Tests
         /// <summary>Loads the data and the new player's save, and runs SplashController.CheckDailyLogin at the given time.</summary>
         private static PlayerDataModel DailyLogin(string lastTimePlay, DateTime now, int stamina, int zoneID, Action<PlayerDataModel> before = null)
         {
-            new GameObject("GameTextAssets").AddComponent<GameTextAssets>();
+            TestWorld.ReloadGame();
             PlayerDataModel player = GameDataManager.GetInstance().playerData._playerdata;
             player.lastTimePlay = lastTimePlay;
             player.stamina = stamina;

@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerSavedThroughPlayerManagerIsReadBackAfterARestart()
         {
-            var game = DataTests.LoadGame();
+            var game = TestWorld.LoadGame();
             game.playerData._playerdata.money = 4321;
             game.playerData._playerdata.Tutorial = 9;
             PlayerManager.GetInstance().SavePlayerData();
@@ -29,7 +29,7 @@ namespace Game.Tests
         [Fact]
         public void SpendingIsClampedAtZeroAndCountedForQuests()
         {
-            var player = DataTests.LoadGame().playerData._playerdata;
+            var player = TestWorld.LoadGame().playerData._playerdata;
             player.money = 10;
 
             player.DecreaseMoney(30, CurrencyDestination.Shop);
@@ -45,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void StarsAreSummedPerZoneAndInTotal()
         {
-            DataTests.LoadGame();
+            TestWorld.LoadGame();
             var stages = GameStageManager.GetInstance();
             var zone1Stage1 = stages.GetGameStage(1, 1);
             var zone1Stage2 = stages.GetGameStage(1, 2);
@@ -57,7 +57,7 @@ namespace Game.Tests
             stages.SaveGameStage(zone1Stage2);
             stages.SaveGameStage(zone2Stage1);
 
-            DataTests.ReloadGame();
+            TestWorld.ReloadGame();
             stages = GameStageManager.GetInstance();
 
             Assert.Equal(5, stages.GetStarOnZone(1));

@@ -25,6 +25,21 @@ namespace Game.Tests
             Engine.SetPaths(Path.Combine(AppContext.BaseDirectory, "data"), SaveDir);
         }
 
+        /// <summary>Starts a test and loads the game's data and the new player's save, as the splash does.</summary>
+        public static solrezo.DataManager.GameDataManager LoadGame()
+        {
+            Start();
+            return ReloadGame();
+        }
+
+        /// <summary>Loads the game again on the same save folder, as a restart would.</summary>
+        public static solrezo.DataManager.GameDataManager ReloadGame()
+        {
+            ResetSingletons();
+            new UnityEngine.GameObject("GameTextAssets").AddComponent<solrezo.DataManager.GameTextAssets>();
+            return solrezo.DataManager.GameDataManager.GetInstance();
+        }
+
         /// <summary>Drops the cached instances (a static field of the class's own type, SingletonClass, the store).</summary>
         public static void ResetSingletons()
         {

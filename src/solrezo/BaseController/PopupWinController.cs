@@ -148,6 +148,8 @@ namespace solrezo.BaseController
                 }
                 FirebaseAnalytics.LogEvent("finish_tutorial_scene");
                 GameItemManager.GetInstance().UnlockMainHero(1);
+                // The unlocked hero takes over from the tutorial's hero 3, which the player does not own.
+                _myplayer.mainHero = 1;
                 _myplayer.IncreaseDiamond(100, Solrezo.DK.UI.CurrencyDestination.Others);
                 _myplayer.Tutorial = 1;
                 PlayerManager.GetInstance().SavePlayerData();
