@@ -61,7 +61,12 @@ namespace Game.Tests
             var root = StartHome();
             GameItemManager.GetInstance().UnlockMainHero(2);
             var ally = NewAlly(5);
-            var slots = Add<CastleSlotUI>(root, "CastleSlotUI");
+            // The home screen's tabs: the lineup, the ally list and its detail panel are on the Upgrade tab.
+            var home = Add<HomeController>(root, "HomeController");
+            home.enabled = false;
+            Get<Image>(home, "imgBg").gameObject.AddComponent<CanvasGroup>();
+            home.upgradeTab.SetActive(false);
+            var slots = Add<CastleSlotUI>(home.upgradeTab, "CastleSlotUI");
             string[] names = { "mainHero", "leftHero1", "rightHero1", "leftHero2", "rightHero2" };
             for (int i = 0; i < names.Length; i++)
             {
@@ -71,21 +76,32 @@ namespace Game.Tests
             }
             Set(slots, "heroSelectObjs", names.Select(n => Child(slots.gameObject, "Tab" + n)).ToArray());
             var heroList = Add<ListMainHeroTabCastleUI>(slots.gameObject, "lisHeroUI");
-            var cell = Engine.NewPrefab("MainHeroCell");
+            var cell = Engine.NewPrefab("HeroCell");
             cell.AddComponent<Button>();
             Wire(cell.AddComponent<HeroCellTabCastleUI>());
             Set(heroList, "mainHeroCellPrefabs", cell);
             Set(heroList, "heroUI", HeroView(heroList.gameObject, "HeroView"));
             Set(slots, "lisHeroUI", heroList);
-            var allyView = Add<HeroSupportDetailUI>(root, "AllyDetail");
+            var allies = Add<ListAlliesUI>(home.upgradeTab, "ListAllies");
+            Set(allies, "alliesCellPrefabs", cell);
+            var allyView = Add<HeroSupportDetailUI>(home.upgradeTab, "AllyDetail");
+            Set(allyView, "allieSkillUI", Add<SkillAlliesUI>(allyView.gameObject, "allieSkillUI"));
+            Set(allies, "alliesUI", allyView);
             Show(root);
+            // The tab bar opens the Upgrade tab, another tab, then the Upgrade tab again.
+            foreach (var tab in new[] { HomeController.HomeTab.Upgrade, HomeController.HomeTab.Fight, HomeController.HomeTab.Upgrade })
+            {
+                home.ShowTab(tab);
+                Engine.RunSeconds(1);
+            }
             // What the castle screen's Start does.
             slots.LoadHeroSlotOnCastle();
             Assert.Empty(Engine.Exceptions);
+            Assert.True(allyView.gameObject.activeInHierarchy && Get<GameObject>(allyView, "btnEquip").activeSelf);
 
-            // Tab 1 (left slot 1), the ally picked in the list, then its Equip button.
+            // Tab 1 (left slot 1), the ally the list shows, then its Equip button.
             slots.SelectHeroInLineUp(1);
-            allyView.SetHeroData(ally);
+            Assert.Same(ally, allyView.GetCurentHero());
             slots.EquipAlliesHero(allyView);
 
             Assert.True(ally.equip);
@@ -372,8 +388,9 @@ namespace Game.Tests
         public void UpgradeAllySkill_TakesPriceAndSavesTheLevelOnThatAlly()
         {
             var root = StartHome();
-            NewAlly(1);
-            var ally = NewAlly(5); // index 2, charID 5
+            Player.Tutorial = 9;
+            var ally = NewAlly(5); // index 1, charID 5
+            NewAlly(5);
             var view = Add<HeroSupportDetailUI>(root, "AllyDetail");
             var skillView = Add<SkillAlliesUI>(view.gameObject, "allieSkillUI");
             Set(view, "allieSkillUI", skillView);
@@ -389,6 +406,14 @@ namespace Game.Tests
             var db = SavedDb();
             Assert.Equal("2", db.Table<AllyHeroesDBModel>().First(a => a.indexHero == ally.index).skillLevel);
             Assert.Equal(1000 - skill.goldUpgrade, db.Table<PlayerDataModel>().First().money);
+
+            // Upgraded again to 3, the level comes back on the next start, though the other ally of
+            // its kind saved none.
+            skillView.UpgradeSkill();
+            Engine.Frames(2);
+            TestWorld.ReloadGame();
+            PlayerManager.GetInstance().GetPlayerData();
+            Assert.Equal(3, GameDataManager.GetInstance().playerData.GetAlliesHeroWithID(ally.index).skillList[0].level);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -32,11 +32,11 @@ public class ListAlliesUI : SingletonClass<ListAlliesUI>
     {
         // The list is rebuilt on every show, so levels changed elsewhere appear, and the detail
         // panel is shown and hidden along with the list.
-        ReloadListAllies();
         if (alliesUI != null)
         {
             alliesUI.gameObject.SetActive(true);
         }
+        ReloadListAllies();
     }
     void OnDisable()
     {

@@ -60,6 +60,7 @@ namespace solrezo.DataManager
         public void GetPlayerData()
         {
             listAlliesHeroes = GetListAllyHeroes();
+            CheckAlliesHero();
             listItemEquip.Clear();
             int[] keys = listAlliesHeroes.Keys.ToArray();
             for (int i = 0; i < keys.Length; i++)
@@ -111,10 +112,10 @@ namespace solrezo.DataManager
             for (int i = 0; i < supportCharacters.listCharacters.Count; i++)
             {
                 var character = supportCharacters.listCharacters[i];
-                if (listAlliesHeroes.ContainsKey(character.charID))
+                // The rows are keyed by indexHero. Allies of one kind share the kind's skill, so the
+                // highest level saved on any of them stands; each ally's own level is read in PlayerModel.
+                foreach (AllyHeroesDBModel model in listAlliesHeroes.Values.Where(m => m.charID == character.charID))
                 {
-                    AllyHeroesDBModel model = listAlliesHeroes[character.charID];
-                    character.level = model.level;
                     if (character.skillList.Count > 0)
                     {
                         SkillModel skill = character.skillList[0];
@@ -122,7 +123,7 @@ namespace solrezo.DataManager
                         // makes int.Parse throw.
                         if (model.skillLevel.Length == 0)
                             model.skillLevel = "1";
-                        skill.level = int.Parse(model.skillLevel);
+                        skill.level = Math.Max(skill.level, int.Parse(model.skillLevel));
                     }
                 }
             }
