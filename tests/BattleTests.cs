@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PathologicalGames;
 using Solrezo.Base;
+using Solrezo.Debug;
 using Solrezo.DK.Analytics;
 using Solrezo.DK.Setting;
 using Solrezo.DK.UI;
@@ -141,6 +142,30 @@ namespace Game.Tests
             Assert.Empty(Engine.Errors);
         }
 
+        [Fact]
+        public void CheatPanelReset_FindsTheSkillWidgetsByPathAndEndsTheirCooldowns()
+        {
+            TestWorld.Start();
+            var battle = new Battle(enemyBlood: 1000, heroShoots: false);
+            // Prefabs/CheatCanvas holds the panel on its canvas; a hidden cheat button in the battle opens it.
+            var prefab = Engine.NewPrefab("CheatCanvas");
+            prefab.AddComponent<Canvas>();
+            prefab.AddComponent<CheatPanel>();
+            Engine.ResourceObjects["Prefabs/CheatCanvas"] = prefab;
+            var button = new GameObject("ButtonCheat").AddComponent<Button>();
+            button.gameObject.AddComponent<ButtonCheat>();
+            Engine.RunSeconds(1);
+            var mainHero = battle.Castle.GetComponentInChildren<MainHeroIngame>();
+            Image[] fills = Enumerable.Range(1, 3).Select(i => Get<Image>(Get<SkillHeroInGameUI>(mainHero, "_skill" + i + "UI"), "imgBgFill")).ToArray();
+            Assert.All(fills, fill => Assert.True(fill.fillAmount > 0f));
+
+            button.onClick.Invoke();
+            CheatPanel.Instance.ResetSkills();
+            Engine.RunSeconds(1);
+            Assert.All(fills, fill => Assert.Equal(0f, fill.fillAmount));
+            Assert.Empty(Engine.Exceptions);
+        }
+
         // ---- rules the battle rests on ----
 
         [Theory]
@@ -245,7 +270,7 @@ namespace Game.Tests
                 Child<SpawnPool>(pools, "IngameItems");
 
                 // Game controller and UI.
-                var canvas = new GameObject("Canvas").transform;
+                var canvas = new GameObject("IngameCanvas").transform;
                 var colors = new GameColorSetting();
                 // In the tutorial the game controller and the waves wait, inactive, for the tour's end.
                 var gameController = new GameObject("GamePlayController");
@@ -311,13 +336,14 @@ namespace Game.Tests
                     Set(Castle, slot, Child<AlliesHeroIngame>(castleGo.transform, slot));
                 }
                 var skills = Child<SkillIngameController>(canvas, "Skills");
+                var skillGroup = Child(canvas, "SkillGroup").transform;
                 SkillHeroInGameUI skill1 = null;
                 var mainHero = Child<MainHeroIngame>(castleGo.transform, "MainHero");
                 Set(mainHero, "_skillIngamecontroller", skills);
                 Set(mainHero, "_autoSkill", false);
                 for (int i = 1; i <= 3; i++)
                 {
-                    var ui = Child<SkillHeroInGameUI>(canvas, "Skill" + i);
+                    var ui = Child<SkillHeroInGameUI>(skillGroup, "Skill" + i + "UI");
                     ui.skillID = i;
                     Set(ui, "imgSkill", Child<Image>(ui.transform, "Icon"));
                     Set(ui, "lblLevel", Child<Text>(ui.transform, "Level"));

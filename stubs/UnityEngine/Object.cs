@@ -172,9 +172,13 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
+            // A name with '/' is a path: its first part names an object (a root one after a leading '/').
+            string[] path = name.TrimStart('/').Split(new[] { '/' }, 2);
             foreach (GameObject go in Runtime.Objects.ToArray())
             {
-                if (go.activeInHierarchy && go.name == name) return go;
+                if (!go.activeInHierarchy || go.name != path[0] || (name.StartsWith('/') && go.__transform.__parent != null)) continue;
+                Transform found = path.Length == 1 ? go.__transform : go.__transform.Find(path[1]);
+                if (found != null && found.__go.activeInHierarchy) return found.__go;
             }
             return null;
         }
