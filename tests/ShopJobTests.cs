@@ -316,7 +316,7 @@ namespace Game.Tests
         // ---- J35: settings ------------------------------------------------------------------------
 
         [Fact]
-        public void Settings_SoundMusicFrameRateAndSkillSide_AreSavedAndReadBack()
+        public void Settings_SoundMusicFrameRateNotificationsAndSkillSide_AreSavedAndReadBack()
         {
             var home = OpenHome();
             Engine.Frame();
@@ -347,6 +347,15 @@ namespace Game.Tests
             setting.OnChangeMusic();
             Assert.True(music.IsPlaying);
             Assert.Equal(1, PlayerPrefs.GetInt("music_enabled", 0));
+
+            // Frame rate back on, then notifications off: after a restart the settings read both back.
+            Get<Toggle>(setting, "_toggleFrameRate").isOn = true;
+            Get<Toggle>(setting, "_toggleReviceNotification").isOn = false;
+            TestWorld.ResetSingletons();
+            var again = UnityEngine.Object.Instantiate(Get<GameObject>(home.Popups, "popupSettingPrefabs")).GetComponent<SettingController>();
+            Engine.Frame();
+            Assert.True(Get<Toggle>(again, "_toggleFrameRate").isOn);
+            Assert.False(Get<Toggle>(again, "_toggleReviceNotification").isOn);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -602,7 +611,7 @@ namespace Game.Tests
         private static GameObject SettingPrefab()
         {
             var prefab = Engine.NewPrefab("PopupSetting");
-            var toggles = new[] { "_tgSound", "_tgMusic", "_toggleFrameRate" }.Select(n => Child(prefab.transform, n)).ToArray();
+            var toggles = new[] { "_tgSound", "_tgMusic", "_toggleFrameRate", "_toggleReviceNotification" }.Select(n => Child(prefab.transform, n)).ToArray();
             var skillArea = Child(prefab.transform, "_btnSkillArea");
             var texts = new[] { "_txtSkillArea", "_txtVersion" }.Select(n => Child(prefab.transform, n)).ToArray();
             prefab.AddComponent<PopupController>();

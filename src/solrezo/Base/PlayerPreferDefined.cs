@@ -7,9 +7,6 @@ namespace Solrezo.Base
     {
         public const string SKILL_AREA = "SKILL_AREA";
         public const string HIGH_FRAME_RATE = "HIGH_FRAME_RATE";
-        /// <summary>
-        /// This key has the same string value as HIGH_FRAME_RATE.
-        /// </summary>
-        public const string REVICE_LOCAL_NOTIFICATION = "HIGH_FRAME_RATE";
+        public const string REVICE_LOCAL_NOTIFICATION = "REVICE_LOCAL_NOTIFICATION";
     }
 }

@@ -1,4 +1,5 @@
 using DarkTonic.MasterAudio;
+using Solrezo.Base;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -48,9 +49,7 @@ namespace solrezo.BaseController
 
             if (_toggleReviceNotification != null)
             {
-                // This toggle reads and writes the same "HIGH_FRAME_RATE" key as the frame-rate
-                // toggle, so changing one changes what the other loads on the next Start.
-                _toggleReviceNotification.isOn = PlayerPrefs.GetInt("HIGH_FRAME_RATE", 1) > 0;
+                _toggleReviceNotification.isOn = PlayerPrefs.GetInt(PlayerPreferDefined.REVICE_LOCAL_NOTIFICATION, 1) > 0;
                 // Listeners are cleared before adding so the callback fires once even if this
                 // setup runs again.
                 _toggleReviceNotification.onValueChanged.RemoveAllListeners();
@@ -69,11 +68,11 @@ namespace solrezo.BaseController
         {
             if (_toggleReviceNotification.isOn)
             {
-                PlayerPrefs.SetInt("HIGH_FRAME_RATE", 1);
+                PlayerPrefs.SetInt(PlayerPreferDefined.REVICE_LOCAL_NOTIFICATION, 1);
             }
             else
             {
-                PlayerPrefs.SetInt("HIGH_FRAME_RATE", 0);
+                PlayerPrefs.SetInt(PlayerPreferDefined.REVICE_LOCAL_NOTIFICATION, 0);
             }
             PlayerPrefs.Save();
         }
