@@ -143,6 +143,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WinOnNormal_MakesTheFightTabShowTheRatingPopup()
+        {
+            TestWorld.Start();
+            var battle = new Battle(enemyBlood: 30, heroShoots: false);
+            MapManager.GetInstance().dictAllLevel["Level_1_1.json"].leveMode = LevelMode.Normal;
+            // A player past zone 1 and login day 2; MainController holds the rating popup's prefab.
+            (Player.Tutorial, Player.zoneID, Player.loginDay) = (9, 2, 3);
+            MainController main = Main();
+            Prefab<PopupController>(main, "popupRate", 0);
+            var fightTab = new GameObject("FightTab");
+            fightTab.SetActive(false);
+            Wire(fightTab.AddComponent<FightTabController>());
+            Show(fightTab);
+            Engine.RunSeconds(1);
+            Assert.Null(Get<GameObject>(main, "_popupRating"));
+
+            // A win on Normal marks the player happy; the Fight tab opened again asks for a rating.
+            Enemy enemy = null;
+            Run(() => (enemy = battle.LiveEnemies().FirstOrDefault()) != null, 120);
+            enemy.AttachByHero(new HeroDataModel { damage = 1000f }, Vector2.up, false);
+            Run(() => PlayerPrefs.GetInt("player_happy", 0) == 1, 30 * 10);
+            fightTab.SetActive(false);
+            Show(fightTab);
+            Engine.RunSeconds(1);
+            Assert.True(Get<GameObject>(main, "_popupRating").activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void CheatPanelReset_FindsTheSkillWidgetsByPathAndEndsTheirCooldowns()
         {
             TestWorld.Start();
