@@ -409,7 +409,7 @@ namespace Game.Tests
         // ---- J3: a step of the guided home tutorial --------------------------------------------------
 
         [Fact]
-        public void HomeTutorial_EquipHeroStepAdvancesOnceAndShowsTheFightHint()
+        public void HomeTutorial_EquipHeroStepAdvancesOnceAndShowsTheFightHint_CraftStepPlaysToStepFive()
         {
             var popups = Home();
             Player.Tutorial = 1;
@@ -436,6 +436,26 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("ShowMapTutorial"));
             Engine.Frame();
             Assert.Equal(2, SavedPlayer().Tutorial);
+            Assert.Empty(Engine.Exceptions);
+
+            // Step 4 (set by winning stage 1-3): the Craft tab gives recipe 10 and its materials, then the craft hint.
+            Player.Tutorial = 4;
+            PlayerPrefs.SetInt("ReadyTutorial", 1);
+            var tab = Child(scene, "CraftTab");
+            tab.SetActive(false);
+            var hint = Get<GameObject>(Wire(tab.AddComponent<CraftTabController>()), "tutorialCraft");
+            hint.SetActive(false);
+            hint.AddComponent<RectTransform>();
+            var craft = Wire(hint.AddComponent<TutorialCraft>(), 1);
+            tab.SetActive(true);
+            Get<ItemRecipeUI>(craft, "itemRecipeInListItem").SetRecipeData(CraftManager.GetInstance().GetCraftModelByID(10)); // the recipe list's cell
+            Engine.RunSeconds(1.5f);
+            Assert.True(hint.activeSelf && Get<GameObject>(craft, "handObj").activeSelf);
+            Assert.Equal((1, 2, 2), (Bag.GetCraftDBModel(10).craftNumb, Bag.GetItemModelWithID(604).numb, Bag.GetItemModelWithID(605).numb));
+            craft.SelectRecipe();
+            craft.CraftAction();
+            Engine.Frame();
+            Assert.Equal(5, SavedPlayer().Tutorial);
             Assert.Empty(Engine.Exceptions);
         }
 
