@@ -85,6 +85,16 @@ namespace Game.Tests
             Assert.Equal(2, db.Table<CastleDBModel>().First().level);
             Assert.Equal(10000 - next.coinUpgrade, db.Table<PlayerDataModel>().First().money);
             Assert.Equal(next.slot, CastleManager.GetInstance().curCastleModel.slot);
+
+            // On to level 10: the Shield unlocks at level 4, the Lava Trap at level 8.
+            Player.money = Player.diamond = 1000000;
+            for (int level = 3; level <= 10; level++)
+            {
+                castle.UpgradeCastle();
+                Assert.Equal(level < 4 ? "Castle lv 4" : "Shield", Get<TMP_Text>(castle, "lbbShield").text);
+                Assert.Equal(level < 8 ? "Castle lv 8" : "Lava Trap", Get<TMP_Text>(castle, "lblLarvaTrap").text);
+            }
+            Assert.Equal(10, SavedDb().Table<CastleDBModel>().First().level);
         }
 
         [Fact]
