@@ -383,6 +383,21 @@ namespace Game.Tests
             var db = SavedDb();
             Assert.Equal(offer.items.numbItems, db.Table<ItemsDBModel>().First(i => i.id == rewardId).numb);
             Assert.Empty(Engine.Exceptions);
+
+            // Every offer shown, then after a refresh with both extra slots open every offer again: each costs something.
+            for (int round = 0; round < 2; round++)
+            {
+                foreach (var shown in market.gameObject.GetComponentsInChildren<ItemBlackMarketUI>(false).Where(c => Get<GameObject>(c, "infoObj").activeSelf).ToList())
+                {
+                    (int purse, string name) = (Player.money + Player.diamond, Offer(shown).items.itemName);
+                    shown.BuyItem();
+                    MainController.GetInstance().popupConfirm.GetComponent<PopupConfirmController>().YesAction();
+                    Assert.True(Player.money + Player.diamond < purse, name);
+                }
+                BlackMarketManager.GetInstance().blackmarketDBModel.slotExpand = 2; // as the two unlocks leave it
+                market.ResetBlackMarketAction();
+            }
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
