@@ -559,6 +559,16 @@ namespace Game.Tests
             gift.ClaimAction();
             Assert.Equal(1500, Player.money);
             Assert.Equal(2, Player.loginDay);
+
+            // A later day's home scene, login day 8: the calendar's eighth slot pays 1500 coins.
+            UnityEngine.Object.Destroy(gift.gameObject);
+            Engine.Frame();
+            Player.loginDay = 8;
+            PlayerPrefs.SetInt("DailyGiftLogin", 1);
+            GamePopupController.GetInstance().ShowPopupDailyGift();
+            Engine.Frame();
+            GamePopupController.GetInstance().gameObject.GetComponentsInChildren<DailyGiftController>(false)[0].ClaimAction();
+            Assert.Equal((3000, 9), (Player.money, Player.loginDay));
         }
         // ---- J28: claim a quest reward ----
 
