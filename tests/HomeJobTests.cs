@@ -255,7 +255,7 @@ namespace Game.Tests
             Assert.Equal(2, Bag.GetItemCraftWithID(601)[0].numb);
             Assert.Null(Bag.GetItemModelWithID(1));
 
-            // Iron Sword (recipe 2): no recipe copy owned.
+            // Broad sword (recipe 2): no recipe copy owned.
             detail.SetRecipeData(CraftManager.GetInstance().GetCraftModelByID(2));
             detail.CraftItemAction();
             Assert.Equal("Need recipe craft", Alert("popupAlert"));
