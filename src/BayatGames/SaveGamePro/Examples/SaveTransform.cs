@@ -25,7 +25,7 @@ namespace BayatGames.SaveGamePro.Examples
         /// </summary>
         public void DestroyTarget()
         {
-            var parent = target.parent;
+            var parent = target;
             while (parent.parent != null)
             {
                 parent = parent.parent;
