@@ -364,6 +364,7 @@ public class BlackMarket : MonoBehaviour
 			randomBlackMakretItem.coinsOnly = Random.Range(1, 10) % 3 == 0;
 		}
 		listItemsRemain.Remove(randomBlackMakretItem);
+		listCurItem.Add(randomBlackMakretItem);
 		// With the current slotExpand, num - 1 is the last offer slot, and this fills it.
 		int num = blackMarketModel.defaultSlot + _blackmarketDBModel.slotExpand;
 		if (_blackmarketDBModel.listItemID.Length == 0)
