@@ -63,6 +63,7 @@ public class CoverSceneController : MonoBehaviour {
         
         if (show)
         {
+            StopAllCoroutines();
             _anim.Play(SHOW_ANIM);
             return;
         }
