@@ -103,15 +103,18 @@ public class GiantGuardianLighting : MonoBehaviour
                 yield return new WaitForSeconds(_changeTargetDuration);
 
                 // On the last hit the pool despawn of the whole bolt stops this coroutine, so the
-                // impact effect despawn below is never reached.
+                // impact effect is despawned before it.
                 if (i == noOfEnemy - 1)
                 {
+                    PoolManager.Pools["Bullet"].Despawn(_hitImpactFXPool);
                     Despawn();
                     yield break;
                 }
                 PoolManager.Pools["Bullet"].Despawn(_hitImpactFXPool);
             }
         }
+
+        Despawn();
     }
 
     private void Despawn()
