@@ -29,6 +29,8 @@ public class IronSourceRewardVideoAds : MonoBehaviour
 	private void Start()
 	{
 		_instance = this;
+		IronSourceEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
+		IronSourceEvents.onRewardedVideoAdShowFailedEvent += RewardedVideoAdShowFailedEvent;
     }
 
 	private void OnEnable()
@@ -42,6 +44,8 @@ public class IronSourceRewardVideoAds : MonoBehaviour
 
 	private void OnDestroy()
 	{
+		IronSourceEvents.onRewardedVideoAdClosedEvent -= RewardedVideoAdClosedEvent;
+		IronSourceEvents.onRewardedVideoAdShowFailedEvent -= RewardedVideoAdShowFailedEvent;
 	}
 
 	public void ShowRewardedVideoAds()
@@ -57,11 +61,15 @@ public class IronSourceRewardVideoAds : MonoBehaviour
 		}
 		isShowAds = true;
 
-		// isShowAds is set even when no video is available to show.
+		// isShowAds is cleared again when no video is available to show.
 		if (IronSource.Agent.isRewardedVideoAvailable())
 		{
 			IronSource.Agent.showRewardedVideo();
         }
+		else
+		{
+			isShowAds = false;
+		}
 	}
 
 	private void RewardedVideoAdOpenedEvent()
@@ -70,6 +78,7 @@ public class IronSourceRewardVideoAds : MonoBehaviour
 
 	private void RewardedVideoAdClosedEvent()
 	{
+		isShowAds = false;
 	}
 
 	private void RewardedVideoAvailabilityChangedEvent(bool available)
@@ -96,5 +105,6 @@ public class IronSourceRewardVideoAds : MonoBehaviour
 
 	private void RewardedVideoAdShowFailedEvent(IronSourceError error)
 	{
+		isShowAds = false;
 	}
 }
