@@ -13,11 +13,12 @@ public class LoadingText : MonoBehaviour
     [SerializeField] private float _changeTextDelay = .5f;
 
     private TMP_Text _text;
+    private bool _started;
 
     private void OnEnable()
     {
-        // The first enable comes before Awake has set the text, so Start starts the loop instead.
-        if (_text != null)
+        // The first enable comes before Start, so Start starts the loop instead.
+        if (_started)
         {
             Loading();
         }
@@ -35,6 +36,7 @@ public class LoadingText : MonoBehaviour
 
     void Start()
     {
+        _started = true;
         Loading();
     }
 
