@@ -11,7 +11,7 @@ public class ParticleRandomSheet : MonoBehaviour
 
     void Awake()
     {
-        _textureSheetAnimation = GetComponent<ParticleSystem.TextureSheetAnimationModule>();
+        _textureSheetAnimation = GetComponent<ParticleSystem>().textureSheetAnimation;
     }
 
     void Start()

@@ -427,12 +427,14 @@ namespace UnityEngine
     {
         internal readonly List<Burst> __bursts = new List<Burst> { new Burst() };
         internal float __shapeRadius = 1f;
+        internal MinMaxCurve __startFrame;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Clear() { }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
+        public TextureSheetAnimationModule textureSheetAnimation { get { return new TextureSheetAnimationModule(this); } }
 
         public struct Burst
         {
@@ -466,7 +468,9 @@ namespace UnityEngine
 
         public struct TextureSheetAnimationModule
         {
-            public MinMaxCurve startFrame { get; set; }
+            private readonly ParticleSystem __ps;
+            internal TextureSheetAnimationModule(ParticleSystem ps) { __ps = ps; }
+            public MinMaxCurve startFrame { get { return __ps.__startFrame; } set { __ps.__startFrame = value; } }
         }
     }
 
