@@ -363,11 +363,10 @@ public class PlayerDataModel
 				}
 			}
 			break;
-		// From zone 8 on, the lookups stay on zones 7 and 6, but the amounts keep rising by 75 per
-		// zone.
+		// From zone 8 on, the amounts keep rising by 75 per zone.
 		case 8:
 			if (this.stageID >= 10) {
-				GameStageDBModel gameStage14 = GameStageManager.GetInstance ().GetGameStage (7, 10);
+				GameStageDBModel gameStage14 = GameStageManager.GetInstance ().GetGameStage (8, 10);
 				if (gameStage14 != null) {
 					if (gameStage14.hardMode == 1) {
 						money = 650;
@@ -380,7 +379,7 @@ public class PlayerDataModel
 					money = 600;
 				}
 			} else {
-				GameStageDBModel gameStage15 = GameStageManager.GetInstance().GetGameStage(6, 10);
+				GameStageDBModel gameStage15 = GameStageManager.GetInstance().GetGameStage(7, 10);
 				if (gameStage15 != null) {
 					if (gameStage15.hardMode == 1) {
 						money = 575;
@@ -396,7 +395,7 @@ public class PlayerDataModel
 			break;
 		case 9:
 			if (this.stageID >= 10) {
-				GameStageDBModel gameStage16 = GameStageManager.GetInstance ().GetGameStage (7, 10);
+				GameStageDBModel gameStage16 = GameStageManager.GetInstance ().GetGameStage (9, 10);
 				if (gameStage16 != null) {
 					if (gameStage16.hardMode == 1) {
 						money = 725;
@@ -409,7 +408,7 @@ public class PlayerDataModel
 					money = 675;
 				}
 			} else {
-				GameStageDBModel gameStage17 = GameStageManager.GetInstance().GetGameStage(6, 10);
+				GameStageDBModel gameStage17 = GameStageManager.GetInstance().GetGameStage(8, 10);
 				if (gameStage17 != null) {
 					if (gameStage17.hardMode == 1) {
 						money = 650;
@@ -425,7 +424,7 @@ public class PlayerDataModel
 			break;
 		case 10:
 			if (this.stageID >= 10) {
-				GameStageDBModel gameStage18 = GameStageManager.GetInstance ().GetGameStage (7, 10);
+				GameStageDBModel gameStage18 = GameStageManager.GetInstance ().GetGameStage (10, 10);
 				if (gameStage18 != null) {
 					if (gameStage18.hardMode == 1) {
 						money = 800;
@@ -438,7 +437,7 @@ public class PlayerDataModel
 					money = 750;
 				}
 			} else {
-				GameStageDBModel gameStage19 = GameStageManager.GetInstance().GetGameStage(6, 10);
+				GameStageDBModel gameStage19 = GameStageManager.GetInstance().GetGameStage(9, 10);
 				if (gameStage19 != null) {
 					if (gameStage19.hardMode == 1) {
 						money = 725;
