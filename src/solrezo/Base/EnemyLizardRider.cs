@@ -278,7 +278,14 @@ namespace Solrezo.Base
                     // SLOW
                     if (herodataModel.slow > 0)
                     {
-                        _moveObj.SlowDown(herodataModel.slow, herodataModel.timeSlow);
+                        if (_curEnemy.enemyType == EnemyType.Boss)
+                        {
+                            _moveObj.SlowDown(herodataModel.slow / 10, herodataModel.timeSlow / 10);
+                        }
+                        else
+                        {
+                            _moveObj.SlowDown(herodataModel.slow, herodataModel.timeSlow);
+                        }
                     }
 
                     // STUN
