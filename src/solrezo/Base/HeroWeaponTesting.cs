@@ -15,8 +15,6 @@ namespace Solrezo.Base
         
         private void Awake()
         {
-            // Destroy takes effect at the end of the frame, after the rest of Awake has run.
-            Destroy(this.gameObject);
             _weaponManager = GetComponent<HeroWeaponManager>();
             
         }
@@ -27,6 +25,7 @@ namespace Solrezo.Base
             {
                 _weaponManager.Equip(_asset);
             }
+            Destroy(this);
         }
     }
 }
