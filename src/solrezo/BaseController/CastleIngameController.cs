@@ -84,6 +84,7 @@ namespace solrezo.BaseController
         float _additionRegenHP;
         [SerializeField] private bool isTutorial;
         [SerializeField] private bool _imortalMode;
+        private System.Action _restoreTutorial;
         #region singleton
         public static CastleIngameController GetInstance()
         {
@@ -109,12 +110,9 @@ namespace solrezo.BaseController
         {
             if (isTutorial)
             {
-                curCastleModel.level = 1;
-                _castleLevel.armor = 0;
-
-                foreach (int i in listSupportHero.Keys)
+                if (_restoreTutorial != null)
                 {
-                    listSupportHero[i].level = 1;
+                    _restoreTutorial();
                 }
 
                 PlayerPrefs.SetInt("AutoAttack", 0);
@@ -131,19 +129,47 @@ namespace solrezo.BaseController
             curCastleDBModel = CastleManager.GetInstance().curCastleDBModel;
             if (isTutorial)
             {
+                var oldMainHeroId = GameDataManager.GetInstance().playerData._playerdata.mainHero;
                 GameDataManager.GetInstance().playerData._playerdata.mainHero = 3;
                 // Tutorial uses the last level-up entry. Normal play indexes by level - 1, so
                 // level must be between 1 and listLevelUp.Count.
                 _castleLevel = curCastleModel.listLevelUp[curCastleModel.listLevelUp.Count - 1];
+                CastleModel tutorialCastleModel = curCastleModel;
+                CastleLevelupModel tutorialCastleLevel = _castleLevel;
+                var oldCastleLevel = curCastleModel.level;
+                var oldCastleArmor = _castleLevel.armor;
+                _restoreTutorial = () =>
+                {
+                    tutorialCastleModel.level = oldCastleLevel;
+                    tutorialCastleLevel.armor = oldCastleArmor;
+                    GameDataManager.GetInstance().playerData._playerdata.mainHero = oldMainHeroId;
+                };
                 curCastleModel.level = 10;
                 _castleLevel.armor = 500;
                 listSupportHero = CastleManager.GetInstance().GetListSupportHeroTutorial();
                 foreach (int i in listSupportHero.Keys)
                 {
+                    CharacterModel supportModel = listSupportHero[i];
+                    var oldSupportLevel = supportModel.level;
+                    _restoreTutorial += () => supportModel.level = oldSupportLevel;
                     listSupportHero[i].level = 25;
                 }
 
                 CharacterModel mainHeroModel = GameDataManager.GetInstance().GetMainHero();
+                var oldHeroLevel = mainHeroModel.level;
+                var oldEvolutionLevel = mainHeroModel.evolutionLevel;
+                var oldSkillLevel0 = mainHeroModel.skillList[0].level;
+                var oldSkillLevel1 = mainHeroModel.skillList[1].level;
+                var oldSkillLevel2 = mainHeroModel.skillList[2].level;
+                _restoreTutorial += () =>
+                {
+                    mainHeroModel.level = oldHeroLevel;
+                    mainHeroModel.evolutionLevel = oldEvolutionLevel;
+                    mainHeroModel.skillList[0].level = oldSkillLevel0;
+                    mainHeroModel.skillList[1].level = oldSkillLevel1;
+                    mainHeroModel.skillList[2].level = oldSkillLevel2;
+                    GameDataManager.GetInstance().playerData._mainHeroData.SetHeroModel(mainHeroModel);
+                };
                 mainHeroModel.level = 35;
                 mainHeroModel.evolutionLevel = 3;
                 mainHeroModel.skillList[0].level = 40;
@@ -620,7 +646,16 @@ namespace solrezo.BaseController
                     }
                     time--;
                 }
-                // Reaching 0 ends the DoT early. Game over itself is left to EnemyAttack.
+                // Reaching 0 ends the DoT early and, outside the tutorial, ends the game.
+                if (curBlood <= 0 && !isTutorial && !isGameOver && GamePlayController.GetInstance().gameStatus == GameStatus.Play)
+                {
+                    curBlood = 0;
+                    time = -1;
+                    ResetWarningImage();
+                    GamePlayController.GetInstance().gameStatus = GameStatus.GameOver;
+                    GamePopupInGameController.GetInstance().ShowPopupLose();
+                    isGameOver = true;
+                }
                 if (curBlood < 0)
                 {
                     curBlood = 0;
