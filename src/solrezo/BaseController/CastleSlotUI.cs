@@ -90,12 +90,17 @@ namespace solrezo.BaseController
 			totalCp = nextCp;
 			while (temdMoney != nextCp)
 			{
-				// The step uses the original gap (nextCp - cur), not the gap left. Integer
-				// division makes the step 0 when the gap is under 10, for example 5 / 10 = 0.
-				temdMoney += (nextCp - cur) / 10;
-				// Snaps to the target once the value passes it by 10 or more in magnitude, so a
+				// The step uses the original gap (nextCp - cur), not the gap left. When integer
+				// division gives 0 (gap under 10), the step is 1 toward the target.
+				long step = (nextCp - cur) / 10;
+				if (step == 0)
+				{
+					step = nextCp > cur ? 1 : -1;
+				}
+				temdMoney += step;
+				// Snaps to the target once the value passes it in the step direction, so a
 				// step that skips past nextCp still ends the loop.
-				if (Mathf.Abs(temdMoney) >= (Mathf.Abs(nextCp) + 10))
+				if ((step > 0 && temdMoney > nextCp) || (step < 0 && temdMoney < nextCp))
 				{
 					temdMoney = nextCp;
 				}
