@@ -140,8 +140,8 @@ namespace solrezo.BaseController
 
         public void ResetTimeScale()
         {
-            // Despite the name, this sets the time scale to 0, the same value used when pausing.
-            GamePlayController.GetInstance().SetTimeScale(0);
+            // Restores the normal time scale of 1 after a pause.
+            GamePlayController.GetInstance().SetTimeScale(1);
         }
 
         /// <summary>
