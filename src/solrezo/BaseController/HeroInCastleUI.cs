@@ -232,7 +232,7 @@ namespace solrezo.BaseController
         }
         /// <summary>
         /// Only acts if the given hero is the one in this slot. curHero is cleared before the
-        /// update call, so the previous occupant it receives is null.
+        /// update call, so the removed hero is passed to it as the previous occupant.
         /// </summary>
         public void UnEquipHero(Character.CharacterModel _heroSelect)
         {
@@ -246,7 +246,7 @@ namespace solrezo.BaseController
                     ListAlliesUI.Instance.ReloadListAllies();
                 }
               
-                CastleSlotUI.Instance.UpdateAllies(curHero, null,slotID);
+                CastleSlotUI.Instance.UpdateAllies(_heroSelect, null,slotID);
 
             }
         }
@@ -260,6 +260,7 @@ namespace solrezo.BaseController
             {
                 return;
             }
+            Character.CharacterModel oldHero = curHero;
             if (curHero != null)
             {
                 curHero.equip = false;
@@ -283,8 +284,8 @@ namespace solrezo.BaseController
                 {
                     ListAlliesUI.Instance.ReloadListAllies();
                 }
-                // Here curHero is already the new hero, because SetHeroData above replaced it.
-                CastleSlotUI.Instance.UpdateAllies(curHero, _heroSelect, slotID);
+                // The previous occupant is passed, since SetHeroData above replaced curHero.
+                CastleSlotUI.Instance.UpdateAllies(oldHero, _heroSelect, slotID);
             }
         }
         /// <summary>
