@@ -257,6 +257,10 @@ namespace solrezo.BaseController
 
             PlayerDataModel _playerdata = GameDataManager.GetInstance().playerData._playerdata;
             Character.EvolutionLevel ev1 = curHero.evolutionList[curHero.evolutionLevel - 1];
+            if (curHero.level + 1 > ev1.maxLevel)
+            {
+                return;
+            }
             // This must match the formula in SetHeroData, or the price shown will differ from the
             // price charged.
             int gem = ev1.gemLvUp * curHero.level + (curHero.level / 10 * 5);
@@ -314,6 +318,7 @@ namespace solrezo.BaseController
                 _heroDB.items = "";
                 _heroDB.skillLevel = "1";
                 _heroDB.indexHero = GameDataManager.GetInstance().playerData.listSupportCharacter.GetNewHeroIndex();
+                curHero.index = _heroDB.indexHero;
                 GameDataManager.GetInstance().playerData.listAllyHeroesDB[_heroDB.indexHero] = _heroDB;
                 GameDataManager.GetInstance().playerData.AddNewAllies(_heroDB);
                 PlayerManager.GetInstance().SaveAllyHeroes(_heroDB);
