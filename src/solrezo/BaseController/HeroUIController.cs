@@ -286,13 +286,13 @@ namespace solrezo.BaseController
                     {
                         // A zero cost hides that currency's badge, but its text is still written.
                         goldEvolution.SetActive(curHero.evolutionList[curHero.evolutionLevel].goldEvolution > 0);
-                        goldEvolution.GetComponentInChildren<Text>().text = curHero.evolutionList[curHero.evolutionLevel].goldEvolution.FormatGameMoney();
+                        goldEvolution.GetComponentInChildren<Text>(true).text = curHero.evolutionList[curHero.evolutionLevel].goldEvolution.FormatGameMoney();
                     }
 
                     if (gemEvolution != null && curHero.evolutionLevel < curHero.evolutionList.Count)
                     {
                         gemEvolution.SetActive(curHero.evolutionList[curHero.evolutionLevel].gemEvolution > 0);
-                        gemEvolution.GetComponentInChildren<Text>().text = curHero.evolutionList[curHero.evolutionLevel].gemEvolution.FormatGameMoney();
+                        gemEvolution.GetComponentInChildren<Text>(true).text = curHero.evolutionList[curHero.evolutionLevel].gemEvolution.FormatGameMoney();
                     }
                 }
 
@@ -505,13 +505,13 @@ namespace solrezo.BaseController
                     if (goldEvolution != null && curHero.evolutionLevel < curHero.evolutionList.Count)
                     {
                         goldEvolution.SetActive(curHero.evolutionList[curHero.evolutionLevel].goldEvolution > 0);
-                        goldEvolution.GetComponentInChildren<Text>().text = curHero.evolutionList[curHero.evolutionLevel].goldEvolution.FormatGameMoney();
+                        goldEvolution.GetComponentInChildren<Text>(true).text = curHero.evolutionList[curHero.evolutionLevel].goldEvolution.FormatGameMoney();
                     }
 
                     if (gemEvolution != null && curHero.evolutionLevel < curHero.evolutionList.Count)
                     {
                         gemEvolution.SetActive(curHero.evolutionList[curHero.evolutionLevel].gemEvolution > 0);
-                        gemEvolution.GetComponentInChildren<Text>().text = curHero.evolutionList[curHero.evolutionLevel].gemEvolution.FormatGameMoney();
+                        gemEvolution.GetComponentInChildren<Text>(true).text = curHero.evolutionList[curHero.evolutionLevel].gemEvolution.FormatGameMoney();
                     }
                 }
             }
