@@ -129,7 +129,8 @@ namespace solrezo.BaseController
                 } else {
                     if (PlayerPrefs.GetInt("DailyGiftLogin") == 1) {
                         ShowPopupDailyGift();
-                        StartCoroutine(ResetDailyPlay());
+                        resetDailyPlayRoutine = ResetDailyPlay();
+                        StartCoroutine(resetDailyPlayRoutine);
                     } else if (!_isShowSlotBanner) {
                         // Offers show on the first launch and then whenever numbAds is a multiple
                         // of 4.
@@ -205,6 +206,14 @@ namespace solrezo.BaseController
             PlayerPrefs.SetInt("UnlockHeroFromPushMsg", 0);
             PlayerPrefs.Save();
 
+        }
+        private IEnumerator resetDailyPlayRoutine;
+        private void OnDestroy() {
+            // Finishes any rows still waiting in the daily reset when the screen goes away.
+            if (resetDailyPlayRoutine != null) {
+                while (resetDailyPlayRoutine.MoveNext()) { }
+                resetDailyPlayRoutine = null;
+            }
         }
         private IEnumerator ResetDailyPlay() {
             var ds = PlayerManager.GetInstance().ds;
