@@ -76,6 +76,16 @@ namespace solrezo.BaseController
             }
         }
 
+        private void OnTriggerExit2D(Collider2D collision)
+        {
+            if (collision.CompareTag("Enemy"))
+            {
+                listEnemy.Remove(collision.gameObject);
+                if (collision.gameObject.GetComponent<Enemy>() != null)
+                    collision.gameObject.GetComponent<Enemy>().OnEnemyDieing -= OnEnemyDie;
+            }
+        }
+
         /// <summary>
         /// Removes the dead enemy and unsubscribes so the handler is not kept on that enemy's
         /// event.
