@@ -448,6 +448,7 @@ namespace solrezo.BaseController
             material5.GetComponent<MaterialRecipeItemUI>().SetMaterialData(null);
             material6.transform.position = posBottom.transform.position;
             material6.GetComponent<MaterialRecipeItemUI>().SetMaterialData(null);
+            recipeUI.SetActive(value: true);
             recipeUI.GetComponent<MaterialRecipeItemUI>().SetRecipeData(null);
             recipeUI.transform.position = posBottom.transform.position;
         }
