@@ -147,7 +147,7 @@ namespace solrezo.BaseController
         public void Attack(Vector2 direction, GameObject enemy)
         {
             // Skips the attack while the play area is held or a skill is in use.
-            if ((_mainHeroController != null && InGameAreaClick.GetInstance().isHoldDown)
+            if (_mainHeroController == null || InGameAreaClick.GetInstance().isHoldDown
                 || _mainHeroController.GetUsingSkilState()) {
                 return;
             }
