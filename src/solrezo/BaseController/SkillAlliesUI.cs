@@ -41,10 +41,11 @@ namespace solrezo.BaseController
 		public void SetSkillDetail(CharacterModel _hero)
 		{
 			curHero = _hero;
-			// Returns early with curSkill unchanged, so a later UpgradeSkill acts on the skill set
-			// by an earlier call.
+			// Returns early with curSkill cleared, so a later UpgradeSkill does nothing for this
+			// hero.
 			if (_hero.skillList.Count <= 0)
 			{
+				curSkill = null;
 				return;
 			}
 			curSkill = _hero.skillList[0];
