@@ -66,8 +66,8 @@ namespace solrezo.BaseController
 			AppsFlyer.init("YOUR_APPSFLYER_DEV_KEY", "AppsFlyerTrackerCallbacks");
 			this.saveGameDefault = PlayerPrefs.GetInt("SaveGame", 1).ToString();
 			RemoteSettingSaveGame.GetInstance();
-			// The continuation may run off the main thread, so it only sets fields and does not
-			// touch Unity objects.
+			// The continuation may run off the main thread, so it only sets fields and starts
+			// remote config, and does not touch Unity objects.
 			FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(delegate(Task<DependencyStatus> task)
 			{
 				DependencyStatus result = task.Result;
@@ -76,6 +76,7 @@ namespace solrezo.BaseController
 					FirebaseApp defaultInstance = FirebaseApp.DefaultInstance;
 					FirebaseMessaging.TokenReceived += this.OnTokenReceived;
 					FirebaseMessaging.MessageReceived += this.OnMessageReceived;
+					this.InitializeFirebase();
 					this.isFirebaseLoad = true;
 				}
 				else
