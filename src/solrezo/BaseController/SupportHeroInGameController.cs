@@ -307,6 +307,7 @@ namespace solrezo.BaseController
         {
             yield return new WaitForSeconds(_skill.duaration);
             _heroDataModel.RemoveBulfSkillActive(_skill);
+            shootInterval = 1f / _heroDataModel.atkRate;
         }
         #endregion
     }
