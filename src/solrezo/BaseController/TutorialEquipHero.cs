@@ -139,6 +139,7 @@ namespace solrezo.BaseController
             if (playerData.Tutorial == 2 && PlayerPrefs.GetInt("ReadyTutorial") == 1)
             {
                 playerData.Tutorial += 1;
+                PlayerManager.GetInstance().SavePlayerData();
                 PlayerPrefs.SetInt("ReadyTutorial", 0);
                 PlayerPrefs.Save();
             }
