@@ -162,8 +162,10 @@ namespace solrezo.BaseController
                 gemReq = 0;
 
             }
-            // goldReq is not set to 0 when goldLvUp is 0, so the 1000-per-10-levels gold part may
-            // still be taken without a balance check.
+            // goldReq is set to 0 when goldLvUp is 0, so the 1000-per-10-levels gold part is not
+            // charged when the level has no gold cost.
+            if (_evolutionLevel.goldLvUp <= 0)
+                goldReq = 0;
             if (_evolutionLevel.goldLvUp > 0 && playerData.money < goldReq)
             {
                 MainController.GetInstance().ShowAlertNoCoins("", "Not enough coin to upgrade");
