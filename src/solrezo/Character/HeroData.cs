@@ -146,7 +146,7 @@ namespace solrezo.Character
         {
             if (curHero == null) return 0f;
             // Raises a stored level below 1 to 1 so the list index below is not negative; only the
-            // damage, crit and crit-rate getters do this.
+            // damage, crit, crit-rate and armor getters do this.
             if (curHero.evolutionLevel < 1)
             {
                 curHero.evolutionLevel = 1;
@@ -179,13 +179,8 @@ namespace solrezo.Character
             evolution.level = curHero.level;
             var levelUp = evolution._levelUpModel;
             float value = evolution.crit + (curHero.level - 1) * levelUp.crit;
-            foreach (var item in listItems)
-            {
-                value += item.critBufPecent + (item.level - 1) * item.lvUpCritBufPecent;
-            }
 
-            // The same item percentage is added flat in the loop above and then applied again as a
-            // multiplier.
+            // The item percentage is applied once as a multiplier.
             value += value * (listItems.Sum(item => item.critBufPecent + (item.level - 1) * item.lvUpCritBufPecent) / 100f);
             return value;
         }
@@ -211,7 +206,12 @@ namespace solrezo.Character
         public float GetHeroArmor()
         {
             if (curHero == null) return 0f;
-            // No evolutionLevel guard here or in the later getters, so a level of 0 throws.
+            if (curHero.evolutionLevel < 1)
+            {
+                curHero.evolutionLevel = 1;
+            }
+
+            // No evolutionLevel guard in the later getters, so a level of 0 throws there.
             var evolution = curHero.evolutionList[curHero.evolutionLevel - 1];
             evolution.level = curHero.level;
             var levelUp = evolution._levelUpModel;
