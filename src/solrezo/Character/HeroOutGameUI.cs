@@ -126,7 +126,7 @@ namespace solrezo.Character
                     }
                     else
                     {
-                        this._skeletonAnimation.AnimationState.SetAnimation(0,
+                        this._skeletonGraphic.AnimationState.SetAnimation(0,
                             "Idle", true);
                     }
                 }
@@ -140,6 +140,7 @@ namespace solrezo.Character
                 // No length check on this path, unlike the graphic path, so an out-of-range charID
                 // throws.
                 _skeletonAnimation.skeletonDataAsset = listHeroDataAssets[curHero.charID - 1];
+                _skeletonAnimation.Initialize(true);
                 if (_hero.isSupport)
                 {
                     _skeletonAnimation.Skeleton.SetSkin("default");
@@ -164,7 +165,6 @@ namespace solrezo.Character
                     }
                 }
 
-                _skeletonAnimation.Initialize(true);
                 try
                 {
                     if (curHero.isSupport)
