@@ -49,10 +49,10 @@ namespace solrezo.Character
 				do
 				{
 					// The int overload of Random.Range excludes its max, so the last child is
-					// never chosen; the do-while needs at least ten eligible children or it never
-					// ends.
+					// never chosen; once every eligible child is taken, targets may repeat.
 					index = Random.Range(0, listRandomPos.transform.childCount - 1);
-				} while (listRandom.Contains(index));
+				} while (listRandom.Contains(index) && listRandom.Count < listRandomPos.transform.childCount - 1);
+				listRandom.Add(index);
 
 				// Index stays -1 only if the loop body never ran, which a do-while rules out.
 				Transform pos = listRandomPos.transform.GetChild(index);
