@@ -34,9 +34,9 @@ namespace solrezo.Character
 			{
 				stormAudio.Stop();
 			}
-			// Damage data is taken once from skill slot 1 before the ticks, so level changes
+			// Damage data is taken once from skill slot 2 before the ticks, so level changes
 			// mid-storm are not seen.
-			SkillModel curSkill = mainHero.skillList[1];
+			SkillModel curSkill = mainHero.skillList[2];
 			HeroDataModel _skillDataModel = new HeroDataModel();
 			_skillDataModel.GetDataFromSkill(curSkill, mainHero);
 
