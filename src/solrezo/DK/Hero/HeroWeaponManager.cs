@@ -181,7 +181,7 @@ namespace Solrezo.DK.Hero
                 UnityEngine.Debug.LogFormat(gameObject, "gameobject: {0}, asset: {1}, slot: {2}, attachment: {3}", gameObject.name, _skeletonDataAsset.name, slotIndex, templateAttachmentName);
             }
 
-            CachedAttachments.Add(asset, newAttachment);
+            CachedAttachments[asset] = newAttachment;
             return newAttachment;
         }
 
