@@ -85,6 +85,13 @@ public class LeanTween : MonoBehaviour
         // No fixed pool here: tweens are kept in a list of any length.
     }
 
+    /// <summary>Drops the object's tweens without their callbacks.</summary>
+    public static void cancel(GameObject gameObject)
+    {
+        foreach (LTDescr d in live)
+            if (d.target == gameObject) d.done = true;
+    }
+
     public static LTDescr move(GameObject gameObject, Vector3 to, float time)
     {
         Transform t = gameObject.transform;

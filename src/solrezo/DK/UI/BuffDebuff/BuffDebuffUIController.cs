@@ -34,6 +34,8 @@ namespace Solrezo.DK.UI.BuffDebuff
         {
             GameObject go = _buffUIPool.Spawn(_buffUIPrefab, _gridGroup).gameObject;
             go.SetActive(true);
+            LeanTween.cancel(go);
+            LeanTween.alpha(go, 1f, 0f);
             go.transform.localPosition = new Vector3(0, 0, 0);
             BuffInfoUI buff = go.GetComponent<BuffInfoUI>();
             buff.Init(skill);
