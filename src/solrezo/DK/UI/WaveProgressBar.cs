@@ -59,6 +59,7 @@ namespace Solrezo.DK.UI
                 return;
             }
 
+            _currentTime = 0f;
             _progressFill.SetFillAmount(0, forceUpdate: true);
             int amountOfRound = l.listWaveLevel.Count;
             _totalEnemy = l.GetLeveEnemyAmount();
