@@ -41,9 +41,11 @@ namespace Solrezo.DK.UI
                     ShowNormalIcon();
                     break;
                 case LevelType.MiniBoss:
+                    _currentlevelType = LevelType.MiniBoss;
                     ShowMiniBossIcon();
                     break;
                 case LevelType.bigBoss:
+                    _currentlevelType = LevelType.bigBoss;
                     ShowBigBossIcon();
                     break;
             }
