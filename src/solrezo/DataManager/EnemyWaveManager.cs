@@ -359,6 +359,7 @@ namespace solrezo.DataManager
 			enemySpawn.OneEnemyAttacking += OneEnemyAttacking;
 			enemySpawn.SetBossPos(bossPos);
 			enemySpawn.SetEnemy(model);
+			listEnemy.Add(enemySpawn);
 		}
 
 		public void SpawnNewEnemy(GameObject enemy)
