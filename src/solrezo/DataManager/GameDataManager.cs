@@ -13,7 +13,7 @@ namespace solrezo.DataManager
 {
 	/// <summary>
 	/// Static game data loaded once from bundled JSON, plus the player's save. One shared instance
-	/// is built either by the coroutine or by GetInstance, whichever runs first.
+	/// is built either by the coroutine or by GetInstance, whichever finishes first.
 	/// </summary>
 	public class GameDataManager
 	{
@@ -89,19 +89,23 @@ namespace solrezo.DataManager
 			if (instance == null)
 			{
 				fsSerializer _serializer = new fsSerializer();
-				instance = new GameDataManager {
+				GameDataManager data = new GameDataManager {
 					gameConfig = FileUtils.LoadJsonFileWithtextAsset<GameConfiguration>(_serializer,GameTextAssets.GetInstance().GetGameConfig())
 				};
 				// Lets a frame end between parsing the config and parsing every data list.
 				yield return new WaitForEndOfFrame ();
 
-				instance.GetGameData();
+				data.GetGameData();
 				yield return new WaitForSeconds(0.15f);
 				// Player data is built only after GetGameData, so it can read from the static
 				// lists that are already loaded.
-				instance.playerData = new PlayerModel();
+				if (instance == null)
+				{
+					instance = data;
+					instance.playerData = new PlayerModel();
 
-				instance.playerData.GetPlayerData(instance.gameConfig);
+					instance.playerData.GetPlayerData(instance.gameConfig);
+				}
 				yield return new WaitForSeconds(0.15f);
 				CraftManager.GetInstance();
 				yield return new WaitForSeconds(0.15f);
