@@ -242,7 +242,7 @@ public class GameItemManager
 
 				// The ally is looked up in the static data so the popup can show it.
 				CharacterModel allyModel = GameDataManager.GetInstance().GetAlliesHeroWithID(_item.itemID);
-				if (show)
+				if (GamePopupController.GetInstance() != null && show)
 				{
 
 					GamePopupController.GetInstance().ShowPopupAlliesReward(allyModel,true);
