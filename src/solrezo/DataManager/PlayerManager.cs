@@ -534,11 +534,10 @@ namespace solrezo.DataManager
         {
             if (type == QuestSequenceType.Daily)
             {
-                // For one target, the daily branch returns the running total Value1, and only if
-                // the record is stamped today. The sum over all targets uses DailyCurrentValue
-                // instead.
+                // For one target, the daily branch returns DailyCurrentValue, and only if the
+                // record is stamped today. The sum over all targets uses DailyCurrentValue too.
                 if (targetID > 0)
-                    return _questData.Where(t => t.Type == QuestType.Kill.ToString()).Where(t => t.TargetID == targetID).Where(t => t.DailyDate.ToDate(DATE_FORMAT).Equals(_currentDate)).Select(t => t.Value1).FirstOrDefault();
+                    return _questData.Where(t => t.Type == QuestType.Kill.ToString()).Where(t => t.TargetID == targetID).Where(t => t.DailyDate.ToDate(DATE_FORMAT).Equals(_currentDate)).Select(t => t.DailyCurrentValue).FirstOrDefault();
                 else
                     return _questData.Where(t => t.Type == QuestType.Kill.ToString() && t.DailyDate.ToDate(DATE_FORMAT).Equals(_currentDate)).Sum(t => t.DailyCurrentValue);
             }
@@ -778,13 +777,12 @@ namespace solrezo.DataManager
             var query = ds._connection.Table<AllyHeroesDBModel>();
             Dictionary<int, AllyHeroesDBModel> listAllyHero = new Dictionary<int, AllyHeroesDBModel>();
             
-            int index = 1;
+            int index = query.Max(h => h.indexHero) + 1;
             bool hasError = false;
             foreach (var hero in query)
             {
-                // Rows with indexHero 0 are numbered 1, 2, 3 and onward in read order. For
-                // example, three such rows get 1, 2 and 3, and could then share a key with rows
-                // that already use those numbers.
+                // Rows with indexHero 0 are numbered in read order, starting after the highest
+                // stored indexHero, so they do not share a key with existing rows.
                 if (hero.indexHero == 0)
                 {
                     hero.indexHero = index;
@@ -1019,7 +1017,7 @@ namespace solrezo.DataManager
 
         public bool RemoveCraft(CraftDBModel craft)
         {
-            bool isExisted = ds._connection.Table<ItemsDBModel>().Count(x => x.id == craft.id) == 1;
+            bool isExisted = ds._connection.Table<CraftDBModel>().Count(x => x.id == craft.id) == 1;
 
             if (isExisted)
             {
