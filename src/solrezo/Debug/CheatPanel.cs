@@ -97,19 +97,22 @@ namespace Solrezo.Debug
             if (!_heroSkill1)
             {
                 GameObject skill1 = GameObject.Find("IngameCanvas/SkillGroup/Skill1UI");
-                _heroSkill1 = skill1.GetComponent<SkillHeroInGameUI>();
+                if (skill1)
+                    _heroSkill1 = skill1.GetComponent<SkillHeroInGameUI>();
             }
 
             if (!_heroSkill2)
             {
                 GameObject skill2 = GameObject.Find("IngameCanvas/SkillGroup/Skill2UI");
-                _heroSkill2 = skill2.GetComponent<SkillHeroInGameUI>();
+                if (skill2)
+                    _heroSkill2 = skill2.GetComponent<SkillHeroInGameUI>();
             }
 
             if (!_heroSkill3)
             {
                 GameObject skill3 = GameObject.Find("IngameCanvas/SkillGroup/Skill3UI");
-                _heroSkill3 = skill3.GetComponent<SkillHeroInGameUI>();
+                if (skill3)
+                    _heroSkill3 = skill3.GetComponent<SkillHeroInGameUI>();
             }
         }
 
