@@ -544,6 +544,7 @@ namespace solrezo
                 return;
             }
             _camera = Camera.main;
+            originalCameraPosition = _camera.transform.position;
             isShakeCam = true;
             InvokeRepeating("ShakeCamera", 0, .02f);
             Invoke("StopShaking", 0.2f);
@@ -553,8 +554,8 @@ namespace solrezo
         {
             
             CancelInvoke("ShakeCamera");
-            // The camera is moved back to originalCameraPosition rather than to where it stood
-            // before the shake.
+            // The camera is moved back to originalCameraPosition, where it stood before the
+            // shake.
             _camera.transform.position = originalCameraPosition;
             isShakeCam = false;
         }
