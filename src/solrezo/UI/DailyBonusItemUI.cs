@@ -177,6 +177,7 @@ namespace solrezo.UI
         {
             if (todayGift)
             {
+                todayGift = false;
                 PlayerDataModel _myplayer = GameDataManager.GetInstance().playerData._playerdata;
                 FirebaseAnalytics.LogEvent("7daybonus_" + _myplayer.gift7day);
                 // Claims with the index before the increment, so the case numbers in
