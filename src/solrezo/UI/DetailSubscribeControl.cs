@@ -57,7 +57,8 @@ namespace solrezo.ui
 
                 DateTime today = DateTime.Now;
                 // A different calendar day, earlier or later, unlocks the gift.
-                if (today.Date != lastSubDay.Date)
+                if (today.Date != lastSubDay.Date && PlayerPrefs.GetString("VipUserDailyGiftDate", "") !=
+                    today.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture))
                 {
                     canClaim = true;
                     this.checkBoxClaim.SetActive(false);
@@ -112,6 +113,7 @@ namespace solrezo.ui
             HomeController.GetInstance().ShowNotifiVipUser(false);
             this.gameObject.GetComponent<PopupController>().ClosePopup();
             PlayerPrefs.SetInt("VipUserDailyGift", 0);
+            PlayerPrefs.SetString("VipUserDailyGiftDate", DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
 
