@@ -32,6 +32,12 @@ namespace Solrezo.UI.Ingame
                 StopCoroutine(_counter);
         }
 
+        private void OnEnable()
+        {
+            if (_counter != null)
+                StartCoroutine(_counter);
+        }
+
         /// <summary>
         /// Stops any running count first so two coroutines never write the text at once.
         /// StartCoroutine cannot run on an inactive object, hence the check.
@@ -60,14 +66,22 @@ namespace Solrezo.UI.Ingame
                     this.gameObject.transform.DOScale(new Vector3(1f, 1f, 1f), 0.2f);
                 });
 
-                var start = _score;
-                for (float timer = 0; timer < _duration; timer += Time.deltaTime)
-                {
-                    float progress = timer / _duration;
-                    _score = (int) Mathf.Lerp(start, target, progress);
-                    _textContent.text = _score.ToString();
-                }
+            }
+            catch(System.Exception e)
+            {
+            }
 
+            var start = _score;
+            for (float timer = 0; timer < _duration; timer += Time.deltaTime)
+            {
+                float progress = timer / _duration;
+                _score = (int) Mathf.Lerp(start, target, progress);
+                _textContent.text = _score.ToString();
+                yield return null;
+            }
+
+            try
+            {
                 // Always ends exactly on the target, since the lerp never reaches progress 1.
                 _score = target;
                 _textContent.text = _score.ToString();
