@@ -46,8 +46,12 @@ namespace solrezo.ui
 			{
 				btnX2.GetComponent<Button>().interactable = false;
 			}
-			// Subscribed in Start but removed in OnDisable, so once the dialog has been hidden and
-			// shown again these handlers stay detached until Start would run again.
+		}
+
+		private void OnEnable()
+		{
+			// Subscribed in OnEnable and removed in OnDisable, so the handlers are attached
+			// whenever the dialog is shown.
 			IronSourceEvents.onRewardedVideoAdOpenedEvent += RewardedVideoAdOpenedEvent;
 			IronSourceEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
 			IronSourceEvents.onRewardedVideoAvailabilityChangedEvent += RewardedVideoAvailabilityChangedEvent;
