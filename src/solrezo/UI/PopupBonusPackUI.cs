@@ -57,6 +57,7 @@ namespace solrezo.ui
         void OnEnable()
         {
             _kingPurchaIAP = solrezo.BaseController.IAPMoneyController.Instance();
+            _kingPurchaIAP.OnIapSuccess -= OnIapSuccess;
             _kingPurchaIAP.OnIapSuccess += OnIapSuccess;
 
 
