@@ -325,10 +325,13 @@ public class SpecialOfferItemUI : MonoBehaviour
                     string notice = "Do you want open  "+treasureModel.name+" with price "+coinSale+" coins?";
                     MainController.GetInstance().ShowPopupConfirm("", notice, "Open", () =>
                     {
-                        // The coin path claims one rolled item directly, whatever numbItems is,
+                        // The coin path claims one rolled item directly per box in numbItems,
                         // and does not refresh through OpenLootBox.
-                        var mTreasureItem = treasureModel.GetItemLootBox();
-                        GameItemManager.GetInstance().ClaimTreasureItem(mTreasureItem);
+                        for (int i = 0; i < curItem.items.numbItems; i++)
+                        {
+                            var mTreasureItem = treasureModel.GetItemLootBox();
+                            GameItemManager.GetInstance().ClaimTreasureItem(mTreasureItem);
+                        }
 
                         MainController.GetInstance().popupConfirm.GetComponent<PopupController>().ClosePopup();
 
