@@ -68,6 +68,7 @@ namespace solrezo.enemy
             {
                 StopCoroutine(_useSkillEnumerator);
             }
+            curskill = 1;
             _useSkillEnumerator = BossUsedSkill();
             StartCoroutine(_useSkillEnumerator);
         }
@@ -325,7 +326,7 @@ namespace solrezo.enemy
         }
         /// <summary>
         /// Stun stops both loops; when the stun ends, both restart, and the skill cycle continues
-        /// from the current curskill.
+        /// from the current curskill, or the boss hides if skill 3 was already used.
         /// </summary>
         public override void EnemyHadStun()
         {
@@ -340,6 +341,12 @@ namespace solrezo.enemy
                 {
                     StopCoroutine(_useSkillEnumerator);
                 }
+            }
+            else if (curskill >= 4)
+            {
+                enemyStatus = EnemyStatus.Invisible;
+                Invoke("ShowBossAfterInvisible", 8);
+                this.gameObject.SetActive(false);
             }
             else
             {
