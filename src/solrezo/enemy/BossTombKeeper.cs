@@ -229,6 +229,10 @@ namespace solrezo.enemy
                         yield return new WaitForSeconds(attack.Animation.duration + 0.1f);                        
                         skeletonAnimation.AnimationName = idle.Animation.name;
                         yield return new WaitForSeconds(0.3f);
+                        if (blood <= 0)
+                        {
+                            yield break;
+                        }
                         skeletonAnimation.AnimationName = skill3.Animation.name;
                         castle.EnemyAttack(_curEnemy.damage, 0);
                         yield return new WaitForSeconds(skill3.Animation.duration + 0.1f);                        
@@ -346,6 +350,10 @@ namespace solrezo.enemy
                 if (curskill > 3)
                     curskill = 1;
                 yield return new WaitForSeconds(_currentSkill.Animation.duration + 0.1f);
+                if (blood <= 0)
+                {
+                    yield break;
+                }
 
                 skeletonAnimation.loop = true;
                 if (move!=null)
