@@ -208,11 +208,11 @@ namespace solrezo.enemy
 
         private System.Collections.IEnumerator UpdateEnumator()
         {
-            // The loop runs only while the enemy is on screen; once _isShowOnScene turns false the
-            // coroutine ends and is only restarted by OnEnable, not by becoming visible again.
-            while (_isShowOnScene)
+            // The loop does its work only while the enemy is on screen and waits otherwise; it is
+            // stopped by OnDisable and restarted by OnEnable.
+            while (true)
             {
-                if (_gamePlayController == null || _moveObj == null || enemyStatus == EnemyStatus.Die)
+                if (!_isShowOnScene || _gamePlayController == null || _moveObj == null || enemyStatus == EnemyStatus.Die)
                 {
                     yield return new WaitForSeconds(0.1f);
                     continue;
@@ -306,6 +306,8 @@ namespace solrezo.enemy
 
                         yield return new WaitForSeconds(0.1f);
                     }
+
+                    yield return null;
                 }
             }
         }
@@ -599,7 +601,7 @@ namespace solrezo.enemy
             else
             {
                 heathObj.SetActive(true);
-                skeletonAnimation.skeleton.SetColor(Color.red);
+                TakeHitTintColor(GamePlayController.GetInstance()._colorSettings.EnemyHitColor);
                 // The bar width is proportional to remaining health: 40 of 100 blood on a width of
                 // 2 gives 0.8.
                 var widthSize = (blood / startBlood) * heathStart;
@@ -1114,6 +1116,13 @@ namespace solrezo.enemy
                     var poisonDebuff = _listDebuff.Find(d => d.DebuffType == Debuff.Type.Poison);
                     if (poisonDebuff != null)
                     {
+                        if (!poisonDebuff.Done && (poisonDebuff.TempTimeCounter > 0 ||
+                                                   poisonDebuff.TempTimeCounterTotal < poisonDebuff.Duration))
+                        {
+                            _slowPercent -= poisonDebuff.SlowPercent;
+                            _moveObj.IncreaseSlowDownPercent(-poisonDebuff.SlowPercent);
+                        }
+
                         // Reapplying poison resets the counters of the existing entry instead of
                         // adding another one, so only one poison entry exists per enemy.
                         poisonDebuff.Done = false;
