@@ -60,12 +60,12 @@ namespace solrezo.enemy
         {
             base.SetBossPos(_bossPos);
             bossPos = _bossPos;
-            // Integer Random.Range excludes the max, so the last boss position is never picked.
-            // With exactly one position this loop spins forever once curPos is 0.
-            int rnd = UnityEngine.Random.Range(0, bossPos.Length - 1);
-            while (rnd == curPos)
+            // Integer Random.Range excludes the max, so passing Length covers every boss position.
+            // With exactly one position the current one is reused.
+            int rnd = UnityEngine.Random.Range(0, bossPos.Length);
+            while (rnd == curPos && bossPos.Length > 1)
             {
-                rnd = UnityEngine.Random.Range(0, bossPos.Length - 1);
+                rnd = UnityEngine.Random.Range(0, bossPos.Length);
             }
 
             curPos = rnd;
