@@ -465,7 +465,7 @@ namespace solrezo.hero
         public virtual void SpinAttackEndEvent()
         {
             if (CurHero.Passive.ActiveType == Solrezo.Character.CharacterPassive.PasiveActiveType.AfterXShootTurn &&
-                _passiveTurnCount == CurHero.Passive.ValueToActive + 1)
+                _passiveTurnCount >= CurHero.Passive.ValueToActive + 1)
             {
                 DoPassive();
                 _passiveTurnCount = 0;
@@ -684,13 +684,14 @@ namespace solrezo.hero
         }
 
         /// <summary>
-        /// Unlike the passive path, this does not recompute shootInterval when the buff is applied,
-        /// only when it is removed.
+        /// Like the passive path, this recomputes shootInterval when the buff is applied and when
+        /// it is removed.
         /// </summary>
         public void UsedSkillBulfActive(SkillModel skill)
         {
             TakeBuff(skill);
             _heroDataModel.AddBulfFromSkill(skill);
+            shootInterval = 1 / _heroDataModel.atkRate;
             CastleIngameController.GetInstance().SetBuffForAllies(skill);
             if (skill.Kind == SkillKind.BuffInTime)
             {
