@@ -237,6 +237,7 @@ namespace solrezo.model
                     PlayerPrefs.SetInt("gemFixBugUpgrade", gemBonus);
                     PlayerPrefs.Save();
                 }
+                _playerdata.fixBug = 1;
                 SavePlayerData();
             }
 
@@ -699,7 +700,7 @@ namespace solrezo.model
                 for (int i = 1; i < listItem.Count; i++)
                 {
                     ItemsDBModel itemDB = listItem[i];
-                    if (itemDB.equip == 0 && itemDB.level <= idItems.level)
+                    if (itemDB.equip == 0 && (idItems.equip != 0 || itemDB.level <= idItems.level))
                     {
                         idItems = itemDB;
                     }
