@@ -91,6 +91,12 @@ namespace solrezo.model
             x10Gem = _other.x10Gem;
             raidTicketNormal = _other.raidTicketNormal;
             raidTicketRateNormal = _other.raidTicketRateNormal;
+            raidTicketMedium = _other.raidTicketMedium;
+            raidTicketRateMedium = _other.raidTicketRateMedium;
+            raidTicketHard = _other.raidTicketHard;
+            raidTicketRateHard = _other.raidTicketRateHard;
+            raidTicketSuperHard = _other.raidTicketSuperHard;
+            raidTicketRateSuperHard = _other.raidTicketRateSuperHard;
             normalRare = _other.normalRare;
             mediumRare = _other.mediumRare;
             hardRare = _other.hardRare;
