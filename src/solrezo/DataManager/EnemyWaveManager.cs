@@ -369,6 +369,7 @@ namespace solrezo.DataManager
 			enemySpawn.OnEnemyDieing += OnEnemyDieing;
 			enemySpawn.OneEnemyAttacking += OneEnemyAttacking;
 			enemySpawn.SetBossPos(bossPos);
+			listEnemy.Add(enemySpawn);
 		}
 
 		[SerializeField] private Text lblMoney;
