@@ -293,6 +293,7 @@ public void EvolitionHero()
             allyDB.skillLevel = "1";
             allyDB.indexHero = GameDataManager.GetInstance().playerData.listSupportCharacter
                 .GetNewHeroIndex();
+            tmpVal.index = allyDB.indexHero;
             GameDataManager.GetInstance().playerData.listAllyHeroesDB[allyDB.indexHero] = allyDB;
             GameDataManager.GetInstance().playerData.AddNewAllies(allyDB);
             PlayerManager.GetInstance().SaveAllyHeroes(allyDB);
@@ -391,6 +392,7 @@ public void EvolitionHero()
             allyDB.skillLevel = "1";
             allyDB.indexHero = GameDataManager.GetInstance().playerData.listSupportCharacter
                 .GetNewHeroIndex();
+            tmpVal.index = allyDB.indexHero;
             GameDataManager.GetInstance().playerData.listAllyHeroesDB[allyDB.indexHero] = allyDB;
             GameDataManager.GetInstance().playerData.AddNewAllies(allyDB);
             PlayerManager.GetInstance().SaveAllyHeroes(allyDB);
