@@ -97,14 +97,14 @@ namespace solrezo.BaseController
             {
                 // Each currency badge is shown only when its cost is above zero.
                 goldUpgrade.SetActive(nextEvolutionItem.goldEvolution > 0);
-                goldUpgrade.GetComponentInChildren<Text>().text =
+                goldUpgrade.GetComponentInChildren<Text>(true).text =
                     MPHelper.FormatGameMoney(nextEvolutionItem.goldEvolution);
             }
 
             if (gemUpgrade != null)
             {
                 gemUpgrade.SetActive(nextEvolutionItem.gemEvolution > 0);
-                gemUpgrade.GetComponentInChildren<Text>().text =
+                gemUpgrade.GetComponentInChildren<Text>(true).text =
                     MPHelper.FormatGameMoney(nextEvolutionItem.gemEvolution);
             }
         }
