@@ -202,6 +202,10 @@ namespace solrezo.enemy
                     });
                 });
                 yield return new WaitForSeconds(attack.Animation.duration + 0.1f);
+                if (blood <= 0)
+                {
+                    yield break;
+                }
                 if (skeletonAnimation == null)
                     continue;
                 skeletonAnimation.loop = true;
@@ -275,6 +279,10 @@ namespace solrezo.enemy
             if (curskill > 3)
                 curskill = 1;
             yield return new WaitForSeconds(anim.Animation.duration + 0.1f);
+            if (blood <= 0)
+            {
+                yield break;
+            }
 
             skeletonAnimation.loop = true;
             if (move != null)

@@ -61,6 +61,10 @@ namespace solrezo.enemy
             // One extra second beyond the animation lets the queued idle play before walking
             // resumes.
             yield return new WaitForSeconds(showPower.Animation.duration + 1);
+            if (blood <= 0)
+            {
+                yield break;
+            }
             skeletonAnimation.AnimationState.AddAnimation(0, move, true, 0);
             EnemyMove();
 

@@ -187,6 +187,8 @@ namespace solrezo.enemy
                 curskill = 1;
             // skillanim is always set because curskill stays within 1 to 3.
             yield return new WaitForSeconds(skillanim.Animation.duration + 0.1f);
+            if (blood <= 0)
+                yield break;
             skeletonAnimation.loop = true;
             if (move != null)
                 skeletonAnimation.AnimationName = (move.Animation.name);
