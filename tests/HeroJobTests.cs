@@ -382,6 +382,13 @@ namespace Game.Tests
             Assert.Equal("Not enough coin to upgrade", Alert("popupNoMoney"));
             Assert.Equal((2, 10), (ally.level, Player.money));
             Assert.Empty(Engine.Exceptions);
+
+            // At its evolution's top level the button does nothing.
+            ally.level = ally.evolutionList[0].maxLevel;
+            view.SetHeroData(ally);
+            Player.money = 1000000;
+            view.UpgradeHero();
+            Assert.Equal((ally.evolutionList[0].maxLevel, 1000000), (ally.level, Player.money));
         }
 
         [Fact]

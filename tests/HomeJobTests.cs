@@ -464,6 +464,12 @@ namespace Game.Tests
             var row = db.Table<BlackMarketDBModel>().First();
             Assert.Equal((1, saved.listItemID), (row.slotExpand, row.listItemID));
             Assert.Empty(Engine.Exceptions);
+
+            // A purchase afterwards saves the list with the opened slot's offer still in it.
+            (Player.money, Player.diamond) = (5000, 500);
+            cells[0].BuyItem();
+            MainController.GetInstance().popupConfirm.GetComponent<PopupConfirmController>().YesAction();
+            Assert.Equal(4, saved.listItemID.Split('#').Length);
         }
         // ---- J23: open a loot box ----
 
@@ -657,6 +663,14 @@ namespace Game.Tests
             detail.EquipAction();
             Assert.Equal(0, owned.equip);
             Assert.Equal(0, SavedDb().Table<ItemsDBModel>().First(i => i.id == 1).equip);
+
+            // The Ruby Ring's 2 % crit scales the hero's crit once: 150 * 1.02.
+            GameItemManager.GetInstance().ClaimBonusItem(Bonus(BonusItems.BonusItemType.ItemArtifact, 401), false);
+            detail.SetItemDetail(bag.GetItemModelWithID(401)._itemModel);
+            detail.EquipAction();
+            var stats = new HeroData();
+            stats.SetHeroModel(GameDataManager.GetInstance().GetMainHero());
+            Assert.Equal(153f, stats.GetHeroCrit(), 0.01f);
         }
         // ---- J5: pick a level on the map and play it ----
 
