@@ -328,7 +328,7 @@ namespace Game.Tests
             Home();
             Player.Tutorial = 8;
             PlayerPrefs.SetInt("Gift7DayLogin", 1);
-            int money = Player.money;
+            int money = Player.money, diamond = Player.diamond;
             var prefab = Engine.NewPrefab("Popup7DayGift");
             prefab.AddComponent<PopupController>();
             var template = prefab.AddComponent<Popup7DayBonusUI>();
@@ -342,8 +342,10 @@ namespace Game.Tests
             var popup = MainController.GetInstance().GetComponentInChildren<Popup7DayBonusUI>();
             Assert.Equal("Claim", Get<TMP_Text>(popup, "lblClaim").text);
             popup.ClaimAction();
+            Get<DailyBonusItemUI[]>(popup, "listDailyBonus")[0].CollectGift7Day(); // the day's slot tapped again
 
             Assert.Equal((money + 5000, 1), (Player.money, Player.gift7day));
+            Assert.Equal(diamond, Player.diamond); // not the second day's 100 gems
             Assert.Equal(0, PlayerPrefs.GetInt("Gift7DayLogin"));
             Assert.False(popup.gameObject.activeSelf);
             Engine.Frame();
@@ -403,6 +405,13 @@ namespace Game.Tests
             vip.ClaimGem();
             Assert.Equal(diamond + 100, Player.diamond);
             Assert.False(Get<Button>(vip, "btnClaim").interactable);
+
+            // A session begun yesterday and played past midnight: reopened, the popup gives nothing more today.
+            vip.GetComponent<PopupController>().ClosePopup();
+            Player.lastTimePlay = DateTime.Now.AddDays(-1).ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            home.ShowPopupVip();
+            vip.ClaimGem();
+            Assert.Equal(diamond + 100, Player.diamond);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -436,6 +445,11 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("ShowMapTutorial"));
             Engine.Frame();
             Assert.Equal(2, SavedPlayer().Tutorial);
+            // Step 3: the hero's upgrade button, once the step is ready, advances the step and saves it.
+            PlayerPrefs.SetInt("ReadyTutorial", 1);
+            step.UpgradeHero();
+            Engine.Frame();
+            Assert.Equal((3, 3), (Player.Tutorial, SavedPlayer().Tutorial));
             Assert.Empty(Engine.Exceptions);
 
             // Step 4 (set by winning stage 1-3): the Craft tab gives recipe 10 and its materials, then the craft hint.

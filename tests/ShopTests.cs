@@ -95,6 +95,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OfflineCoins_ClosedAndOpenedAgain_RewardedVideoStillDoublesTheClaim()
+        {
+            var claim = OpenOfflineClaim(out var player);
+            int money = player.money;
+            claim.GetComponent<PopupController>().ClosePopup();
+            SingletonClass<OfflineCoinManager>.Instance.ClaimCoinOffline(); // the panel's claim button again
+            Engine.Frame();
+
+            AdsStandIn.TestAds.MakeRewardedReady();
+            claim.X2CoinAction();
+            Engine.RunSeconds(1);
+
+            Assert.Equal(money + 2 * 37 * 100, player.money);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void OfflineCoins_NoReward_WithoutReadyVideo_OrWhileTheClaimIsClosed()
         {
             var claim = OpenOfflineClaim(out var player);

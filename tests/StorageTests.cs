@@ -27,6 +27,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OneOffGemRefundForAnOldSaveIsGrantedOnlyOnce()
+        {
+            var game = TestWorld.LoadGame();
+            // An old save: a hero evolved twice, before the refund (fixBug 0) existed.
+            PlayerManager.GetInstance().ds._connection.Insert(new MainHeroesDBModel { charID = 1, level = 1, evolutionLevel = 2 });
+            game.playerData._playerdata.Tutorial = 9;
+            game.playerData._playerdata.fixBug = 0;
+            game.playerData._playerdata.diamond = 0;
+            PlayerManager.GetInstance().SavePlayerData();
+            Engine.Frame();
+
+            TestWorld.ReloadGame();
+            Engine.Frame();
+            Assert.Equal(500, GameDataManager.GetInstance().playerData._playerdata.diamond);
+            TestWorld.ReloadGame();
+            Engine.Frame();
+            Assert.Equal(500, GameDataManager.GetInstance().playerData._playerdata.diamond);
+        }
+
+        [Fact]
         public void SpendingIsClampedAtZeroAndCountedForQuests()
         {
             var player = TestWorld.LoadGame().playerData._playerdata;
@@ -40,6 +60,20 @@ namespace Game.Tests
             var quests = PlayerManager.GetInstance();
             Assert.Equal(35, quests.GetCurrentUsingQuest(solrezo.model.QuestSequenceType.Progression, UsingQuestTarget.Coin));
             Assert.Equal(30, quests.GetCurrentShopQuest(solrezo.model.QuestSequenceType.Progression, ShopQuestTarget.Coin, ShopQuestAction.Buy));
+        }
+
+        [Fact]
+        public void DailyKillQuestCountsOnlyTheKillsSinceTheDailyReset()
+        {
+            TestWorld.LoadGame();
+            var quests = PlayerManager.GetInstance();
+            quests.SaveKillQuestData(new System.Collections.Generic.Dictionary<int, int> { { 5, 3 } });
+            quests.ResetDailyQuest();
+            Engine.Frame();
+            quests.SaveKillQuestData(new System.Collections.Generic.Dictionary<int, int> { { 5, 1 } });
+
+            Assert.Equal(1, quests.GetCurrentKillQuest(solrezo.model.QuestSequenceType.Daily, 5));
+            Assert.Equal(4, quests.GetCurrentKillQuest(solrezo.model.QuestSequenceType.Progression, 5));
         }
 
         [Fact]
