@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PathologicalGames;
 using Solrezo.Base;
+using Solrezo.Character;
 using Solrezo.Debug;
 using Solrezo.DK.Analytics;
 using Solrezo.DK.Setting;
@@ -65,6 +66,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CastleBurnedToZeroByDamageOverTimeEndsInLosePopup()
+        {
+            TestWorld.Start();
+            var battle = new Battle(enemyBlood: 1000, heroShoots: false);
+            Run(() => battle.Castle.GetCurCastleBlood() > 0, 60);
+            // A poison thorn that does no harm on impact but burns the castle's whole health in its first tick.
+            var thorn = new GameObject("ThornBullet").AddComponent<ThornBullet>();
+            (thorn.damage, thorn.dpsDamage, thorn.dpsTime) = (0f, battle.Castle.GetCurCastleBlood(), 3f);
+            battle.Castle.EnemyAttack(thorn);
+            Run(() => battle.GamePlay.gameStatus != GameStatus.Play, 30 * 3);
+            Assert.Equal(0f, battle.Castle.GetCurCastleBlood());
+            Assert.Equal(GameStatus.GameOver, battle.GamePlay.gameStatus);
+            Assert.NotNull(battle.Popups.GetComponentInChildren<PopupLoseController>());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void HeroBulletKillsLastEnemyAndWinPopupAddsRewards()
         {
             TestWorld.Start();
@@ -98,6 +116,26 @@ namespace Game.Tests
             Assert.Equal(gemsBefore + Battle.WinGems, Player.diamond);
             var stage = GameStageManager.GetInstance().GetGameStage(1, 1);
             Assert.Equal(1, stage.numbStar);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void BossCalledEnemyHoldsTheWinUntilKilled()
+        {
+            TestWorld.Start();
+            var battle = new Battle(enemyBlood: 30, heroShoots: false);
+            Enemy enemy = null;
+            Run(() => (enemy = battle.LiveEnemies().FirstOrDefault()) != null, 120);
+            // A boss calls in a goblin; the level's own enemy then dies.
+            EnemyWaveManager.Instance.BossCallEnemySpawn(GamePrefabsManager.GetInstance().enemyPrefabs[0], new Vector2(0f, 4f), 1);
+            enemy.AttachByHero(new HeroDataModel { damage = 1000f }, Vector2.up, false);
+            Engine.RunSeconds(3);
+            Assert.Equal(GameStatus.Play, battle.GamePlay.gameStatus);
+            Assert.Null(battle.Popups.GetComponentInChildren<PopupWinController>());
+
+            // The called goblin is the last one alive: its death brings the win.
+            battle.LiveEnemies().Single().AttachByHero(new HeroDataModel { damage = 1000f }, Vector2.up, false);
+            Run(() => battle.GamePlay.gameStatus == GameStatus.Win, 30 * 30);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -246,6 +284,41 @@ namespace Game.Tests
             Assert.Equal(1f * 1f, walked(1f), 1);
             Engine.RunSeconds(1f);
             Assert.Equal(2f * 0.5f, walked(0.5f), 1);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void BurnOnASpawnedEnemyTicksAndThenRunsOut()
+        {
+            TestWorld.Start();
+            var battle = new Battle(enemyBlood: 1000, heroShoots: false);
+            Enemy enemy = null;
+            Run(() => (enemy = battle.LiveEnemies().FirstOrDefault()) != null, 120);
+            // A hit whose passive burns: its damage at once, then one tick of the same damage.
+            var burn = new CharacterPassive { BaseHeroDamagePercent = 100f };
+            burn.AdditionEffect.Type = AdditionAttackEffect.Burn;
+            burn.AdditionEffect.AValue1 = 1f;
+            enemy.TakeDamage(DamageType.Physical, 100f, Vector2.up, burn);
+            Assert.Equal(900f, enemy.blood, 1);
+            Engine.RunSeconds(4f);
+            Assert.Equal(800f, enemy.blood, 1);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void OrcChiefPlacedAgainWithOneBossSpotKeepsThatSpot()
+        {
+            TestWorld.Start();
+            new Battle(enemyBlood: 1000, heroShoots: false);
+            var body = new GameObject("OrcChief");
+            body.AddComponent<MeshRenderer>();
+            var orc = Wire(body.AddComponent<EnemyBossOrcChieftian>(), 1);
+            var spot = new GameObject("BossPos").transform;
+            spot.position = new Vector3(1f, 4f, 0f);
+            // Placed once, then again (as when the pool hands the same boss out anew): the only spot stays.
+            orc.SetBossPos(new[] { spot });
+            Assert.True(System.Threading.Tasks.Task.Run(() => orc.SetBossPos(new[] { spot })).Wait(5000), "placing the boss again never returned");
+            Assert.Equal(spot.position, orc.transform.position);
             Assert.Empty(Engine.Exceptions);
         }
 
