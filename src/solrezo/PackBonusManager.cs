@@ -280,14 +280,14 @@ namespace solrezo
                     // Returns 1 to 6. Rolls 2, 4 and 6 give pack 50 when hero 3 is missing.
                     // Otherwise 1 gives 46, 2 gives 47, 3 and 4 give 48, and 5 and 6 give the hero
                     // pack.
-                    int areaIsLevel = UnityEngine.Random.Range(1, 7);
-                    if (areaIsLevel % 2 == 0 && (GameDataManager.GetInstance().playerData.listMainHeroesDB.ContainsKey(3) == false))
+                    int roll = UnityEngine.Random.Range(1, 7);
+                    if (roll % 2 == 0 && (GameDataManager.GetInstance().playerData.listMainHeroesDB.ContainsKey(3) == false))
                     {
                         bonusPackid = 50;
                     }
                     else
                     {
-                        switch (areaIsLevel)
+                        switch (roll)
                         {
                             case 1:
                                 bonusPackid = 46;
@@ -317,14 +317,14 @@ namespace solrezo
 
                 else
                 {
-                    int areaIsLevel = UnityEngine.Random.Range(1, 7);
-                    if (areaIsLevel % 2 == 0 && (GameDataManager.GetInstance().playerData.listMainHeroesDB.ContainsKey(3) == false))
+                    int roll = UnityEngine.Random.Range(1, 7);
+                    if (roll % 2 == 0 && (GameDataManager.GetInstance().playerData.listMainHeroesDB.ContainsKey(3) == false))
                     {
                         bonusPackid = 50;
                     }
                     else
                     {
-                        switch (areaIsLevel)
+                        switch (roll)
                         {
                             case 1:
                                 bonusPackid = 46;

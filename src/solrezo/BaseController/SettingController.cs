@@ -160,8 +160,8 @@ namespace solrezo.BaseController
         {
             // Toggles between 0 and 1; the label and any running gameplay skill UI are refreshed
             // before the value is saved.
-            bool num = PlayerPrefs.GetInt("SKILL_AREA", 0) == 0;
-            PlayerPrefs.SetInt("SKILL_AREA", num ? 1 : 0);
+            bool isRight = PlayerPrefs.GetInt("SKILL_AREA", 0) == 0;
+            PlayerPrefs.SetInt("SKILL_AREA", isRight ? 1 : 0);
             UpdateSkillAreaButton();
             if (GamePlayController.GetInstance() != null)
             {
