@@ -281,14 +281,14 @@ namespace solrezo.DataManager
             {
                 // Kill records are found by type and TargetID only, and Value2 is not part of the
                 // match.
-                var mapData = _questData.Find(q => q.Type == QuestType.Kill.ToString() && q.TargetID == map.Key);
+                var questRow = _questData.Find(q => q.Type == QuestType.Kill.ToString() && q.TargetID == map.Key);
 
-                if (mapData != null)
+                if (questRow != null)
                 {
-                    mapData.Value1 += map.Value;
-                    mapData.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                    mapData.DailyCurrentValue = mapData.DailyCurrentValue + map.Value;
-                    ds._connection.Update(mapData);
+                    questRow.Value1 += map.Value;
+                    questRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                    questRow.DailyCurrentValue = questRow.DailyCurrentValue + map.Value;
+                    ds._connection.Update(questRow);
                 }
                 else
                 {
@@ -345,13 +345,13 @@ namespace solrezo.DataManager
         {
             // Using records are matched on both target and destination, which is stored in Value2.
             // The same target with a different destination gets its own row.
-            var mapData = _questData.Find(q => q.Type == QuestType.Using.ToString() && q.Value2 == (int)destination && q.TargetID == (int)target);
-            if (mapData != null)
+            var questRow = _questData.Find(q => q.Type == QuestType.Using.ToString() && q.Value2 == (int)destination && q.TargetID == (int)target);
+            if (questRow != null)
             {
-                mapData.Value1 += value;
-                mapData.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                mapData.DailyCurrentValue = mapData.DailyCurrentValue + value;
-                ds._connection.Update(mapData);
+                questRow.Value1 += value;
+                questRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                questRow.DailyCurrentValue = questRow.DailyCurrentValue + value;
+                ds._connection.Update(questRow);
             }
             else
             {
@@ -377,14 +377,14 @@ namespace solrezo.DataManager
         {
             try
             {
-                var mapData = _questData.Find(
+                var questRow = _questData.Find(
                     q => q.Type == QuestType.Upgrade.ToString() && q.TargetID == (int) target);
-                if (mapData != null)
+                if (questRow != null)
                 {
-                    mapData.Value1 += times;
-                    mapData.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                    mapData.DailyCurrentValue = mapData.DailyCurrentValue + times;
-                    ds._connection.Update(mapData);
+                    questRow.Value1 += times;
+                    questRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                    questRow.DailyCurrentValue = questRow.DailyCurrentValue + times;
+                    ds._connection.Update(questRow);
                 }
                 else
                 {
@@ -413,13 +413,13 @@ namespace solrezo.DataManager
 
         public void SaveCurrentEvovleQuest(DevEvolveQuestTarget target, int times = 1)
         {
-            var mapData = _questData.Find(q => q.Type == QuestType.Evovle.ToString() && q.TargetID == (int)target);
-            if (mapData != null)
+            var questRow = _questData.Find(q => q.Type == QuestType.Evovle.ToString() && q.TargetID == (int)target);
+            if (questRow != null)
             {
-                mapData.Value1 += times;
-                mapData.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                mapData.DailyCurrentValue = mapData.DailyCurrentValue + times;
-                ds._connection.Update(mapData);
+                questRow.Value1 += times;
+                questRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                questRow.DailyCurrentValue = questRow.DailyCurrentValue + times;
+                ds._connection.Update(questRow);
             }
             else
             {
@@ -443,13 +443,13 @@ namespace solrezo.DataManager
 
         public void SaveCurrentChestQuest(int targetId, int times = 1)
         {
-            var mapData = _questData.Find(q => q.Type == QuestType.Chest.ToString() && q.TargetID == targetId);
-            if (mapData != null)
+            var questRow = _questData.Find(q => q.Type == QuestType.Chest.ToString() && q.TargetID == targetId);
+            if (questRow != null)
             {
-                mapData.Value1 += times;
-                mapData.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                mapData.DailyCurrentValue = mapData.DailyCurrentValue + times;
-                ds._connection.Update(mapData);
+                questRow.Value1 += times;
+                questRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                questRow.DailyCurrentValue = questRow.DailyCurrentValue + times;
+                ds._connection.Update(questRow);
             }
             else
             {
@@ -473,19 +473,19 @@ namespace solrezo.DataManager
 
         public void SaveCurrentShopQuest(ShopQuestTarget target, ShopQuestAction action, int value1)
         {
-            var mapData = _questData.Find(q => q.Type == QuestType.Shop.ToString() && q.TargetID == (int)target && q.Value2 == (int)action);
-            // mapData2 is the record for target 0 with the same action. It counts calls, not
+            var questRow = _questData.Find(q => q.Type == QuestType.Shop.ToString() && q.TargetID == (int)target && q.Value2 == (int)action);
+            // anyTargetRow is the record for target 0 with the same action. It counts calls, not
             // amounts: buying 5 of target 3 adds 5 to the target 3 record and 1 to the target 0
             // record.
-            var mapData2 = _questData.Find(q => q.Type == QuestType.Shop.ToString() && q.TargetID == (int)0 && q.Value2 == (int)action);
+            var anyTargetRow = _questData.Find(q => q.Type == QuestType.Shop.ToString() && q.TargetID == (int)ShopQuestTarget.Something && q.Value2 == (int)action);
 
             // Update item must value first, after ANY_ITEM
-            if (mapData != null)
+            if (questRow != null)
             {
-                mapData.Value1 += value1;
-                mapData.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                mapData.DailyCurrentValue = mapData.DailyCurrentValue + value1;
-                ds._connection.Update(mapData);
+                questRow.Value1 += value1;
+                questRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                questRow.DailyCurrentValue = questRow.DailyCurrentValue + value1;
+                ds._connection.Update(questRow);
             }         
             else{
                 var newData = new PlayerQuestData(QuestType.Shop, value1, (int)action, (int)target)
@@ -503,12 +503,12 @@ namespace solrezo.DataManager
 
             // When target itself is 0, both lookups find the same row, so that row grows by value1
             // + 1. If no row exists yet, two new rows are inserted.
-            if (mapData2 != null)
+            if (anyTargetRow != null)
             {
-                mapData2.Value1 += 1;
-                mapData2.DailyDate = _currentDate.ToString(DATE_FORMAT);
-                mapData2.DailyCurrentValue = mapData2.DailyCurrentValue + 1;
-                ds._connection.Update(mapData2);
+                anyTargetRow.Value1 += 1;
+                anyTargetRow.DailyDate = _currentDate.ToString(DATE_FORMAT);
+                anyTargetRow.DailyCurrentValue = anyTargetRow.DailyCurrentValue + 1;
+                ds._connection.Update(anyTargetRow);
             }
             else
             {
