@@ -49,18 +49,18 @@ namespace solrezo.BaseController
                 }
                 if (isTutorial == true)
                 {
-                    var craftDBModel10 = CraftManager.GetInstance().GetCraftModelByID(10);
+                    var craftModel10 = CraftManager.GetInstance().GetCraftModelByID(10);
                     var curCraft10 = GameDataManager.GetInstance().playerData.GetCraftDBModel(10);
                     // Makes sure craft 10 has at least one use: a new record is created, or a
                     // count of 0 is raised to 1. A count above 1 is left unchanged.
                     if (curCraft10 == null)
                     {
                         curCraft10 = new CraftDBModel();
-                        curCraft10.craftID = craftDBModel10.craftId;
-                        curCraft10.id = craftDBModel10.craftId;
+                        curCraft10.craftID = craftModel10.craftId;
+                        curCraft10.id = craftModel10.craftId;
                         curCraft10.craftNumb = 1;
                         GameDataManager.GetInstance().playerData.listCraftModel.Add(curCraft10);
-                        craftDBModel10.numbCraft = curCraft10.craftNumb;
+                        craftModel10.numbCraft = curCraft10.craftNumb;
                         PlayerManager.GetInstance().SaveCraft(curCraft10);
                     }
                     else
@@ -68,44 +68,44 @@ namespace solrezo.BaseController
                         if (curCraft10.craftNumb == 0)
                         {
                             curCraft10.craftNumb = 1;
-                            craftDBModel10.numbCraft = curCraft10.craftNumb;
+                            craftModel10.numbCraft = curCraft10.craftNumb;
                             PlayerManager.GetInstance().SaveCraft(curCraft10);
                         }
                     }
 
-                    var ingredient10 = GameDataManager.GetInstance().playerData.GetItemModelWithID(604);
-                    var Itemcurrent10 = GameDataManager.GetInstance().GetItemWithId(604);
-                    if (ingredient10 == null)
+                    var ingredient604 = GameDataManager.GetInstance().playerData.GetItemModelWithID(604);
+                    var Itemcurrent604 = GameDataManager.GetInstance().GetItemWithId(604);
+                    if (ingredient604 == null)
                     {
-                        ingredient10 = GameDataManager.GetInstance().playerData.AddNewItems(Itemcurrent10, 2, 1);
+                        ingredient604 = GameDataManager.GetInstance().playerData.AddNewItems(Itemcurrent604, 2, 1);
                     }
                     else
                     {
                         // Materials 604 and 605 are topped up to 2 only when below 2, so a larger
                         // stock is never reduced.
-                        if (ingredient10.numb < 2)
+                        if (ingredient604.numb < 2)
                         {
-                            ingredient10.numb = 2;
-                            PlayerManager.GetInstance().SaveItems(ingredient10);
+                            ingredient604.numb = 2;
+                            PlayerManager.GetInstance().SaveItems(ingredient604);
                             // The nested item model is kept equal to the saved count so the item
                             // list shows the new number.
-                            ingredient10._itemModel.numb = ingredient10.numb;
+                            ingredient604._itemModel.numb = ingredient604.numb;
                         }
                     }
 
-                    var ingredient12 = GameDataManager.GetInstance().playerData.GetItemModelWithID(605);
-                    var Itemcurrent12 = GameDataManager.GetInstance().GetItemWithId(605);
-                    if (ingredient12 == null)
+                    var ingredient605 = GameDataManager.GetInstance().playerData.GetItemModelWithID(605);
+                    var Itemcurrent605 = GameDataManager.GetInstance().GetItemWithId(605);
+                    if (ingredient605 == null)
                     {
-                        ingredient12 = GameDataManager.GetInstance().playerData.AddNewItems(Itemcurrent12, 2, 1);
+                        ingredient605 = GameDataManager.GetInstance().playerData.AddNewItems(Itemcurrent605, 2, 1);
                     }
                     else
                     {
-                        if (ingredient12.numb < 2)
+                        if (ingredient605.numb < 2)
                         {
-                            ingredient12.numb = 2;
-                            PlayerManager.GetInstance().SaveItems(ingredient12);
-                            ingredient12._itemModel.numb = ingredient12.numb;
+                            ingredient605.numb = 2;
+                            PlayerManager.GetInstance().SaveItems(ingredient605);
+                            ingredient605._itemModel.numb = ingredient605.numb;
                         }
                     }
                     if (ListItemTabController.instance != null)
