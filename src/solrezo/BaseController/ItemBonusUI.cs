@@ -38,12 +38,12 @@ namespace solrezo.BaseController
                 {
                     if (imgCenter != null)
                     {
-                        imgCenter.sprite = GamePrefabsManager.GetInstance().GetListImgRareBg()[2];
+                        imgCenter.sprite = GamePrefabsManager.GetInstance().GetListImgRareBg()[(int)GameItemsType.Epic];
                         imgCenter.color = Color.white;
                     }
                     if (imgBoder != null)
                     {
-                        imgBoder.sprite = GamePrefabsManager.GetInstance().GetListImgRareBoder()[2];
+                        imgBoder.sprite = GamePrefabsManager.GetInstance().GetListImgRareBoder()[(int)GameItemsType.Epic];
                         imgBoder.color = Color.white;
                     }
                 }

@@ -53,11 +53,11 @@ namespace solrezo.ui
             // and border.
             if(_itemBonusItem.itemID == -1){
                 if(imgCenter != null){
-                    imgCenter.sprite = GamePrefabsManager.GetInstance().GetListImgRareBg()[2];
+                    imgCenter.sprite = GamePrefabsManager.GetInstance().GetListImgRareBg()[(int)GameItemsType.Epic];
                     imgCenter.color = Color.white;
                 }
                 if(imgBoder != null){
-                    imgBoder.sprite = GamePrefabsManager.GetInstance().GetListImgRareBoder()[2];
+                    imgBoder.sprite = GamePrefabsManager.GetInstance().GetListImgRareBoder()[(int)GameItemsType.Epic];
                     imgBoder.color = Color.white;
                 }
             }else{

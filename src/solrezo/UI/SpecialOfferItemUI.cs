@@ -93,13 +93,13 @@ public class SpecialOfferItemUI : MonoBehaviour
             {
                 if (this.imgCenter != null)
                 {
-                    this.imgCenter.sprite = GamePrefabsManager.GetInstance().GetListImgRareBg()[(int)2];
+                    this.imgCenter.sprite = GamePrefabsManager.GetInstance().GetListImgRareBg()[(int)GameItemsType.Epic];
                     this.imgCenter.color = Color.white;
                 }
 
                 if (this.imgBoder != null)
                 {
-                    this.imgBoder.sprite = GamePrefabsManager.GetInstance().GetListImgRareBoder()[(int)2];
+                    this.imgBoder.sprite = GamePrefabsManager.GetInstance().GetListImgRareBoder()[(int)GameItemsType.Epic];
                     this.imgBoder.color = Color.white;
                 }
             }
