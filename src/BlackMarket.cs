@@ -90,7 +90,7 @@ public class BlackMarket : MonoBehaviour
 		}
 		// Reset cost grows geometrically with paid resets this cycle, truncated to int. With
 		// resetCost 50, nextResetCost 1.5 and two resets, 50 * 2.25 = 112.5 shows as 112.
-		int num = (int)((double)blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
+		int num = (int)(blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
 		lblResetCost.text = num.ToString();
 	}
 
@@ -114,7 +114,7 @@ public class BlackMarket : MonoBehaviour
 				_timeCounterReset = blackMarketModel.resetTime;
 				BlackMarketManager.GetInstance().SaveBlackMarketDBModel(_blackmarketDBModel);
 				LoadListNewBlackMarket();
-				int num = (int)((double)blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
+				int num = (int)(blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
 				lblResetCost.text = num.ToString();
 				if (_counterTimer != null)
 				{
@@ -335,7 +335,7 @@ public class BlackMarket : MonoBehaviour
 	/// </summary>
 	public void ResetBlackMarketAction()
 	{
-		int num = (int)((double)blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
+		int num = (int)(blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
 		PlayerDataModel _playerdata = GameDataManager.GetInstance().playerData._playerdata;
 		if (_playerdata.diamond < num)
 		{
@@ -350,7 +350,7 @@ public class BlackMarket : MonoBehaviour
 		}
 		// The count is raised before recomputing, so the label shows the price of the next reset.
 		_blackmarketDBModel.numbReset++;
-		num = (int)((double)blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
+		num = (int)(blackMarketModel.resetCost * Math.Pow(blackMarketModel.nextResetCost, _blackmarketDBModel.numbReset));
 		LoadListNewBlackMarket();
 		lblResetCost.text = num.ToString();
 		SoundManager.GetInstance().PlaySound(SoundManager.LevelUpItem, 1f);

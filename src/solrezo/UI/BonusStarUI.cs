@@ -211,8 +211,8 @@ namespace solrezo.UI
             }
 
             _mPlayerData.starBonus++;
-            GameDataManager.GetInstance().playerData._playerdata.IncreaseMoney((int)money, CurrencyDestination.Lootbox);
-            GameDataManager.GetInstance().playerData._playerdata.IncreaseDiamond((int)diamond, CurrencyDestination.IAP);
+            GameDataManager.GetInstance().playerData._playerdata.IncreaseMoney(money, CurrencyDestination.Lootbox);
+            GameDataManager.GetInstance().playerData._playerdata.IncreaseDiamond(diamond, CurrencyDestination.IAP);
             GameDataManager.GetInstance().playerData._playerdata.stamina += energy;
 
             if (PlayerController.Instance != null)

@@ -78,7 +78,7 @@ public class SpecialOfferItemUI : MonoBehaviour
                 this.gemObj.SetActive(false);
                 this.coinObj.SetActive(true);
             }
-            this.lblGems.text = MPHelper.FormatGameMoney((int)_item.items.gemBuy);
+            this.lblGems.text = MPHelper.FormatGameMoney(_item.items.gemBuy);
             // Discount is truncated: gemBuy 150 at 15% gives 127.5, shown as 127.
             this.lblSafeGems.text = MPHelper.FormatGameMoney((int)(_item.items.gemBuy - (_item.items.gemBuy * _item.items.sale / 100f)));
 
@@ -146,7 +146,7 @@ public class SpecialOfferItemUI : MonoBehaviour
                         // offer sale: gem 100, gemSale 20, count 3, sale 10% gives 240 and 216.
                         int gemPrice = (blackMarketItemModel.gem - blackMarketItemModel.gemSale);
                         gemPrice *= this.curItem.items.numbItems;
-                        this.lblGems.text = MPHelper.FormatGameMoney((int)gemPrice);
+                        this.lblGems.text = MPHelper.FormatGameMoney(gemPrice);
                         // Unlike the general path this rounds: 22.5 becomes 22 by banker's
                         // rounding.
                         this.lblSafeGems.text = MPHelper.FormatGameMoney(Mathf.RoundToInt(gemPrice - (gemPrice * _item.items.sale / 100f)));
@@ -360,7 +360,7 @@ public class SpecialOfferItemUI : MonoBehaviour
         if (_item.gemBuy > 0)
         {
             // gemBuy is read as the full price here; the sale is applied once.
-            int gem1 = (int)Mathf.RoundToInt(_item.gemBuy - _item.gemBuy * _item.sale / 100f);
+            int gem1 = Mathf.RoundToInt(_item.gemBuy - _item.gemBuy * _item.sale / 100f);
             if (_myplayer.diamond < gem1)
             {
                     MainController.GetInstance().ShowAlertNoGem("", "Not enough gem to buy");
@@ -396,7 +396,7 @@ public class SpecialOfferItemUI : MonoBehaviour
         {
             // Integer division if coinBuy and sale are ints: 99 at 15% gives 1485/100 = 14, price
             // 85.
-            int coin1 = (int)Mathf.RoundToInt(_item.coinBuy - (_item.coinBuy * _item.sale / 100));
+            int coin1 = Mathf.RoundToInt(_item.coinBuy - (_item.coinBuy * _item.sale / 100));
             if (_myplayer.money < coin1)
             {
                     MainController.GetInstance().ShowAlertNoCoins("", "Not enough coin to buy");
