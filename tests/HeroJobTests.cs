@@ -17,7 +17,7 @@ using static Game.Tests.Scene;
 namespace Game.Tests
 {
     /// <summary>
-    /// The hero, ally and item jobs (J11, J12, J14, J15, J17, J20, J21), each through the handler a
+    /// The hero, ally and item jobs, each through the handler a
     /// button calls, on the screen objects a scene would hand the controllers.
     /// </summary>
     public class HeroJobTests
@@ -53,7 +53,7 @@ namespace Game.Tests
             return Bag.listSupportCharacter.listCharacters.Last();
         }
 
-        // ---- J11: the castle lineup ----
+        // ---- the castle lineup ----
 
         [Fact]
         public void Lineup_PlacesAndTakesOffAnAlly_AndSetsTheMainHero()
@@ -125,7 +125,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J12: choose the main hero ----
+        // ---- choose the main hero ----
 
         [Fact]
         public void UseHero_MakesTheShownHeroTheMainHeroAndSavesIt()
@@ -162,7 +162,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J14: evolve a main hero ----
+        // ---- evolve a main hero ----
 
         /// <summary>The hero view on the main hero at its evolution's top level, and the popup controller.</summary>
         private static HeroUIController EvolutionScreen(GameObject root, out CharacterModel hero)
@@ -223,7 +223,7 @@ namespace Game.Tests
             Assert.Equal(1, SavedDb().Table<MainHeroesDBModel>().First(h => h.charID == hero.charID).evolutionLevel);
         }
 
-        // ---- J15: upgrade a hero skill ----
+        // ---- upgrade a hero skill ----
 
         /// <summary>The hero view with its three skill buttons and the skill detail popup they open.</summary>
         private static List<SkillUIController> SkillScreen(GameObject root, out SkillDetailUI detail)
@@ -291,7 +291,7 @@ namespace Game.Tests
             Assert.Equal(1, SavedDb().Table<MainHeroesDBModel>().First(h => h.charID == 1).skill1Level);
         }
 
-        // ---- J17: upgrade an item ----
+        // ---- upgrade an item ----
 
         /// <summary>The item popup (PopupItemsController) with its detail panel and upgrade panel, showing the item.</summary>
         private static ItemDetailUIController ItemScreen(GameObject root, ItemModel item)
@@ -355,7 +355,7 @@ namespace Game.Tests
             Assert.Equal(1, SavedDb().Table<ItemsDBModel>().First(i => i.counterID == item.counterID).level);
         }
 
-        // ---- J20: level up an ally, upgrade its skill ----
+        // ---- level up an ally, upgrade its skill ----
 
         [Fact]
         public void UpgradeAlly_TakesPriceAndRaisesLevelInDatabase()
@@ -424,7 +424,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J21: evolve an ally by sacrificing others ----
+        // ---- evolve an ally by sacrificing others ----
 
         /// <summary>The ally evolution screen, its lists built; returns the target and material cells' owner.</summary>
         private static AlliesEvolutionControl AllyEvolutionScreen(GameObject root)

@@ -64,7 +64,7 @@ namespace Game.Tests
             return castle;
         }
 
-        // ---- J10: upgrade the castle ----
+        // ---- upgrade the castle ----
 
         [Fact]
         public void UpgradeCastle_TakesPriceAndRaisesLevelInDatabase()
@@ -144,7 +144,7 @@ namespace Game.Tests
             Assert.Equal(2, SavedDb().Table<CastleDBModel>().First().level);
         }
 
-        // ---- J13: level up a main hero ----
+        // ---- level up a main hero ----
 
         /// <summary>The Heroes tab's hero view, showing the main hero as ListHeroesController does.</summary>
         private UpgradeHeroController HeroUpgradeScreen(out CharacterModel hero)
@@ -194,7 +194,7 @@ namespace Game.Tests
             Assert.Equal(100000, Player.money);
             Assert.Equal(1, SavedDb().Table<MainHeroesDBModel>().First(h => h.charID == hero.charID).level);
         }
-        // ---- J19: craft an item ----
+        // ---- craft an item ----
 
         /// <summary>The Craft tab's detail panel with its six material slots and the recipe slot.</summary>
         private DetailCraftUI CraftScreen()
@@ -291,7 +291,7 @@ namespace Game.Tests
             Assert.Equal(0, SavedDb().Table<ItemsDBModel>().First(i => i.id == 601).numb);
         }
 
-        // ---- J18: sell an item ----
+        // ---- sell an item ----
 
         /// <summary>The item detail panel on an owned Short Bow, and the sell popup prefab MainController holds.</summary>
         private ItemDetailUIController SellScreen(bool equipped, out ItemsDBModel owned)
@@ -340,7 +340,7 @@ namespace Game.Tests
             Assert.Empty(main.gameObject.GetComponentsInChildren<PopupSellItem>(true));
             Assert.Equal(1, owned.numb);
         }
-        // ---- J22: buy from the black market ----
+        // ---- buy from the black market ----
 
         /// <summary>The Shop tab's black market, opened on a new cycle: three offers and the first extra slot.</summary>
         private BlackMarket Market()
@@ -471,7 +471,7 @@ namespace Game.Tests
             MainController.GetInstance().popupConfirm.GetComponent<PopupConfirmController>().YesAction();
             Assert.Equal(4, saved.listItemID.Split('#').Length);
         }
-        // ---- J23: open a loot box ----
+        // ---- open a loot box ----
 
         [Fact]
         public void OpenLootBox_TakesThePriceAndGivesOneReward()
@@ -523,7 +523,7 @@ namespace Game.Tests
             Engine.RunSeconds(5f);
             Assert.DoesNotContain(popup.gameObject.GetComponentsInChildren<ItemBonusUI>(false), u => u.name.StartsWith("listItemRevice"));
         }
-        // ---- J25: claim the daily login gift ----
+        // ---- claim the daily login gift ----
 
         /// <summary>The daily gift popup prefab of the home popup layer: a calendar of 30 day slots.</summary>
         private static void DailyGiftPrefab()
@@ -576,7 +576,7 @@ namespace Game.Tests
             GamePopupController.GetInstance().gameObject.GetComponentsInChildren<DailyGiftController>(false)[0].ClaimAction();
             Assert.Equal((3000, 9), (Player.money, Player.loginDay));
         }
-        // ---- J28: claim a quest reward ----
+        // ---- claim a quest reward ----
 
         /// <summary>The quest panel with its story and daily lists (each a scroll view: view / viewport / content).</summary>
         private QuestPanel QuestScreen()
@@ -620,7 +620,7 @@ namespace Game.Tests
             Assert.False(cell.CheckClaimable());
             Assert.Equal("Go", cell.transform.Find("_txtClaimButton").GetComponent<TextMeshProUGUI>().text);
         }
-        // ---- J16: equip an item ----
+        // ---- equip an item ----
 
         /// <summary>The Heroes tab: the hero view, the item list and the small hero icons (toggles).</summary>
         private ListHeroesController HeroesTab()
@@ -672,7 +672,7 @@ namespace Game.Tests
             stats.SetHeroModel(GameDataManager.GetInstance().GetMainHero());
             Assert.Equal(153f, stats.GetHeroCrit(), 0.01f);
         }
-        // ---- J5: pick a level on the map and play it ----
+        // ---- pick a level on the map and play it ----
 
         [Fact]
         public void PlayLevel_TakesStaminaAndLoadsTheBattle_RefusesWithoutStamina()

@@ -23,7 +23,7 @@ namespace Game.Tests
     /// </summary>
     public class RewardJobTests
     {
-        // ---- J7: raid a 3-star level ----------------------------------------------------------------
+        // ---- raid a 3-star level ----------------------------------------------------------------
 
         [Fact]
         public void Raid_ThreeStarLevel_PaysEachRunAndStopsAtTheDailyLimit()
@@ -111,7 +111,7 @@ namespace Game.Tests
             return new LevelSaveModel { id = stage, zoneID = zone, levelJsonPath = "Level_" + zone + "_" + stage + ".json" };
         }
 
-        // ---- J8: a zone's star chests ----------------------------------------------------------------
+        // ---- a zone's star chests ----------------------------------------------------------------
 
         [Fact]
         public void StarChest_FifteenStarsOpenTheSilverChestOnce()
@@ -204,7 +204,7 @@ namespace Game.Tests
             return list;
         }
 
-        // ---- J9: star milestone bonus ----------------------------------------------------------------
+        // ---- star milestone bonus ----------------------------------------------------------------
 
         [Fact]
         public void StarBonus_PaysTheMilestoneOnceThenWaitsForMoreStars()
@@ -250,7 +250,7 @@ namespace Game.Tests
             return panel;
         }
 
-        // ---- J24: the free daily loot box ------------------------------------------------------------
+        // ---- the free daily loot box ------------------------------------------------------------
 
         [Fact]
         public void FreeLootBox_OpensOnceThenWaitsTenMinutes()
@@ -320,7 +320,7 @@ namespace Game.Tests
             return info;
         }
 
-        // ---- J26: the 7-day gift ---------------------------------------------------------------------
+        // ---- the 7-day gift ---------------------------------------------------------------------
 
         [Fact]
         public void SevenDayGift_FirstDayPays5000CoinsOncePerDay()
@@ -361,7 +361,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J27: the VIP daily gems -----------------------------------------------------------------
+        // ---- the VIP daily gems -----------------------------------------------------------------
 
         [Fact]
         public void VipGems_RefusedToNonVip_VipClaimsOneHundredOnce()
@@ -415,7 +415,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J3: a step of the guided home tutorial --------------------------------------------------
+        // ---- a step of the guided home tutorial --------------------------------------------------
 
         [Fact]
         public void HomeTutorial_EquipHeroStepAdvancesOnceAndShowsTheFightHint_CraftStepPlaysToStepFive()

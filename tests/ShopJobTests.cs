@@ -26,7 +26,7 @@ namespace Game.Tests
     /// </summary>
     public class ShopJobTests
     {
-        // ---- J4: moving around the home screen ---------------------------------------------------
+        // ---- moving around the home screen ---------------------------------------------------
 
         [Fact]
         public void HomeTabs_TabBarSwitchesTheShownTab_AndBackKeyClosesPopupThenAsksToQuit()
@@ -74,7 +74,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J6: doubling the battle coins with a video ---------------------------------------------
+        // ---- doubling the battle coins with a video ---------------------------------------------
 
         [Fact]
         public void X2BattleCoins_PaysTheCoinsAgainAfterAReadyVideo_AndNothingWithoutOne()
@@ -117,7 +117,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J30: push-notification reward ------------------------------------------------------
+        // ---- push-notification reward ------------------------------------------------------
 
         [Fact]
         public void PushReward_ClaimPaysTheStoredAmountsOnce_AndClearsThem()
@@ -164,7 +164,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J32: packs and the subscription ------------------------------------------------------
+        // ---- packs and the subscription ------------------------------------------------------
 
         [Fact]
         public void BuySubscription_UnpaidOrWithAReceiptTheGateCannotCheck_GrantsNothing()
@@ -217,7 +217,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J33: special offers --------------------------------------------------------------------
+        // ---- special offers --------------------------------------------------------------------
 
         [Fact]
         public void SpecialOffer_BuysWithGemsAndWithCoins_AndRefusesWithoutEnough()
@@ -267,7 +267,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J34: exchanging gems ---------------------------------------------------------------------
+        // ---- exchanging gems ---------------------------------------------------------------------
 
         [Fact]
         public void ExchangeGems_ForStaminaTicketsAndCoins_ChargesGems_AndRefusesWithoutEnough()
@@ -313,7 +313,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J35: settings ------------------------------------------------------------------------
+        // ---- settings ------------------------------------------------------------------------
 
         [Fact]
         public void Settings_SoundMusicFrameRateNotificationsAndSkillSide_AreSavedAndReadBack()
@@ -359,7 +359,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J36: reset all game data -----------------------------------------------------------------
+        // ---- reset all game data -----------------------------------------------------------------
 
         [Fact]
         public void ResetData_WipesTheSave_AndTheSplashStartsANewPlayer()
@@ -403,7 +403,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J38: leaderboard bests -------------------------------------------------------------------
+        // ---- leaderboard bests -------------------------------------------------------------------
 
         [Fact]
         public void TopUser_KeepsTheBestLevelStarsAndPower_ThatTheLeaderBoardReadsNextLaunch()
@@ -431,7 +431,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J41: interstitials -----------------------------------------------------------------------
+        // ---- interstitials -----------------------------------------------------------------------
 
         [Fact]
         public void Interstitial_NotInTutorialNorWithRemoveAds_EveryThirdCall()

@@ -19,7 +19,7 @@ namespace Game.Tests
     {
         private const string GemPack = "com.game.gem1";
 
-        // ---- J31: buying gems ------------------------------------------------------------------
+        // ---- buying gems ------------------------------------------------------------------
 
         [Fact]
         public void BuyGemPack_StoreAnswersUnpaid_GivesNothing()
@@ -74,7 +74,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J29: offline coins, doubled by a rewarded video --------------------------------------
+        // ---- offline coins, doubled by a rewarded video --------------------------------------
 
         [Fact]
         public void OfflineCoins_RewardedVideoReady_DoublesTheClaim()
@@ -133,7 +133,7 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
-        // ---- J40: cloud backup cache ----------------------------------------------------------------
+        // ---- cloud backup cache ----------------------------------------------------------------
 
         [Fact]
         public void CloudBackup_CachesThePlayersData_AndReadsItBackNextSession()

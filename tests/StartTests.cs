@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>J1: the Splash scene loads the data and sends the player on; the daily-login rules it applies.</summary>
+    /// <summary>The Splash scene loads the data and sends the player on; the daily-login rules it applies.</summary>
     public class StartTests
     {
         private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
