@@ -135,11 +135,10 @@ namespace solrezo.BaseController
                 // 100 diamonds, and marks tutorial step 1.
                 numbStar = 3;
                 CharacterModel _hero = GameDataManager.GetInstance().GetMainHero();
-                // _hero is used here before its null check below.
-                _hero.equip = false;
                 PlayerDataModel _myplayer = GameDataManager.GetInstance().playerData._playerdata;
                 if (_hero != null)
                 {
+                    _hero.equip = false;
                     _hero.level = 1;
                     _hero.evolutionLevel = 1;
                     _hero.skillList[0].level = 1;
