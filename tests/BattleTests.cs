@@ -145,6 +145,9 @@ namespace Game.Tests
             TestWorld.Start();
             var battle = new Battle(enemyBlood: 30, heroShoots: true, tutorial: true);
             int gems = Player.diamond;
+            var hand = Get<GameObject>(battle.Step2, "hand").transform;
+            var (slot1, slot2) = (Get<RectTransform>(battle.Step2, "skillPos1"), Get<RectTransform>(battle.Step2, "skillPos2"));
+            (slot1.localPosition, slot2.localPosition) = (new Vector3(100f, 0f, 0f), new Vector3(200f, 0f, 0f));
             Engine.Frame();
 
             // The tour: a tap before its last line starts nothing; two Next taps, then the tap that does.
@@ -164,6 +167,9 @@ namespace Game.Tests
             // 3 s in, the skill hint holds the battle until the player uses the skill.
             Run(() => battle.Step2.gameObject.activeInHierarchy, 30 * 5);
             Assert.Equal(GameStatus.Idle, battle.GamePlay.gameStatus);
+            // Its hand points from the first skill slot to the second and back again.
+            Run(() => hand.localPosition == slot2.localPosition, 30 * 3);
+            Run(() => hand.localPosition == slot1.localPosition, 30 * 2);
             battle.Step2.UsedSkill();
             Assert.Equal(GameStatus.Play, battle.GamePlay.gameStatus);
 
@@ -586,6 +592,7 @@ namespace Game.Tests
                 Set(hero, "skeletonAnimation", skeleton);
                 Set(hero, "_atk1Asset", Clip(data, "attack"));
                 Set(hero, "_idleAsset", Clip(data, "idle"));
+                Set(hero, "_skill1Asset", Clip(data, "attack"));
                 Set(hero, "tiedUpObj", new GameObject("TiedUp"));
                 Set(hero, "stunObj", new GameObject("StunHero"));
                 var onShoot = go.AddComponent<AttackEndEvent>();

@@ -37,11 +37,11 @@ namespace solrezo.BaseController
             LeanTween.moveLocalY(chatBox, chatPos.localPosition.y, 0.4f).setDelay(0f).setOnComplete(() =>
             {
                 hand.SetActive(true);
-                StartCoroutine(ShowFinish());
                 if (skillPos1 != null)
                 {
                     hand.transform.localPosition = skillPos1.localPosition;
                 }
+                StartCoroutine(ShowFinish());
             });
 
             // Auto-attack stays off until FinishAction or UsedSkill turns it back on.
