@@ -151,6 +151,7 @@ namespace Game.Tests
         {
             Home();
             ClearedZoneOne();
+            Player.zoneID = 2; // zone 1 cleared, the player plays on in zone 2
             var list = LevelList(2);
             var silver = Get<Button>(list, "btnTreasureSilver");
             Assert.False(silver.interactable);
@@ -164,6 +165,10 @@ namespace Game.Tests
             Assert.Equal((1, 0), (zones[1].treasureClaim, zones[2].treasureClaim));
             var saved = Db.Table<ZoneDBModel>().ToList();
             Assert.Equal((1, 0), (saved.First(z => z.zoneID == 1).treasureClaim, saved.First(z => z.zoneID == 2).treasureClaim));
+
+            // Back on zone 2 (one level): its list shows that one level, not zone 1's other two.
+            list.SetZoneID(2);
+            Assert.Equal(1, Get<System.Collections.Generic.List<LevelCell>>(list, "listLevelCell").Count(c => c.gameObject.activeSelf));
             Assert.Empty(Engine.Exceptions);
         }
 

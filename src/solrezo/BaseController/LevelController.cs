@@ -65,7 +65,7 @@ namespace solrezo.BaseController
         }
         /// <summary>
         /// Existing cells are reused in order and new ones are created only when the zone has more
-        /// levels than any zone before it.
+        /// levels than any zone before it; cells beyond this zone's levels are hidden.
         /// </summary>
         private void LoadListLevel()
         {
@@ -107,6 +107,10 @@ namespace solrezo.BaseController
                         _curLevelCell = _levelcell.GetComponent<LevelCell>();
                     }
                 }
+            }
+            for (int i = countercell; i < listLevelCell.Count; i++)
+            {
+                listLevelCell[i].gameObject.SetActive(false);
             }
             if (_curLevelCell != null)
             {
