@@ -122,6 +122,7 @@ namespace Game.Tests
             Assert.Equal(2, Player.mainHero);
             Assert.Equal(2, SavedDb().Table<PlayerDataModel>().First().mainHero);
             Assert.Equal(2, GameDataManager.GetInstance().GetMainHero().charID);
+            Assert.False(CastleManager.GetInstance().GetListSupportHero().ContainsKey(0)); // the allies' map
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -143,8 +143,12 @@ namespace solrezo.BaseController
                     this.lvlLevel.text = "lv " + curHero.level;
                 }
                
-                // Overwrites any earlier occupant of this slot in the shared map.
-                DataManager.CastleManager.GetInstance().GetListSupportHero()[slotID] = curHero;
+                // Overwrites any earlier occupant of this ally slot in the shared map; the main
+                // hero in slot 0 is not an ally and stays out of it.
+                if (slotID != 0)
+                {
+                    DataManager.CastleManager.GetInstance().GetListSupportHero()[slotID] = curHero;
+                }
                 // Character 3 uses its own display object when one is assigned, and falls back to
                 // the generic one otherwise.
                 if (curHero.charID == 3)
