@@ -308,6 +308,9 @@ namespace Game.Tests
             Assert.Equal(900f, enemy.blood, 1);
             Engine.RunSeconds(4f);
             Assert.Equal(800f, enemy.blood, 1);
+            // A hit whose passive adds no effect deals its plain damage.
+            enemy.TakeDamage(DamageType.Physical, 100f, Vector2.up, new CharacterPassive { BaseHeroDamagePercent = 100f });
+            Assert.Equal(700f, enemy.blood, 1);
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -349,9 +349,8 @@ namespace Solrezo.Base
             switch (characterPassive.AdditionEffect.Type)
             {
                 case AdditionAttackEffect.None:
-                    // A passive with no added effect returns here, before the dodge roll and
-                    // DecreaseHP, so it deals no damage.
-                    return;
+                    // A passive with no added effect adds nothing and deals the plain damage below.
+                    break;
                 case AdditionAttackEffect.Burn:
                     // There is at most one Burn entry. A new burn restarts it with this hit's
                     // damage per second and a new duration instead of stacking.

@@ -1196,8 +1196,6 @@ namespace solrezo.enemy
 
             switch (characterPassive.AdditionEffect.Type)
             {
-                case AdditionAttackEffect.None:
-                    return;
                 case AdditionAttackEffect.Burn:
                     var burnDebuff = _listDebuff.Find(d => d.DebuffType == Debuff.Type.Burn);
                     if (burnDebuff != null)
@@ -1224,6 +1222,7 @@ namespace solrezo.enemy
                     // ticks.
                     DecreaseHP(trueDamage, direction, characterPassive.AdditionEffect.Type);
                     break;
+                case AdditionAttackEffect.None:
                 case AdditionAttackEffect.Critical:
                 case AdditionAttackEffect.Fallback:
                 case AdditionAttackEffect.DamageByPercent:
