@@ -116,7 +116,8 @@ namespace solrezo.BaseController
                 heroInfoObj.SetActive(!isLock);
                 iconPlus.SetActive(false);
                 // Slot 0 reads main-hero stats and every other slot reads ally stats, matching the
-                // two setters on HeroData.
+                // two setters on HeroData. Only an ally slot overwrites its earlier occupant in the
+                // shared support map; the main hero stays out of it.
                 if (slotID == 0)
                 {
                     _heroData.SetHeroModel(heroModel);
@@ -124,6 +125,7 @@ namespace solrezo.BaseController
                 else
                 {
                     _heroData.SetAlliesHeroModel(heroModel);
+                    DataManager.CastleManager.GetInstance().GetListSupportHero()[slotID] = curHero;
                 }
               
                 if (lockObj != null)
@@ -143,12 +145,6 @@ namespace solrezo.BaseController
                     this.lvlLevel.text = "lv " + curHero.level;
                 }
                
-                // Overwrites any earlier occupant of this ally slot in the shared map; the main
-                // hero in slot 0 is not an ally and stays out of it.
-                if (slotID != 0)
-                {
-                    DataManager.CastleManager.GetInstance().GetListSupportHero()[slotID] = curHero;
-                }
                 // Character 3 uses its own display object when one is assigned, and falls back to
                 // the generic one otherwise.
                 if (curHero.charID == 3)
